@@ -1,0 +1,405 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Security.Cryptography;
+using System.Windows.Forms;
+using System.Text;
+using Office = Microsoft.Office.Core;
+using Outlook = Microsoft.Office.Interop.Outlook;
+using System.Net.Http;
+using Microsoft.VisualBasic.FileIO;
+
+using System.Security.Policy;
+using System.Runtime.Remoting.Contexts;
+using System.CodeDom.Compiler;
+using static System.Collections.Specialized.BitVector32;
+
+namespace EvriLio.Logic
+{
+    class DummyPlaceHolder {
+		public DummyPlaceHolder() {}
+	}
+	public partial class SettingsVersionChecker
+	{
+        /// <summary>
+        /// Each path is built on first access and cached, so later changes to the add-in's company
+        /// or data path do not affect it.
+        /// </summary>
+        public string OldGlobalSettingsFile { get { return this.getOldGlobalSettingsFile(); } }
+        public string OldLocalSettingsFile { get { return this.getOldLocalSettingsFile(); } }
+		public string NewGlobalSettingsFile { get { return this.getNewGlobalSettingsFile(); } }
+		public string NewLocalSettingsFile { get { return this.getNewLocalSettingsFile(); } }
+
+		public SettingsVersionChecker(SsOutlook.AddinLogic logic)
+		{
+			this.Logic = logic;
+		}
+
+		private string _OldGlobalSettingsFile = null;
+		private string _OldLocalSettingsFile = null;
+		private string _NewGlobalSettingsFile = null;
+		private string _NewLocalSettingsFile = null;
+		/// <summary>
+		/// Older settings live under roaming AppData\&lt;company&gt;\Biz+ for Outlook, and both old
+		/// files share this folder.
+		/// </summary>
+		private string getOldDataPath() {
+			return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + Path.DirectorySeparatorChar + this.Logic.AddinCompany + Path.DirectorySeparatorChar + "Biz+ for Outlook";
+		}
+		private string getOldFileNode() {
+			return "Biz+ for Outlook";
+		}
+		private string getOldGlobalSettingsFile() {
+			if(this._OldGlobalSettingsFile == null) {
+				string file_name = getOldFileNode() + ".global";
+				this._OldGlobalSettingsFile = Path.Combine(this.getOldDataPath(), file_name);
+			}
+			return this._OldGlobalSettingsFile;
+		}
+		private string getOldLocalSettingsFile() {
+			if(this._OldLocalSettingsFile == null) {
+				string file_name = getOldFileNode() + ".local";
+				this._OldLocalSettingsFile = Path.Combine(this.getOldDataPath(), file_name);
+			}
+			return this._OldLocalSettingsFile;
+		}
+		/// <summary>
+		/// New files use ".external" for global and ".internal" for local settings, the same
+		/// suffixes the migrators read from sibling products.
+		/// </summary>
+		private string getNewGlobalSettingsFile() {
+            if (this._NewGlobalSettingsFile == null) {
+                string file_name = this.Logic.AddinFileNode + ".external";
+				this._NewGlobalSettingsFile = Path.Combine(this.Logic.AppDataPath, file_name);
+			}
+			return this._NewGlobalSettingsFile;
+		}
+		private string getNewLocalSettingsFile() {
+			if(this._NewLocalSettingsFile == null) {
+				string file_name = this.Logic.AddinFileNode + ".internal";
+				this._NewLocalSettingsFile = Path.Combine(this.Logic.AppDataPath, file_name);
+			}
+			return this._NewLocalSettingsFile;
+		}
+	}
+
+	public partial class MailItemInfoHeader {
+		public bool IgnoreItemSend { get; set; }
+		public uint Warnings { get; set; }
+		public bool AddedBcc { get; set; }
+		public bool AttachedOnce { get; set; }
+        public bool PassMail { get; set; }
+
+        public MailItemInfoHeader(BizLogic logic) {
+			this.Logic = logic;
+			this.IgnoreItemSend = false;
+			this.Warnings = 0;
+			this.AddedBcc = false;
+			this.AttachedOnce = false;
+            this.PassMail = false;
+        }
+
+		/// <summary>
+		/// Field order is fixed because FromString reads by position. For example, ignore-send on,
+		/// 2 warnings, Bcc added, not attached, pass on gives "1,2,1,0,1".
+		/// </summary>
+		public override string ToString() {
+			return string.Format("{0},{1},{2},{3},{4}",
+				this.IgnoreItemSend ? "1" : "0",
+				this.Warnings,
+				this.AddedBcc ? "1" : "0",
+				this.AttachedOnce ? "1" : "0",
+				this.PassMail ? "1" : "0"
+				);
+		}
+
+		/// <summary>
+		/// All fields are reset first, so a null or unreadable header leaves defaults. A
+		/// non-numeric field parses as 0 (false). If trailing fields are missing, the index error
+		/// is swallowed and the fields read before it are kept.
+		/// </summary>
+		public void FromString(string str) {
+			this.IgnoreItemSend = false;
+			this.Warnings = 0;
+			this.AddedBcc = false;
+			this.AttachedOnce = false;
+            this.PassMail = false;
+
+            if (str != null) {
+				try {
+					string[] parts = str.Split(',');
+					uint tmp = 0;
+					uint.TryParse(parts[0], out tmp);
+					this.IgnoreItemSend = (tmp != 0);
+					uint.TryParse(parts[1], out tmp);
+					this.Warnings = tmp;
+					uint.TryParse(parts[2], out tmp);
+					this.AddedBcc = (tmp != 0);
+					uint.TryParse(parts[3], out tmp);
+					this.AttachedOnce = (tmp != 0);
+                    uint.TryParse(parts[4], out tmp);
+                    this.PassMail = (tmp != 0);
+                }
+                catch (Exception) {
+				}
+			}
+		}
+
+		public const string Header = "X-BizPlusInfo";
+		/// <summary>
+		/// A null item yields a null string, which FromString turns into defaults.
+		/// </summary>
+		public void Load(SsOutlook.ItemInterface item) {
+			string str = null;
+			str = item?.LoadExtraHeader(Header);
+			this.FromString(str);
+		}
+
+		public void Save(SsOutlook.ItemInterface item) {
+			string str = this.ToString();
+			item.SaveExtraHeader(Header, str);
+		}
+	}
+
+	public partial class PasswordInfoHeader {
+		public const string Header = "X-SolnoraSecureSender";
+		public string AddinName { get; set; }
+		public string Version { get; set; }
+		public string FullPassword { get; set; }
+		public string From { get; set; }
+		public string Extension { get; set; }
+		public string PictureFileName { get; set; }
+		public string Domain { get; set; }
+		public string NotifyPassword { get; set; }
+		private string AttacherAc = null;
+
+		public PasswordInfoHeader(BizLogic logic, string attacher_ac=null) {
+			this.Logic = logic;
+			this.AddinName = this.Logic.AddinFileName;
+			this.Version = this.Logic.AddinVersion;
+			this.FullPassword = "";
+			this.From = "";
+			this.Extension = "";
+			this.PictureFileName = "";
+			this.Domain = "";
+			this.NotifyPassword = "";
+			this.AttacherAc = attacher_ac;
+		}
+
+		/// <summary>
+		/// The encryption key is the given attacher activation code, or else the license activation
+		/// code, followed by a space and the company name. It is null when the license is disabled
+		/// or no code exists, and also when Logic or its license inspector is absent.
+		/// </summary>
+		private string buildKey() {
+			string key = null;
+			if (this.Logic != null && this.Logic.LicenseInspector != null) {
+				var li = this.Logic.CheckLicense();
+				if (!li.Enabled) {
+					return null;
+				}
+				key = string.IsNullOrEmpty(this.AttacherAc) ? li.ActivationCode : this.AttacherAc;
+				if (string.IsNullOrEmpty(key)) {
+					return null;
+				}
+				key += " ";
+				key += this.Logic.AddinCompany;
+			}
+			return key;
+		}
+		/// <summary>
+		/// Keys are tried in order: the current license code, then codes carried over from
+		/// BizAttacher and BizSecure upgrades. This lets headers written under those products still
+		/// decrypt.
+		/// </summary>
+		private string[] buildKeys() {
+			List<string> tryKeys = new List<string>();
+			string key = null;
+			if (this.Logic != null && this.Logic.LicenseInspector != null) {
+				var li = this.Logic.CheckLicense();
+				if (!li.Enabled) {
+					return null;
+				}
+				key = li.ActivationCode;
+				if (string.IsNullOrEmpty(key)) {
+					return null;
+				}
+				key += " ";
+				key += this.Logic.AddinCompany;
+				tryKeys.Add(key);
+
+				key = this.Logic.localSettings.Data.UpgradeInfo.BizAttacherActivationCode;
+				if (!string.IsNullOrEmpty(key)) {
+					tryKeys.Add(key + " " + this.Logic.AddinCompany);
+				}
+				key = this.Logic.localSettings.Data.UpgradeInfo.BizSecureActivationCode;
+				if (!string.IsNullOrEmpty(key)) {
+					tryKeys.Add(key + " " + this.Logic.AddinCompany);
+				}
+			}
+			return (0 < tryKeys.Count) ? tryKeys.ToArray() : null;
+		}
+
+		/// <summary>
+		/// Null and empty both encode to an empty string, so the joined value always keeps eight
+		/// comma-separated slots.
+		/// </summary>
+		private string toBase64(string input) {
+			if (string.IsNullOrEmpty(input)) {
+				input = "";
+			}
+			var bytes = System.Text.Encoding.UTF8.GetBytes(input);
+			return System.Convert.ToBase64String(bytes);
+		}
+		private string fromBase64(string input) {
+			var bytes = System.Convert.FromBase64String(input);
+			return System.Text.Encoding.UTF8.GetString(bytes);
+		}
+		/// <summary>
+		/// Each field is base64-encoded so commas inside values cannot break the comma split on
+		/// reading. The result is null when no key can be built.
+		/// </summary>
+		public override string ToString() {
+			string aname = this.toBase64(this.AddinName);
+			string ver = this.toBase64(this.Version);
+			string pwd = this.toBase64(this.FullPassword);
+			string from = this.toBase64(this.From);
+			string ext = this.toBase64(this.Extension);
+			string pict = this.toBase64(this.PictureFileName);
+			string domain = this.toBase64(this.Domain);
+			string notify = this.toBase64(this.NotifyPassword);
+
+			string plain_value = string.Format("{0},{1},{2},{3},{4},{5},{6},{7}", aname, ver, pwd, from, ext, pict, domain, notify);
+			string key = this.buildKey();
+			string encrypt_value = null;
+			if (!string.IsNullOrEmpty(key)) {
+				encrypt_value = Seal.General.Common.EncryptString(plain_value, key);
+			}
+			return encrypt_value;
+		}
+
+		/// <summary>
+		/// A null input leaves every property untouched. Otherwise fields are cleared before
+		/// decoding, and on any failure the password-related fields are cleared again. AddinName
+		/// and Version are not cleared in that failure path.
+		/// </summary>
+		public void FromString(string str) {
+			if (str != null) {
+				this.AddinName = "";
+				this.Version = "";
+				this.FullPassword = "";
+				this.From = "";
+				this.Extension = "";
+				this.PictureFileName = "";
+				this.Domain = "";
+				this.NotifyPassword = "";
+
+				try {
+					bool succeeded = false;
+					string[] keys = this.buildKeys();
+					foreach (var key in keys) {
+						string plain_value = Seal.General.Common.DecryptString(str, key);
+						if(!string.IsNullOrEmpty(plain_value)) {
+							string[] tmp_values = plain_value.Split(',');
+							if (6 <= tmp_values.Length) {
+								this.AddinName = this.fromBase64(tmp_values[0]);
+								this.Version = this.fromBase64(tmp_values[1]);
+								this.FullPassword = this.fromBase64(tmp_values[2]);
+								this.From = this.fromBase64(tmp_values[3]);
+								this.Extension = this.fromBase64(tmp_values[4]);
+								this.PictureFileName = this.fromBase64(tmp_values[5]);
+								this.Domain = this.fromBase64(tmp_values[6]);
+								// Only the first character of Version is compared. A version
+								// starting with '3' or higher carries an eighth notify-password
+								// field; older headers reuse the full password as the notify
+								// password.
+								if ('3' <= this.Version[0]) {
+									this.NotifyPassword = this.fromBase64(tmp_values[7]);
+								} else {
+									this.NotifyPassword = this.FullPassword;
+								}
+								succeeded = true;
+								break;
+							}
+						}
+					}
+					if (!succeeded) {
+						throw new Exception("Invalid header!");
+					}
+				}
+				catch (Exception) {
+					this.FullPassword = "";
+					this.From = "";
+					this.Extension = "";
+					this.PictureFileName = "";
+					this.Domain = "";
+					this.NotifyPassword = "";
+				}
+			}
+		}
+
+		public void Load(SsOutlook.ItemInterface item_interface) {
+			string str = null;
+			str = item_interface?.LoadExtraHeader(Header);
+			this.FromString(str);
+		}
+
+		/// <summary>
+		/// Without a key nothing is written, so any header already on the item stays as it was.
+		/// </summary>
+		public void Save(SsOutlook.ItemInterface item_interface) {
+			string str = this.ToString();
+			if (str != null) {
+				item_interface?.SaveExtraHeader(Header, str);
+			}
+		}
+	}
+
+	public partial class MailerAddinHeader {
+		public const string Header = "X-Mailer-Addin";
+		public MailerAddinHeader(BizLogic logic) {
+			this.Logic = logic;
+		}
+
+		/// <summary>
+		/// The existing value is read first so this add-in's entry is put in front of what is
+		/// already there, not in place of it.
+		/// </summary>
+		public void Save(SsOutlook.ItemInterface item) {
+			string orig_mailer = item.LoadExtraHeader(Header);
+			string added_mailer = this.make_addin_header(orig_mailer);
+			item.SaveExtraHeader(Header, added_mailer);
+		}
+		private string make_addin_header(string value) {
+			if (value == null) {
+				value = "";
+			} else {
+				if (!string.IsNullOrEmpty(value)) {
+					int index = value.IndexOf(Header, StringComparison.OrdinalIgnoreCase);
+					if (0 <= index) {
+						int comma_index = value.IndexOf(',', index);
+						if (index < comma_index) {
+							value.Remove(index, comma_index - index);
+						} else {
+							value.Remove(index);
+						}
+					}
+				}
+			}
+
+			string new_header = "";
+			try {
+                string this_value = $"{this.Logic.AddinFileNode} {this.Logic.AddinVersion}";
+                string[] both_values = { this_value, value };
+				// For example, node "Abc", version "2.0" and existing "Other 1.0" give "Abc
+				// 2.0,Other 1.0". An empty existing value gives just "Abc 2.0".
+				new_header = string.IsNullOrEmpty(value) ? this_value : string.Join(",", both_values);
+            } catch (Exception ex) {
+				// On failure an empty string is returned, and Save writes that empty value.
+				this.Logic.ErrorLog(ex.Message);
+			}
+			return new_header;
+		}
+	}
+}
