@@ -1,4 +1,3 @@
-using EvriLio.Controls;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Properties;
 using EvriLio.Settings;

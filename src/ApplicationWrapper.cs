@@ -61,11 +61,11 @@ namespace EvriLio
                 // These COM references were obtained here and are released in every case.
                 if (explorer != null)
                 {
-                    Marshal.ReleaseComObject(explorer);
+                    Logic.ReleaseComObject(explorer);
                 }
                 if (inspector != null)
                 {
-                    Marshal.ReleaseComObject(inspector);
+                    Logic.ReleaseComObject(inspector);
                 }
             }
         }

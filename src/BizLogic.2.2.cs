@@ -4,19 +4,13 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-using MSExcel = Microsoft.Office.Interop.Excel;
 using MSOutlook = Microsoft.Office.Interop.Outlook;
-using MSWord = Microsoft.Office.Interop.Word;
 using MSOffice = Microsoft.Office.Core;
 
 using Sealed;
-using SsOutlook = global::SsOutlook;
 
-using Seal.Text;
-using Seal.Forms;
 using Seal.Win32;
 
-using SsStrUtil;
 using SsSettings;
 
 namespace EvriLio
@@ -211,7 +205,7 @@ namespace EvriLio
                 try
                 {
                     folder = CurrentExplorer.CurrentFolder;
-                    folder_properties = GetCurrentFolderProperties(folder, out account);
+                    folder_properties = GetCurrentFolderProperties(folder, ref account);
                     // A folder without an account or without folder properties cannot carry
                     // settings. The user is told so and nothing else runs.
                     if (account == null || folder_properties == null)
@@ -226,7 +220,9 @@ namespace EvriLio
 
                     // is_inherited reports whether the property comes from a parent folder. The
                     // form shows it as given.
-                    folder_property = folder_properties.getFolderProperty(folder, out is_inherited);
+                    bool registered = false;
+                    folder_property = folder_properties.getFolderProperty(folder, ref registered, recurcive: true);
+                    is_inherited = !registered;
                 }
                 catch (Exception ee)
                 {
@@ -363,11 +359,11 @@ namespace EvriLio
                 {
                     // Both the attachment and the selection are released whether or not an
                     // exception occurred.
-                    Marshal.ReleaseComObject(attachment);
+                    ReleaseComObject(attachment);
                 }
                 if (att_selection != null)
                 {
-                    Marshal.ReleaseComObject(att_selection);
+                    ReleaseComObject(att_selection);
                 }
             }
         }
@@ -423,7 +419,7 @@ namespace EvriLio
             {
                 if (inspector != null)
                 {
-                    Marshal.ReleaseComObject(inspector);
+                    ReleaseComObject(inspector);
                 }
             }
         }
@@ -477,7 +473,7 @@ namespace EvriLio
             {
                 if (explorer != null)
                 {
-                    Marshal.ReleaseComObject(explorer);
+                    ReleaseComObject(explorer);
                 }
             }
         }
@@ -557,7 +553,7 @@ namespace EvriLio
             {
                 if (inspector != null)
                 {
-                    Marshal.ReleaseComObject(inspector);
+                    ReleaseComObject(inspector);
                 }
             }
         }
@@ -591,7 +587,7 @@ namespace EvriLio
             {
                 if (explorer != null)
                 {
-                    Marshal.ReleaseComObject(explorer);
+                    ReleaseComObject(explorer);
                 }
             }
         }
@@ -658,7 +654,7 @@ namespace EvriLio
             {
                 if (inspector != null)
                 {
-                    Marshal.ReleaseComObject(inspector);
+                    ReleaseComObject(inspector);
                 }
             }
         }
@@ -694,7 +690,7 @@ namespace EvriLio
             {
                 if (explorer != null)
                 {
-                    Marshal.ReleaseComObject(explorer);
+                    ReleaseComObject(explorer);
                 }
             }
         }

@@ -106,7 +106,7 @@ namespace EvriLio
                     {
                         // use window only when explicitly you want to confirm and 
                         // you use compression or encryption of the attachment file
-                        if (pty.ConfirmEverytime || pty.ArchiveType != Seal.General.InfoHolder.ArchiveConstants.Enable)
+                        if (pty.ConfirmEverytime || pty.ArchiveType != EArchiveType.None)
                         {
                             LicenseInfo info = CheckLicense();
                             // Only one drop window is tracked. Opening a new one replaces the
@@ -204,7 +204,7 @@ namespace EvriLio
             // always open a new modal form, which is never cached.
             if (!inspector_menu)
             {
-                if (mode == EAddrbookInspectorMode.Mail)
+                if (mode == EAddrbookInspectorMode.ELM_NORMAL)
                 {
                     // The cached form is created once and stays in the field until its FormClosed
                     // handler clears it. Later calls only show and activate it.
@@ -244,7 +244,7 @@ namespace EvriLio
             {
                 // The form's Mode decides which cache field is cleared. It must match the mode
                 // used when the form was created, or the other field is cleared instead.
-                if (form.Mode == EAddrbookInspectorMode.Mail)
+                if (form.Mode == EAddrbookInspectorMode.ELM_NORMAL)
                 {
                     ExplorerAddressbookForMail = null;
                 }
@@ -443,7 +443,7 @@ namespace EvriLio
                                 // Each recipient is released as soon as it is added, so COM
                                 // references do not pile up over large groups.
                                 if (rcp != null)
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(rcp);
+                                    ReleaseComObject(rcp);
                             }
                         }
                     }
@@ -461,7 +461,7 @@ namespace EvriLio
             finally
             {
                 if (dItem != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(dItem);
+                    ReleaseComObject(dItem);
             }
 
             return bSessionStatus;
@@ -511,7 +511,7 @@ namespace EvriLio
                 // Releases the parent folder obtained for the lookup. The target folder belongs to
                 // the node and is not released.
                 if (folder != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
+                    ReleaseComObject(folder);
             }
 
             return bSessionStatus;
@@ -558,11 +558,11 @@ namespace EvriLio
                             finally
                             {
                                 if (rcp != null)
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(rcp);
+                                    ReleaseComObject(rcp);
                                 // Unlike the Exchange copy, each member entry is released here
                                 // after use.
                                 if (entry != null)
-                                    System.Runtime.InteropServices.Marshal.ReleaseComObject(entry);
+                                    ReleaseComObject(entry);
                             }
                         }
                     }
@@ -577,7 +577,7 @@ namespace EvriLio
             finally
             {
                 if (dItem != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(dItem);
+                    ReleaseComObject(dItem);
             }
 
             return bSessionStatus;
@@ -643,7 +643,7 @@ namespace EvriLio
             finally
             {
                 if (cItem != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(cItem);
+                    ReleaseComObject(cItem);
             }
 
             return bSessionStatus;

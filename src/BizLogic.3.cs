@@ -10,24 +10,14 @@ using Microsoft.Office.Core;
 using Sealed;
 using SsSettings;
 using SsOutlook;
-using SsOutlook.Json.Rakuraku;
-using EvriLio.BizLogic.CachedAbMembers;
-using EvriLio.BizLogic.FreqAbMembers;
 using EvriLio.Accessor;
-using EvriLio.ComAccessor.Outlook;
-using EvriLio.Client;
-using EvriLio.Controls.Addrbook;
 using EvriLio.Forms.Addrbook;
 using EvriLio.Forms.Attacher;
-using EvriLio.Forms.CachedAbMembers;
-using EvriLio.Forms.ExtName;
 using EvriLio.Settings;
 using EvriLio.Settings.Addrbook.Local;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Logic.Attacher;
 using static EvriLio.Logic.Addrbook.AbMembersNode;
-using EvriLio.Settings.Attacher.Share;
-using EvriLio.Transmitter.Data;
 using Exception = System.Exception;
 
 namespace EvriLio
@@ -108,7 +98,7 @@ namespace EvriLio
                     {
                         // Any tag other than "Explorer" is handled as an inspector window.
                         bool is_inspect = commandBar.Tag != "Explorer";
-                        EAddrbookInspectorMode mode = BizLogic.EAddrbookInspectorMode.ELM_MAILITEM;
+                        EAddrbookInspectorMode mode = BizLogic.EAddrbookInspectorMode.ELM_NORMAL;
                         // Meeting and appointment windows, as well as the calendar and task
                         // buttons, use meeting mode; everything else uses mail mode.
                         if (commandBar.Tag == "Meeting" || commandBar.Tag == "Appointment")
@@ -158,7 +148,7 @@ namespace EvriLio
 
                 if (outlook_explorer != null)
                 {
-                    ExplorerWrapper explorer_wrapper = ExplorersManager.Find(outlook_explorer);
+                    ExplorerWrapper explorer_wrapper = ExplorersManager.Find(outlook_explorer) as ExplorerWrapper;
 
                     if (explorer_wrapper != null)
                     {
@@ -460,17 +450,17 @@ namespace EvriLio
                 // actually released.
                 if (target_account != null)
                 {
-                    Marshal.ReleaseComObject(target_account);
+                    ReleaseComObject(target_account);
                 }
 
                 if (target_store != null)
                 {
-                    Marshal.ReleaseComObject(target_store);
+                    ReleaseComObject(target_store);
                 }
 
                 if (store != null)
                 {
-                    Marshal.ReleaseComObject(store);
+                    ReleaseComObject(store);
                 }
             }
 
@@ -584,7 +574,7 @@ namespace EvriLio
                 {
                     bool found = false;
 
-                    ExplorerWrapper ew = CurrentExplorer;
+                    ExplorerWrapper ew = CurrentExplorer as ExplorerWrapper;
                     if (ew == null)
                     {
                         return -1;
@@ -615,7 +605,7 @@ namespace EvriLio
                                 {
                                     // Every attachment enumerated from the mail item is released,
                                     // including the matching one, because only the index is kept.
-                                    Marshal.ReleaseComObject(attach);
+                                    ReleaseComObject(attach);
                                 }
                             }
                         }
@@ -638,17 +628,17 @@ namespace EvriLio
             {
                 if (selected_attach != null)
                 {
-                    Marshal.ReleaseComObject(selected_attach);
+                    ReleaseComObject(selected_attach);
                 }
 
                 if (selected_items != null)
                 {
-                    Marshal.ReleaseComObject(selected_items);
+                    ReleaseComObject(selected_items);
                 }
 
                 if (selected_item != null)
                 {
-                    Marshal.ReleaseComObject(selected_item);
+                    ReleaseComObject(selected_item);
                 }
             }
 

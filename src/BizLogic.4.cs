@@ -6,26 +6,15 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Windows.Forms;
 
-using Sealed.Coder;
-using Sealed.Exchange;
-using Sealed.File;
 
 using Seal.General;
-using Seal.Helper;
 
 using EvriLio.Accessor;
 using EvriLio.Forms;
-using EvriLio.Helper;
 using EvriLio.Logic.Addrbook;
-using EvriLio.Logic.CssFilter;
-using EvriLio.Logic.StringParser;
-using EvriLio.Logic.Updater;
 using EvriLio.Settings;
 using EvriLio.Settings.Attacher;
 using EvriLio.Settings.Checker;
-using EvriLio.Settings.GlobalLocked;
-using EvriLio.Settings.NameConvert;
-using EvriLio.Settings.Signature;
 
 using SsOutlook;
 

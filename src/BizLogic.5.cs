@@ -8,19 +8,13 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using MSExcel = Microsoft.Office.Interop.Excel;
 using MSOutlook = Microsoft.Office.Interop.Outlook;
-using MSWord = Microsoft.Office.Interop.Word;
 using MSOffice = Microsoft.Office.Core;
 
 using Sealed;
-using SsOutlook = global::SsOutlook;
 
-using Seal.Text;
-using Seal.Forms;
 using Seal.Win32;
 
-using SsStrUtil;
 
 namespace EvriLio
 {
@@ -124,7 +118,7 @@ namespace EvriLio
                     // Any archive type other than None routes the single PNG through
                     // attachFileList, which attaches an archive instead of the raw file.
                     int attach_type = (int)wrapper.ArchiveTypeSetting(IsContainsControl);
-                    if (attach_type != (int)Seal.ArchiveType.None)
+                    if (attach_type != (int)EArchiveType.None)
                     {
                         List<string> file_list = new List<string>();
                         file_list.Add(tmp_fn);
@@ -161,7 +155,7 @@ namespace EvriLio
                     // is refreshed even when the attach failed.
                     if (attachments != null)
                     {
-                        Marshal.ReleaseComObject(attachments);
+                        ReleaseComObject(attachments);
                     }
 
                     wrapper.ChangedAttachmentsProperies();
@@ -237,7 +231,7 @@ namespace EvriLio
                 {
                     if (att != null)
                     {
-                        Marshal.ReleaseComObject(att);
+                        ReleaseComObject(att);
                     }
                 }
             }
@@ -391,7 +385,7 @@ namespace EvriLio
             {
                 if (att != null)
                 {
-                    Marshal.ReleaseComObject(att);
+                    ReleaseComObject(att);
                 }
             }
         }

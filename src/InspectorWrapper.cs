@@ -2,13 +2,11 @@ using System;
 using System.Windows.Forms;
 
 using Sealed;
-using Sealed.DropTarget;
 
 using EvriLio.Accessor;
 using EvriLio.Forms;
 using EvriLio.Forms.Attacher;
 using EvriLio.Settings;
-using EvriLio.Settings.GlobalLocked;
 
 using SsOutlook;
 
@@ -16,6 +14,9 @@ namespace EvriLio
 {
     public class InspectorWrapper : SsOutlook.InspectorWrapper
     {
+        internal ItemInterfaceAccessor? CurrentItemInterface;
+        internal FormDropFiles? FormDropFiles;
+
         /// <summary>
         /// A failure while inspecting the current item is logged, not thrown, so an Outlook window
         /// can still open without the add-in's extras.
@@ -50,7 +51,7 @@ namespace EvriLio
                             if (attachment.ConfirmEverytime || attachment.ArchiveType != EArchiveType.None)
                             {
                                 var license = logic.CheckLicense();
-                                FormDropFiles = new FormDropFiles(Logic, license.RunType, logic.globalSettings.Locked, logic.localSettings.Data.AttacherOption, CurrentItemInterface);
+                                FormDropFiles = new FormDropFiles(logic, license.RunType, logic.globalSettings.Locked, logic.localSettings.Data.AttacherOption, CurrentItemInterface);
                                 FormDropFiles.FormClosed += new FormClosedEventHandler(FormDropFilesClosed);
                                 FormDropFiles.Show();
                             }

@@ -1,10 +1,8 @@
 using System;
 using System.Xml.Serialization;
-using Seal.DesignPattern;
 using EvriLio.Settings.Attacher.Global;
 using EvriLio.Settings.Checker.Global;
 using EvriLio.Settings.Plus.Global;
-using Slogger = Seal.Slogger.SscLogger;
 using SsOutlook;
 using SsSettings;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Security.Cryptography;
-using Seal.DesignPattern;
-using Seal.Slogger;
 using EvriLio.Settings.Addrbook.Local;
 using EvriLio.Settings.Attacher.Local;
 using EvriLio.Settings.Checker.Local;

@@ -1,5 +1,4 @@
 using System;
-using Seal.Slogger;
 using SsOutlook;
 
 namespace EvriLio.Settings

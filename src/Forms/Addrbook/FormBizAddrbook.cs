@@ -1355,7 +1355,7 @@ namespace EvriLio.Forms.Addrbook
 			{
 				if (newContactItem != null)
 				{
-					Marshal.ReleaseComObject(newContactItem);
+					Logic.ReleaseComObject(newContactItem);
 				}
 			}
 		}
@@ -1397,7 +1397,7 @@ namespace EvriLio.Forms.Addrbook
 				{
 					if (distListItem != null)
 					{
-						Marshal.ReleaseComObject(distListItem);
+						Logic.ReleaseComObject(distListItem);
 					}
 				}
 			}

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SsOutlook;
+using Exception = System.Exception;
 
 namespace EvriLio.Logic.Addrbook
 {
@@ -38,6 +39,10 @@ namespace EvriLio.Logic.Addrbook
       internal set { _TotalMemberCount = value; }
     }
     public int AddressEntryTopIndex { get; set; }
+    /// <summary>
+    /// The loaded window of members, starting at AddressEntryTopIndex; null when not loaded.
+    /// </summary>
+    public List<AbTreeNodeProperty> Items { get; set; }
     
     #endregion
 
@@ -53,7 +58,7 @@ namespace EvriLio.Logic.Addrbook
     ~AbMembersNode()
     {
       if (_AddressList != null)
-        System.Runtime.InteropServices.Marshal.ReleaseComObject(_AddressList);
+        this.Logic.ReleaseComObject(_AddressList);
       if (this.PropertyAccessor != null)
         this.Logic.ReleaseComObject(this.PropertyAccessor);
       if (this._AddressEntries != null)

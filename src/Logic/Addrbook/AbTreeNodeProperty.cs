@@ -7,7 +7,6 @@ using System.Drawing;
 using Microsoft.Office.Interop.Outlook;
 
 using Sealed;
-using Sealed.Exchange;
 
 using EvriLio.Accessor;
 using EvriLio.Forms;
@@ -19,6 +18,10 @@ namespace EvriLio.Logic.Addrbook
 {
     public class AbTreeNodeProperty : SsOutlook.ContactDetail
     {
+        public SecAddrbookOption AddrbookOption { get; set; }
+        private bool _isFax;
+        private bool _isDistibuteList;
+
         public bool IsDistibuteList
         {
             get

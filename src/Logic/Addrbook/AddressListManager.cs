@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 
 using SsOutlook;
+using Exception = System.Exception;
 
 namespace EvriLio.Logic.Addrbook
 {

@@ -104,7 +104,7 @@ namespace EvriLio.Logic.Attacher
 				{
 					// The folder obtained here is owned by this method and released even when the
 					// lookup throws; the overload it calls must not keep it.
-					Marshal.ReleaseComObject(item);
+					Logic.ReleaseComObject(item);
 				}
 			}
 			return result;
@@ -260,7 +260,7 @@ namespace EvriLio.Logic.Attacher
 				object parent = folder.Parent;
 				if (0 < nest)
 				{
-					Marshal.ReleaseComObject(folder);
+					Logic.ReleaseComObject(folder);
 				}
 				folder = parent as Microsoft.Office.Interop.Outlook.MAPIFolder;
 				if (folder != null)

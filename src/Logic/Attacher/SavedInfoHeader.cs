@@ -38,7 +38,7 @@ namespace EvriLio.Logic.Attacher
             }
             if (!string.IsNullOrEmpty(value_string))
             {
-                string[] infos = value_string.Split('|');
+                string[] infos = SavedInfo.StringEncoder.Decode(value_string).Split('|');
                 SavedFileList = new List<SavedInfo>();
                 if (infos != null)
                 {

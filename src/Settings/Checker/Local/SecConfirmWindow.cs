@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using Seal.DesignPattern;
-using Seal.Slogger;
 using SsOutlook;
 
 

@@ -1,0 +1,43 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace EvriLio.Forms.Common
+{
+    /// <summary>
+    /// Asks for one line of text.
+    /// </summary>
+    public class FormSingleEdit : Form
+    {
+        private BizLogic Logic;
+        private TextBox textWord;
+
+        /// <summary>
+        /// The text entered.
+        /// </summary>
+        public string Word { get { return textWord.Text; } }
+
+        /// <param name="word">The text the box starts with.</param>
+        /// <param name="note">A line shown under the box; none when empty.</param>
+        public FormSingleEdit(BizLogic logic, string title, string label, string word, string note)
+        {
+            Logic = logic;
+
+            Text = Logic.tr(title);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            ClientSize = new Size(360, 110);
+
+            Label labelWord = new Label { Text = Logic.tr(label), Location = new Point(10, 14), AutoSize = true };
+            textWord = new TextBox { Text = word ?? "", Location = new Point(120, 10), Width = 230 };
+            Label labelNote = new Label { Text = string.IsNullOrEmpty(note) ? "" : Logic.tr(note), Location = new Point(120, 40), AutoSize = true };
+            Button buttonOk = new Button { Text = Logic.tr("OK"), Location = new Point(194, 75), Width = 75, DialogResult = DialogResult.OK };
+            Button buttonCancel = new Button { Text = Logic.tr("Cancel"), Location = new Point(275, 75), Width = 75, DialogResult = DialogResult.Cancel };
+            Controls.AddRange(new Control[] { labelWord, textWord, labelNote, buttonOk, buttonCancel });
+            AcceptButton = buttonOk;
+            CancelButton = buttonCancel;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvriLio
+{
+    public abstract partial class ListViewWrapper
+    {
+        protected BizLogic Logic { get; private set; }
+    }
+}

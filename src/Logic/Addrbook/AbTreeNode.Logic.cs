@@ -1,0 +1,7 @@
+namespace EvriLio.Logic.Addrbook
+{
+    public partial class AbTreeNode
+    {
+        public BizLogic Logic { get; private set; }
+    }
+}

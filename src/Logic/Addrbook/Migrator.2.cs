@@ -1,0 +1,7 @@
+namespace EvriLio.Logic.Addrbook
+{
+  public partial class Migrator
+  {
+    private BizLogic Logic;
+  }
+}

@@ -1,0 +1,7 @@
+namespace EvriLio.Logic.Attacher
+{
+	public partial class FolderProperties
+	{
+		private SsOutlook.AddinLogic Logic;
+	}
+}

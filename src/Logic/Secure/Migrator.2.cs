@@ -1,0 +1,7 @@
+namespace EvriLio.Logic.Secure
+{
+	public partial class Migrator
+	{
+		private BizLogic Logic;
+	}
+}

@@ -1,0 +1,185 @@
+// Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Attachments, Attachment and
+// AttachmentSelection, in memory (an attachment keeps the file's bytes).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Microsoft.Office.Interop.Outlook
+{
+    public class Attachments : IEnumerable
+    {
+        internal readonly OutlookItem owner;
+        internal readonly List<Attachment> list = new List<Attachment>();
+
+        internal Attachments(OutlookItem owner)
+        {
+            this.owner = owner;
+        }
+
+        public Application Application => owner.Application;
+        public NameSpace Session => owner.Session;
+        public object Parent => owner;
+        public OlObjectClass Class => OlObjectClass.olAttachments;
+        public int Count => list.Count;
+
+        /// <summary>1-based index, or a file name.</summary>
+        public Attachment this[object Index]
+        {
+            get
+            {
+                if (Index is string name)
+                    return list.FirstOrDefault(a => string.Equals(a.FileName, name, StringComparison.OrdinalIgnoreCase))
+                        ?? throw Model.Error("The attachment \"" + name + "\" could not be found.");
+                int i = Convert.ToInt32(Index);
+                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
+                return list[i - 1];
+            }
+        }
+
+        /// <summary>Attaches a file (its bytes are copied now) or an item; Position is 1-based (missing: at the end).
+        /// Raises BeforeAttachmentAdd (cancel: nothing is added, an error is thrown) and AttachmentAdd.</summary>
+        public Attachment Add(object Source, object Type = null, object Position = null, object DisplayName = null)
+        {
+            Attachment a;
+            if (Source is string path)
+            {
+                if (!File.Exists(path)) throw Model.Error("Cannot find this file. Verify the path and file name are correct: " + path);
+                a = new Attachment(this, Path.GetFileName(path), File.ReadAllBytes(path));
+                if (!Model.IsMissing(Type) && (OlAttachmentType)Convert.ToInt32(Type) == OlAttachmentType.olByReference)
+                {
+                    a.Type = OlAttachmentType.olByReference;
+                    a.PathName = path;
+                }
+            }
+            else if (Source is OutlookItem item)
+            {
+                a = new Attachment(this, (string.IsNullOrEmpty(item.Subject) ? "Untitled" : item.Subject) + ".msg", new byte[0]);
+                a.Type = OlAttachmentType.olEmbeddeditem;
+                a.EmbeddedItem = item.Clone();
+            }
+            else
+            {
+                throw Model.Error("The attachment source is not a file path or an item.");
+            }
+            if (!Model.IsMissing(DisplayName)) a.DisplayName = DisplayName.ToString();
+            if (owner.RaiseBeforeAttachmentAdd(a)) throw Model.Error("The attachment was not added.");
+            int pos = Model.IsMissing(Position) ? list.Count + 1 : Convert.ToInt32(Position);
+            if (pos < 1 || pos > list.Count + 1) pos = list.Count + 1;
+            list.Insert(pos - 1, a);
+            a.Position = pos;
+            owner.MarkChanged();
+            owner.RaiseAttachmentAdd(a);
+            return a;
+        }
+
+        /// <summary>Removes the 1-based attachment; raises AttachmentRemove.</summary>
+        public void Remove(int Index)
+        {
+            if (Index < 1 || Index > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
+            Attachment a = list[Index - 1];
+            list.RemoveAt(Index - 1);
+            owner.MarkChanged();
+            owner.RaiseAttachmentRemove(a);
+        }
+
+        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+    }
+
+    public class Attachment
+    {
+        Attachments parent;
+        byte[] data;
+        string displayName;
+        PropertyAccessor accessor;
+
+        internal Attachment(Attachments parent, string fileName, byte[] data)
+        {
+            this.parent = parent;
+            FileName = fileName;
+            this.data = data;
+        }
+
+        public Application Application => parent.Application;
+        public NameSpace Session => parent.Session;
+        /// <summary>The item the attachment belongs to.</summary>
+        public object Parent => parent.owner;
+        public OlObjectClass Class => OlObjectClass.olAttachment;
+
+        /// <summary>1-based position in the item's attachments (0 once removed).</summary>
+        public int Index => parent.list.IndexOf(this) + 1;
+        public string FileName { get; set; }
+        public string DisplayName { get => displayName ?? FileName; set => displayName = value; }
+        public string PathName { get; internal set; } = "";
+        public int Position { get; set; }
+        public int Size => data.Length;
+        public OlAttachmentType Type { get; internal set; } = OlAttachmentType.olByValue;
+        internal OutlookItem EmbeddedItem { get; set; }
+
+        public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
+        {
+            switch (PropertyAccessor.Tag(schema))
+            {
+                case "0x3707001f": case "0x3707001e": return FileName;           // PR_ATTACH_LONG_FILENAME
+                case "0x37010102": return data.ToArray();                         // PR_ATTACH_DATA_BIN
+                default: return PropertyAccessor.NotComputed;
+            }
+        }));
+
+        /// <summary>Writes the attachment's bytes to the file; raises BeforeAttachmentSave (cancel: an error is thrown).</summary>
+        public void SaveAsFile(string Path)
+        {
+            if (parent.owner.RaiseBeforeAttachmentSave(this)) throw Model.Error("The attachment was not saved.");
+            File.WriteAllBytes(Path, data);
+        }
+
+        public void Delete()
+        {
+            int i = Index;
+            if (i > 0) parent.Remove(i);
+        }
+
+        /// <summary>Host helper: the attachment's bytes.</summary>
+        public byte[] GetBytes() => data.ToArray();
+
+        internal Attachment CloneFor(OutlookItem owner)
+        {
+            Attachment a = (Attachment)MemberwiseClone();
+            a.parent = owner.Attachments;
+            a.accessor = null;
+            return a;
+        }
+
+        public override string ToString() => DisplayName;
+    }
+
+    public class AttachmentSelection : IEnumerable
+    {
+        readonly List<Attachment> list;
+
+        internal AttachmentSelection(object parent, IEnumerable<Attachment> attachments)
+        {
+            Parent = parent;
+            list = attachments.ToList();
+        }
+
+        public object Parent { get; }
+        public int Count => list.Count;
+        // The add-in reads it through dynamic in this spelling.
+        public int count => list.Count;
+
+        /// <summary>The 1-based selected attachment.</summary>
+        public Attachment this[object Index]
+        {
+            get
+            {
+                int i = Convert.ToInt32(Index);
+                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
+                return list[i - 1];
+            }
+        }
+
+        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+    }
+}

@@ -1,0 +1,213 @@
+// Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Recipients and Recipient, in memory
+// (resolved against the session's address lists, else as one-off SMTP addresses).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace Microsoft.Office.Interop.Outlook
+{
+    public class Recipients : IEnumerable
+    {
+        internal readonly OutlookItem owner;
+        internal readonly List<Recipient> list = new List<Recipient>();
+
+        internal Recipients(OutlookItem owner)
+        {
+            this.owner = owner;
+        }
+
+        public Application Application => owner.Application;
+        public NameSpace Session => owner.Session;
+        public object Parent => owner;
+        public OlObjectClass Class => OlObjectClass.olRecipients;
+        public int Count => list.Count;
+
+        /// <summary>1-based index, or a recipient's name.</summary>
+        public Recipient this[object Index]
+        {
+            get
+            {
+                if (Index is string name)
+                    return list.FirstOrDefault(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase))
+                        ?? throw Model.Error("The recipient \"" + name + "\" could not be found.");
+                int i = Convert.ToInt32(Index);
+                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
+                return list[i - 1];
+            }
+        }
+
+        /// <summary>A new To (or Required) recipient, not yet resolved.</summary>
+        public Recipient Add(string Name)
+        {
+            Recipient r = new Recipient(Session, this, Name, (int)OlMailRecipientType.olTo);
+            list.Add(r);
+            owner.MarkChanged();
+            return r;
+        }
+
+        public void Remove(int Index)
+        {
+            if (Index < 1 || Index > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
+            list[Index - 1].parent = null;
+            list.RemoveAt(Index - 1);
+            owner.MarkChanged();
+        }
+
+        /// <summary>Resolves every recipient; true when all are resolved.</summary>
+        public bool ResolveAll()
+        {
+            bool all = true;
+            foreach (Recipient r in list.ToArray())
+                if (!r.Resolved && !r.Resolve()) all = false;
+            return all;
+        }
+
+        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+
+        internal string Names(int type) => string.Join("; ", list.Where(r => r.Type == type).Select(r => r.Name));
+
+        internal void SetNames(int type, string value)
+        {
+            list.RemoveAll(r => r.Type == type);
+            foreach (string part in (value ?? "").Split(';'))
+            {
+                string name = part.Trim();
+                if (name.Length == 0) continue;
+                Recipient r = Add(name);
+                r.Type = type;
+                r.Resolve();
+            }
+            owner.MarkChanged();
+        }
+
+        internal void CopyFrom(Recipients other)
+        {
+            foreach (Recipient r in other.list)
+                list.Add(r.CopyFor(this));
+        }
+    }
+
+    public class Recipient
+    {
+        internal object parent;
+        string name, address;
+        AddressEntry entry;
+        PropertyAccessor accessor;
+
+        internal Recipient(NameSpace session, object parent, string name, int type)
+        {
+            Session = session;
+            this.parent = parent;
+            this.name = name ?? "";
+            Type = type;
+            var m = Regex.Match(this.name, @"^\s*(.*?)\s*<\s*([^<>\s]+@[^<>\s]+)\s*>\s*$");
+            if (m.Success)
+            {
+                this.name = m.Groups[1].Value.Trim('"', ' ');
+                if (this.name.Length == 0) this.name = m.Groups[2].Value;
+                address = m.Groups[2].Value;
+            }
+            else if (this.name.Contains("@"))
+            {
+                address = this.name.Trim();
+            }
+        }
+
+        public NameSpace Session { get; }
+        public Application Application => Session.Application;
+        /// <summary>The item (or distribution list) the recipient belongs to.</summary>
+        public object Parent => parent is Recipients rs ? rs.owner : parent;
+        public OlObjectClass Class => OlObjectClass.olRecipient;
+
+        public string Name => name;
+        public string Address => address ?? "";
+        /// <summary>OlMailRecipientType (To 1, Cc 2, Bcc 3) or OlMeetingRecipientType.</summary>
+        public int Type { get; set; }
+        public bool Resolved { get; private set; }
+        public bool Sendable => true;
+        public string EntryID => entry?.ID ?? "";
+        public int Index => parent is Recipients rs ? rs.list.IndexOf(this) + 1 : 0;
+
+        /// <summary>The address entry the recipient resolved to; setting it resolves the recipient to that entry.</summary>
+        public AddressEntry AddressEntry
+        {
+            get => entry;
+            set
+            {
+                entry = value;
+                if (value != null)
+                {
+                    name = value.Name;
+                    address = value.Address;
+                    Resolved = true;
+                }
+            }
+        }
+
+        public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
+        {
+            switch (PropertyAccessor.Tag(schema))
+            {
+                case "0x39fe001e": case "0x39fe001f": return SmtpAddress;        // PR_SMTP_ADDRESS
+                case "0x3001001e": case "0x3001001f": return Name;               // PR_DISPLAY_NAME
+                default: return PropertyAccessor.NotComputed;
+            }
+        }));
+
+        /// <summary>Resolves the name against the address lists (name, address, SMTP address or alias),
+        /// else a "name &lt;address&gt;" or an address becomes a one-off SMTP entry.</summary>
+        public bool Resolve()
+        {
+            AddressEntry found = Session.FindEntry(address) ?? Session.FindEntry(name);
+            if (found == null && !string.IsNullOrEmpty(address))
+                found = new AddressEntry(Session, null, string.IsNullOrEmpty(name) ? address : name, address, "SMTP", OlAddressEntryUserType.olSmtpAddressEntry);
+            if (found == null) return false;
+            AddressEntry = found;
+            return true;
+        }
+
+        public void Delete()
+        {
+            if (parent is Recipients rs) rs.Remove(Index);
+            else if (parent is DistListItem dl) dl.RemoveMember(this);
+        }
+
+        internal string SmtpAddress
+        {
+            get
+            {
+                if (entry is ExchangeUser u) return u.PrimarySmtpAddress;
+                if (entry is ExchangeDistributionList l) return l.PrimarySmtpAddress;
+                return Address;
+            }
+        }
+
+        internal void SetName(string n) => name = n;
+
+        internal Recipient CopyFor(object newParent)
+        {
+            Recipient r = (Recipient)MemberwiseClone();
+            r.parent = newParent;
+            r.accessor = null;
+            return r;
+        }
+
+        public override string ToString() => Name;
+    }
+
+    public partial class NameSpace
+    {
+        /// <summary>The first address-list entry whose name, address, SMTP address or alias is the text.</summary>
+        internal AddressEntry FindEntry(string text)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return null;
+            text = text.Trim();
+            foreach (AddressList list in AddressLists)
+                foreach (AddressEntry e in list.Entries())
+                    if (e.Matches(text)) return e;
+            return null;
+        }
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for SevenZipSharp (SevenZip.SevenZipCompressor): writes zip archives, optionally
+// password-protected (ZipCrypto or AES), handing the work on to SharpZipLib.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ICSharpCode.SharpZipLib.Zip;
+
+namespace SevenZip
+{
+    /// <summary>Archive formats that can be written. Only zip here.</summary>
+    public enum OutArchiveFormat { Zip }
+
+    /// <summary>Encryption of a password-protected zip.</summary>
+    public enum ZipEncryptionMethod { ZipCrypto, Aes128, Aes256 }
+
+    public class SevenZipCompressor
+    {
+        /// <summary>The folder for temporary files (the archive is written there first).</summary>
+        public string TempFolderPath { get; set; }
+
+        public OutArchiveFormat ArchiveFormat { get; set; } = OutArchiveFormat.Zip;
+
+        public ZipEncryptionMethod ZipEncryptionMethod { get; set; } = ZipEncryptionMethod.ZipCrypto;
+
+        public SevenZipCompressor(string temporaryPath)
+        {
+            TempFolderPath = temporaryPath;
+        }
+
+        /// <summary>Packs the files (by their file names, no folders) into a new archive.</summary>
+        public void CompressFiles(string archiveName, params string[] fileFullNames)
+        {
+            CompressFilesEncrypted(archiveName, null, fileFullNames);
+        }
+
+        /// <summary>
+        /// Packs the files (by their file names, no folders) into a new archive, encrypted with
+        /// the password (ZipEncryptionMethod) unless it is null or empty. An existing archive is replaced.
+        /// </summary>
+        public void CompressFilesEncrypted(string archiveName, string password, params string[] fileFullNames)
+        {
+            if (string.IsNullOrEmpty(archiveName))
+            {
+                throw new ArgumentException("No archive name.", nameof(archiveName));
+            }
+            if (fileFullNames == null || fileFullNames.Length == 0)
+            {
+                throw new ArgumentException("No files to compress.", nameof(fileFullNames));
+            }
+            string tempDir = !string.IsNullOrEmpty(TempFolderPath) ? TempFolderPath : Path.GetTempPath();
+            Directory.CreateDirectory(tempDir);
+            string tmp = Path.Combine(tempDir, Guid.NewGuid().ToString("N") + ".tmp");
+            try
+            {
+                HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                using (ZipOutputStream zos = new ZipOutputStream(File.Create(tmp)))
+                {
+                    zos.UseZip64 = UseZip64.Dynamic;
+                    if (!string.IsNullOrEmpty(password))
+                    {
+                        zos.Password = password;
+                    }
+                    byte[] buffer = new byte[81920];
+                    foreach (string file in fileFullNames)
+                    {
+                        FileInfo fi = new FileInfo(file);
+                        if (!fi.Exists)
+                        {
+                            throw new FileNotFoundException("File to compress not found.", file);
+                        }
+                        string name = uniqueName(names, fi.Name);
+                        ZipEntry entry = new ZipEntry(ZipEntry.CleanName(name));
+                        entry.DateTime = fi.LastWriteTime;
+                        entry.Size = fi.Length;
+                        entry.IsUnicodeText = true;
+                        if (!string.IsNullOrEmpty(password))
+                        {
+                            if (ZipEncryptionMethod == ZipEncryptionMethod.Aes256) entry.AESKeySize = 256;
+                            else if (ZipEncryptionMethod == ZipEncryptionMethod.Aes128) entry.AESKeySize = 128;
+                        }
+                        zos.PutNextEntry(entry);
+                        using (FileStream fs = fi.OpenRead())
+                        {
+                            int n;
+                            while ((n = fs.Read(buffer, 0, buffer.Length)) > 0)
+                            {
+                                zos.Write(buffer, 0, n);
+                            }
+                        }
+                        zos.CloseEntry();
+                    }
+                    zos.Finish();
+                }
+                string dir = Path.GetDirectoryName(Path.GetFullPath(archiveName));
+                if (!string.IsNullOrEmpty(dir))
+                {
+                    Directory.CreateDirectory(dir);
+                }
+                if (File.Exists(archiveName))
+                {
+                    File.Delete(archiveName);
+                }
+                File.Move(tmp, archiveName);
+            }
+            finally
+            {
+                if (File.Exists(tmp))
+                {
+                    File.Delete(tmp);
+                }
+            }
+        }
+
+        // Two files of the same name get "name (2).ext" and so on.
+        private static string uniqueName(HashSet<string> names, string name)
+        {
+            string result = name;
+            int i = 2;
+            while (!names.Add(result))
+            {
+                result = Path.GetFileNameWithoutExtension(name) + " (" + i++ + ")" + Path.GetExtension(name);
+            }
+            return result;
+        }
+    }
+}
