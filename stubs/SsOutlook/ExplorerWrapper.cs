@@ -160,9 +160,11 @@ namespace SsOutlook
         }
 
         /// <summary>The selection changed: the previous selected item's accessor is closed.</summary>
+        /// <summary>The selected item gets its managing accessor, so its item events reach the add-in.</summary>
         protected virtual void ExplorerSelectionChange()
         {
             CloseCurrentAccessor();
+            GetCurrentAccessor();
         }
 
         protected virtual void ExplorerCurrentFolderChange(Outlook.MAPIFolder folder)

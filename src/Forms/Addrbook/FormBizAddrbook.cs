@@ -160,8 +160,9 @@ namespace EvriLio.Forms.Addrbook
 			VirtualView.SetListViewColumns();
 			Logic.ListViewKeeper.Restore(listMembers);
 
-			// Width -2 makes the last column fill the remaining width of the list.
-			if (0 < listMembers.Columns.Count)
+			// Width -2 makes the last column fill the remaining width of the list. (Mono cannot
+			// measure it on an empty virtual list: it throws, so there the width stays.)
+			if (0 < listMembers.Columns.Count && (0 < listMembers.VirtualListSize || Type.GetType("Mono.Runtime") == null))
 			{
 				listMembers.Columns[listMembers.Columns.Count - 1].Width = -2;
 			}
