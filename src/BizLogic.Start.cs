@@ -34,7 +34,6 @@ namespace EvriLio
             globalSettings = new GlobalSettings(checker.NewGlobalSettingsFile);
             localSettings.Check();
             globalSettings.Check();
-            CheckAddinEnabled();
             AddressListManager = new AddressListManager(this);
 
             if (!localSettings.Data.UpgradeInfo.BizAddrbookMigrated && new Logic.Addrbook.Migrator(this).Execute())
@@ -47,6 +46,8 @@ namespace EvriLio
                 localSettings.Data.UpgradeInfo.BizSecureMigrated = true;
                 localSettings.Write();
             }
+            // After the migrations, so the licence's limits apply to migrated settings too.
+            CheckAddinEnabled();
 
             applicationWrapper = new ApplicationWrapper(this, OutlookApplication);
             StartWrappers();

@@ -18,12 +18,16 @@ namespace EvriLio.Tests
         public ThisAddIn AddIn { get; }
         internal BizLogic Logic => AddIn.Logic;
 
-        public AddinFixture()
+        /// <param name="dataHome">An earlier run's DataHome to start on again; null for a new one.</param>
+        /// <param name="beforeStart">Run after ApplicationData points at DataHome, before the start.</param>
+        public AddinFixture(string dataHome = null, Action beforeStart = null)
         {
-            DataHome = Path.Combine(Path.GetTempPath(), "evrilio-test-" + Guid.NewGuid().ToString("N"));
+            DataHome = dataHome ?? Path.Combine(Path.GetTempPath(), "evrilio-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataHome);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", DataHome);
+            beforeStart?.Invoke();
             SsOutlook.LicensedAddinLogic.Quiet = true;
+            BizLogic.license_initialized = false; // as in a new process: the start applies the licence
             Application = new Application();
             Application.Explorers.Add(Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
             AddIn = new ThisAddIn();

@@ -28,7 +28,9 @@ namespace EvriLio.Forms.Addrbook
 
             var rows = new SettingRows(logic, this, "Address book options");
             rows.Add(LOption, nameof(SecAddrbookOption.ExpandPreviousFolder), "Open the previous folder");
-            rows.Add(LOption, nameof(SecAddrbookOption.UseExtendTemplate), "Use the extended address template");
+            // Below Premium the licence turns this option off (LocalSettings.UpdateLicenseSettings).
+            rows.Add(LOption, nameof(SecAddrbookOption.UseExtendTemplate), "Use the extended address template",
+                (int)run_type < (int)Sealed.LicenseInfo.ERunType.Premium);
             rows.Add(LOption, nameof(SecAddrbookOption.AddrbookColumns), "Columns");
             rows.Add(LOption, nameof(SecAddrbookOption.AddrbookDistList), "Distribution list colour");
             rows.Add(LOption, nameof(SecAddrbookOption.AddrbookFax), "Fax colour");

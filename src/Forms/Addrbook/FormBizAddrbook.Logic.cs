@@ -26,9 +26,9 @@ namespace EvriLio.Forms.Addrbook
 		{
 			if (WatchedItems != null)
 			{
-				WatchedItems.ItemAdd -= OnFolderItemsAdd;
-				WatchedItems.ItemChange -= OnFolderItemChange;
-				WatchedItems.ItemRemove -= OnFolderItemRemove;
+				WatchedItems.ItemAdd -= folderItemsAdd;
+				WatchedItems.ItemChange -= folderItemChange;
+				WatchedItems.ItemRemove -= folderItemRemove;
 				WatchedItems = null;
 			}
 			CurrentNode = node;
@@ -43,10 +43,36 @@ namespace EvriLio.Forms.Addrbook
 						FormClosed += (sender, e) => setCurrentNode(null);
 						WatchingClose = true;
 					}
-					WatchedItems.ItemAdd += OnFolderItemsAdd;
-					WatchedItems.ItemChange += OnFolderItemChange;
-					WatchedItems.ItemRemove += OnFolderItemRemove;
+					WatchedItems.ItemAdd += folderItemsAdd;
+					WatchedItems.ItemChange += folderItemChange;
+					WatchedItems.ItemRemove += folderItemRemove;
 				}
+			}
+		}
+
+		// Outlook delivers folder notifications through the message loop, after the operation
+		// that caused them (a paste or delete finishes and counts its items first), so the
+		// reload is posted too.
+		private void folderItemsAdd(object Item)
+		{
+			post(() => OnFolderItemsAdd(Item));
+		}
+
+		private void folderItemChange(object Item)
+		{
+			post(() => OnFolderItemChange(Item));
+		}
+
+		private void folderItemRemove()
+		{
+			post(() => OnFolderItemRemove());
+		}
+
+		private void post(System.Action action)
+		{
+			if (IsHandleCreated && !IsDisposed)
+			{
+				BeginInvoke(action);
 			}
 		}
 	}

@@ -91,7 +91,7 @@ namespace EvriLio.Logic.Secure
 
 		/// <summary>
 		/// Only top-level *.xml files are copied. A same-named file in the target is overwritten
-		/// after a trace entry. The target folder is not created here.
+		/// after a trace entry. The target folder is created when missing.
 		/// </summary>
 		private void MigrateFolderProperties()
 		{
@@ -101,6 +101,7 @@ namespace EvriLio.Logic.Secure
 				return;
 			}
 			try {
+				System.IO.Directory.CreateDirectory(ToDirectory);
 				var files = System.IO.Directory.GetFiles(FromDirectory, "*.xml", System.IO.SearchOption.TopDirectoryOnly);
 				foreach (string oldFile in files) {
 					string onlyFileName = System.IO.Path.GetFileName(oldFile);
