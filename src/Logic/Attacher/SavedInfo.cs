@@ -126,9 +126,9 @@ namespace EvriLio.Logic.Attacher
                 // file saved at 10:00:00.700 still counts as unchanged against the stored
                 // 10:00:00.
                 time0 = DateTime.Parse(time0.ToString());
-                // A file written again later still passes; only a file older than the recorded
-                // time fails.
-                if (LastWriteTime <= time0)
+                // Only a file whose time is still the recorded one passes: a file written again
+                // since, or an older one, fails.
+                if (LastWriteTime == time0)
                 {
                     return true;
                 }
