@@ -37,6 +37,7 @@ namespace EvriLio.Tests
 
                 mail.Send();
                 Assert.True(mail.Sent);
+                Assert.Contains("ApplicationWrapper::OnItemSend", System.IO.File.ReadAllText(System.IO.Path.Combine(fx.Logic.AppDataPath, "EvriLio.log")));
                 MAPIFolder sent = fx.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderSentMail);
                 Assert.Contains(mail, sent.Items.Cast<object>());
             }
