@@ -14,11 +14,4 @@ namespace Microsoft.Office.Core
     {
         string GetCustomUI(string RibbonID);
     }
-
-    /// <summary>The loaded ribbon, handed to the customUI onLoad callback.</summary>
-    public interface IRibbonUI
-    {
-        void Invalidate();
-        void InvalidateControl(string ControlID);
-    }
 }

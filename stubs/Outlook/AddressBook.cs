@@ -22,7 +22,6 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olAddressLists;
         public int Count => list.Count;
 
         /// <summary>1-based index, or a list's name.</summary>
@@ -71,9 +70,8 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olAddressList;
         public string ID { get; }
-        public string Name => folder != null ? (string.IsNullOrEmpty(folder.AddressBookName) ? folder.Name : folder.AddressBookName) : name;
+        public string Name => folder != null ? folder.Name : name;
         public OlAddressListType AddressListType => folder != null ? OlAddressListType.olOutlookAddressList : OlAddressListType.olExchangeGlobalAddressList;
         public bool IsReadOnly => folder == null;
         public AddressEntries AddressEntries => new AddressEntries(Session, this, Entries);
@@ -99,10 +97,7 @@ namespace Microsoft.Office.Interop.Outlook
                     if (item is ContactItem c)
                     {
                         if (!string.IsNullOrEmpty(c.Email1Address)) result.Add(Cached(c, "Email1", used));
-                        if (!string.IsNullOrEmpty(c.Email2Address)) result.Add(Cached(c, "Email2", used));
-                        if (!string.IsNullOrEmpty(c.Email3Address)) result.Add(Cached(c, "Email3", used));
                         if (!string.IsNullOrEmpty(c.BusinessFaxNumber)) result.Add(Cached(c, "BusinessFax", used));
-                        if (!string.IsNullOrEmpty(c.HomeFaxNumber)) result.Add(Cached(c, "HomeFax", used));
                     }
                     else if (item is DistListItem d)
                     {
@@ -134,8 +129,6 @@ namespace Microsoft.Office.Interop.Outlook
     public class AddressEntries : IEnumerable
     {
         readonly Func<List<AddressEntry>> source;
-        int cursor;
-
         internal AddressEntries(NameSpace session, object parent, Func<List<AddressEntry>> source)
         {
             Session = session;
@@ -146,7 +139,6 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent { get; }
-        public OlObjectClass Class => OlObjectClass.olAddressEntries;
         public int Count => source().Count;
 
         /// <summary>1-based index, or an entry's name.</summary>
@@ -163,11 +155,6 @@ namespace Microsoft.Office.Interop.Outlook
                 return list[i - 1];
             }
         }
-
-        public AddressEntry GetFirst() { cursor = 0; return GetNext(); }
-        public AddressEntry GetNext() { var l = source(); return cursor < l.Count ? l[cursor++] : null; }
-        public AddressEntry GetLast() { var l = source(); cursor = l.Count; return l.LastOrDefault(); }
-        public AddressEntry GetPrevious() { var l = source(); cursor -= 1; return cursor >= 1 && cursor <= l.Count ? l[cursor - 1] : null; }
 
         public IEnumerator GetEnumerator() => source().ToArray().GetEnumerator();
     }
@@ -192,7 +179,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => Session.Application;
         /// <summary>The address list the entry belongs to (null for a one-off address).</summary>
         public object Parent { get; internal set; }
-        public OlObjectClass Class => OlObjectClass.olAddressEntry;
         public string ID { get; }
         public virtual string Name { get => name; set => name = value; }
         public virtual string Address { get => address; set => address = value; }
@@ -232,11 +218,11 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => Name;
     }
 
-    /// <summary>An address book entry of a contact: one of its e-mail addresses or fax numbers.</summary>
+    /// <summary>An address book entry of a contact: its e-mail address or its business fax number.</summary>
     internal class ContactAddressEntry : AddressEntry
     {
         readonly ContactItem contact;
-        readonly string kind;
+        readonly string kind;   // "Email1" or "BusinessFax"
 
         public ContactAddressEntry(NameSpace session, AddressList list, ContactItem contact, string kind)
             : base(session, list, null, null, null, OlAddressEntryUserType.olOutlookContactAddressEntry)
@@ -245,39 +231,9 @@ namespace Microsoft.Office.Interop.Outlook
             this.kind = kind;
         }
 
-        public override string Name
-        {
-            get
-            {
-                switch (kind)
-                {
-                    case "Email1": return contact.Email1DisplayName;
-                    case "Email2": return string.IsNullOrEmpty(contact.Email2DisplayName) ? contact.FullName : contact.Email2DisplayName;
-                    case "Email3": return string.IsNullOrEmpty(contact.Email3DisplayName) ? contact.FullName : contact.Email3DisplayName;
-                    case "BusinessFax": return contact.FullName + " (Business Fax)";
-                    default: return contact.FullName + " (Home Fax)";
-                }
-            }
-            set { }
-        }
-
-        public override string Address
-        {
-            get
-            {
-                switch (kind)
-                {
-                    case "Email1": return contact.Email1Address;
-                    case "Email2": return contact.Email2Address;
-                    case "Email3": return contact.Email3Address;
-                    case "BusinessFax": return contact.BusinessFaxNumber;
-                    default: return contact.HomeFaxNumber;
-                }
-            }
-            set { }
-        }
-
-        public override string Type { get => kind.EndsWith("Fax") ? "FAX" : "SMTP"; set { } }
+        public override string Name { get => kind == "Email1" ? contact.Email1DisplayName : contact.FullName + " (Business Fax)"; set { } }
+        public override string Address { get => kind == "Email1" ? contact.Email1Address : contact.BusinessFaxNumber; set { } }
+        public override string Type { get => kind == "Email1" ? "SMTP" : "FAX"; set { } }
         public override ContactItem GetContact() => contact;
         public override void Delete() => contact.Delete();
         public override void Details(object HWnd = null) => contact.Display();
@@ -329,8 +285,6 @@ namespace Microsoft.Office.Interop.Outlook
         public string OfficeLocation { get; set; } = "";
         public string BusinessTelephoneNumber { get; set; } = "";
         public string MobileTelephoneNumber { get; set; } = "";
-        public string StreetAddress { get; set; } = "";
-        public string City { get; set; } = "";
 
         public override ExchangeUser GetExchangeUser() => this;
 
@@ -361,7 +315,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string Alias { get; set; }
         public string PrimarySmtpAddress { get; set; }
-        public string Comments { get; set; } = "";
 
         public AddressEntries GetExchangeDistributionListMembers() => Members;
         public override AddressEntries Members => new AddressEntries(Session, this, () => memberList.ToList());

@@ -29,7 +29,6 @@ namespace Microsoft.Office.Interop.Outlook
         public static Application LoadStore(string xmlPath) => new Application(xmlPath);
 
         public object Parent => null;
-        public OlObjectClass Class => OlObjectClass.olApplication;
         public string Name => "Outlook";
         public string Version => "16.0.0.0";
 
@@ -40,7 +39,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Inspectors Inspectors { get; }
 
         public event ApplicationEvents_11_ItemSendEventHandler ItemSend;
-        public event ApplicationEvents_11_QuitEventHandler Quit;
 
         /// <summary>Host helper: called by AddressEntry.Details() and similar dialogs (the host shows them).</summary>
         public event Action<object> DetailsRequested;
@@ -67,9 +65,6 @@ namespace Microsoft.Office.Interop.Outlook
             MAPIFolder folder = Session.DefaultStore?.DefaultFolder(def);
             return OutlookItem.Create(this, ItemType, folder);
         }
-
-        /// <summary>Host helper: raises Quit.</summary>
-        public void RaiseQuit() => Raise.Each(Quit, h => h());
 
         internal bool RaiseItemSend(object item)
         {
@@ -130,7 +125,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application { get; }
         public object Parent => Application;
         public NameSpace Session => this;
-        public OlObjectClass Class => OlObjectClass.olNamespace;
         public string Type => "MAPI";
 
         public Stores Stores => new Stores(this, storeList);
@@ -139,19 +133,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>The root folders of the stores.</summary>
         public Folders Folders => new Folders(this, storeList.Select(s => s.Root).ToList());
-
-        public Recipient CurrentUser
-        {
-            get
-            {
-                Account a = accountList.FirstOrDefault();
-                if (a == null) return null;
-                Recipient r = new Recipient(this, null, a.SmtpAddress, (int)OlMailRecipientType.olOriginator);
-                r.Resolve();
-                if (!string.IsNullOrEmpty(a.UserName)) r.SetName(a.UserName);
-                return r;
-            }
-        }
 
         /// <summary>Global Address List first, then one list per contacts folder shown as an address book.</summary>
         public AddressLists AddressLists

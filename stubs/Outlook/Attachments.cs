@@ -21,7 +21,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => owner.Application;
         public NameSpace Session => owner.Session;
         public object Parent => owner;
-        public OlObjectClass Class => OlObjectClass.olAttachments;
         public int Count => list.Count;
 
         /// <summary>1-based index, or a file name.</summary>
@@ -38,37 +37,18 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        /// <summary>Attaches a file (its bytes are copied now) or an item; Position is 1-based (missing: at the end).
-        /// Raises BeforeAttachmentAdd (cancel: nothing is added, an error is thrown) and AttachmentAdd.</summary>
+        /// <summary>Attaches a copy of the file (its bytes are read now), by value; Position is 1-based (missing: at
+        /// the end). Raises AttachmentAdd.</summary>
         public Attachment Add(object Source, object Type = null, object Position = null, object DisplayName = null)
         {
-            Attachment a;
-            if (Source is string path)
-            {
-                if (!File.Exists(path)) throw Model.Error("Cannot find this file. Verify the path and file name are correct: " + path);
-                a = new Attachment(this, Path.GetFileName(path), File.ReadAllBytes(path));
-                if (!Model.IsMissing(Type) && (OlAttachmentType)Convert.ToInt32(Type) == OlAttachmentType.olByReference)
-                {
-                    a.Type = OlAttachmentType.olByReference;
-                    a.PathName = path;
-                }
-            }
-            else if (Source is OutlookItem item)
-            {
-                a = new Attachment(this, (string.IsNullOrEmpty(item.Subject) ? "Untitled" : item.Subject) + ".msg", new byte[0]);
-                a.Type = OlAttachmentType.olEmbeddeditem;
-                a.EmbeddedItem = item.Clone();
-            }
-            else
-            {
-                throw Model.Error("The attachment source is not a file path or an item.");
-            }
+            string path = Source as string;
+            if (path == null) throw Model.Error("The attachment source is not a file path.");
+            if (!File.Exists(path)) throw Model.Error("Cannot find this file. Verify the path and file name are correct: " + path);
+            Attachment a = new Attachment(this, Path.GetFileName(path), File.ReadAllBytes(path));
             if (!Model.IsMissing(DisplayName)) a.DisplayName = DisplayName.ToString();
-            if (owner.RaiseBeforeAttachmentAdd(a)) throw Model.Error("The attachment was not added.");
             int pos = Model.IsMissing(Position) ? list.Count + 1 : Convert.ToInt32(Position);
             if (pos < 1 || pos > list.Count + 1) pos = list.Count + 1;
             list.Insert(pos - 1, a);
-            a.Position = pos;
             owner.MarkChanged();
             owner.RaiseAttachmentAdd(a);
             return a;
@@ -105,17 +85,13 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session => parent.Session;
         /// <summary>The item the attachment belongs to.</summary>
         public object Parent => parent.owner;
-        public OlObjectClass Class => OlObjectClass.olAttachment;
 
         /// <summary>1-based position in the item's attachments (0 once removed).</summary>
         public int Index => parent.list.IndexOf(this) + 1;
         public string FileName { get; set; }
         public string DisplayName { get => displayName ?? FileName; set => displayName = value; }
-        public string PathName { get; internal set; } = "";
-        public int Position { get; set; }
         public int Size => data.Length;
-        public OlAttachmentType Type { get; internal set; } = OlAttachmentType.olByValue;
-        internal OutlookItem EmbeddedItem { get; set; }
+        public OlAttachmentType Type => OlAttachmentType.olByValue;
 
         public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
         {
@@ -127,10 +103,9 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }));
 
-        /// <summary>Writes the attachment's bytes to the file; raises BeforeAttachmentSave (cancel: an error is thrown).</summary>
+        /// <summary>Writes the attachment's bytes to the file.</summary>
         public void SaveAsFile(string Path)
         {
-            if (parent.owner.RaiseBeforeAttachmentSave(this)) throw Model.Error("The attachment was not saved.");
             File.WriteAllBytes(Path, data);
         }
 

@@ -7,12 +7,10 @@ namespace Microsoft.Office.Interop.Outlook
 {
     // Application
     public delegate void ApplicationEvents_11_ItemSendEventHandler(object Item, ref bool Cancel);
-    public delegate void ApplicationEvents_11_QuitEventHandler();
 
     public interface ApplicationEvents_11_Event
     {
         event ApplicationEvents_11_ItemSendEventHandler ItemSend;
-        event ApplicationEvents_11_QuitEventHandler Quit;
     }
 
     // Explorers / Inspectors
@@ -34,7 +32,6 @@ namespace Microsoft.Office.Interop.Outlook
     public delegate void ExplorerEvents_10_DeactivateEventHandler();
     public delegate void ExplorerEvents_10_SelectionChangeEventHandler();
     public delegate void ExplorerEvents_10_FolderSwitchEventHandler();
-    public delegate void ExplorerEvents_10_BeforeFolderSwitchEventHandler(object NewFolder, ref bool Cancel);
     public delegate void ExplorerEvents_10_AttachmentSelectionChangeEventHandler();
     public delegate void ExplorerEvents_10_InlineResponseEventHandler(object Item);
     public delegate void ExplorerEvents_10_InlineResponseCloseEventHandler();
@@ -46,7 +43,6 @@ namespace Microsoft.Office.Interop.Outlook
         event ExplorerEvents_10_DeactivateEventHandler Deactivate;
         event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         event ExplorerEvents_10_FolderSwitchEventHandler FolderSwitch;
-        event ExplorerEvents_10_BeforeFolderSwitchEventHandler BeforeFolderSwitch;
         event ExplorerEvents_10_AttachmentSelectionChangeEventHandler AttachmentSelectionChange;
         event ExplorerEvents_10_InlineResponseEventHandler InlineResponse;
         event ExplorerEvents_10_InlineResponseCloseEventHandler InlineResponseClose;
@@ -93,29 +89,17 @@ namespace Microsoft.Office.Interop.Outlook
     // Items (mail, contact, appointment, distribution list)
     public delegate void ItemEvents_10_AttachmentAddEventHandler(Attachment Attachment);
     public delegate void ItemEvents_10_AttachmentRemoveEventHandler(Attachment Attachment);
-    public delegate void ItemEvents_10_AttachmentReadEventHandler(Attachment Attachment);
-    public delegate void ItemEvents_10_BeforeAttachmentAddEventHandler(Attachment Attachment, ref bool Cancel);
     public delegate void ItemEvents_10_BeforeAttachmentReadEventHandler(Attachment Attachment, ref bool Cancel);
-    public delegate void ItemEvents_10_BeforeAttachmentSaveEventHandler(Attachment Attachment, ref bool Cancel);
     public delegate void ItemEvents_10_CloseEventHandler(ref bool Cancel);
-    public delegate void ItemEvents_10_OpenEventHandler(ref bool Cancel);
     public delegate void ItemEvents_10_SendEventHandler(ref bool Cancel);
-    public delegate void ItemEvents_10_WriteEventHandler(ref bool Cancel);
-    public delegate void ItemEvents_10_PropertyChangeEventHandler(string Name);
 
     public interface ItemEvents_10_Event
     {
         event ItemEvents_10_AttachmentAddEventHandler AttachmentAdd;
         event ItemEvents_10_AttachmentRemoveEventHandler AttachmentRemove;
-        event ItemEvents_10_AttachmentReadEventHandler AttachmentRead;
-        event ItemEvents_10_BeforeAttachmentAddEventHandler BeforeAttachmentAdd;
         event ItemEvents_10_BeforeAttachmentReadEventHandler BeforeAttachmentRead;
-        event ItemEvents_10_BeforeAttachmentSaveEventHandler BeforeAttachmentSave;
         event ItemEvents_10_CloseEventHandler Close;
-        event ItemEvents_10_OpenEventHandler Open;
         event ItemEvents_10_SendEventHandler Send;
-        event ItemEvents_10_WriteEventHandler Write;
-        event ItemEvents_10_PropertyChangeEventHandler PropertyChange;
     }
 
     /// <summary>Raises an event handler by handler; an exception from one is written to Console.Error.</summary>

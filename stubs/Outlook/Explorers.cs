@@ -20,7 +20,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application { get; }
         public NameSpace Session => Application.Session;
         public object Parent => Application;
-        public OlObjectClass Class => OlObjectClass.olExplorers;
         public int Count => list.Count;
 
         public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
@@ -64,7 +63,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application { get; }
         public NameSpace Session => Application.Session;
         public object Parent => Application;
-        public OlObjectClass Class => OlObjectClass.olExplorer;
         public string Caption => CurrentFolder == null ? "Outlook" : CurrentFolder.Name + " - " + CurrentFolder.Store.DisplayName;
 
         /// <summary>The folder shown; setting it switches folders as SelectFolder does.</summary>
@@ -82,7 +80,6 @@ namespace Microsoft.Office.Interop.Outlook
         public event ExplorerEvents_10_DeactivateEventHandler Deactivate;
         public event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         public event ExplorerEvents_10_FolderSwitchEventHandler FolderSwitch;
-        public event ExplorerEvents_10_BeforeFolderSwitchEventHandler BeforeFolderSwitch;
         public event ExplorerEvents_10_AttachmentSelectionChangeEventHandler AttachmentSelectionChange;
         public event ExplorerEvents_10_InlineResponseEventHandler InlineResponse;
         public event ExplorerEvents_10_InlineResponseCloseEventHandler InlineResponseClose;
@@ -119,29 +116,19 @@ namespace Microsoft.Office.Interop.Outlook
             Application.RemoveWindow(this);
         }
 
-        /// <summary>Host helper (and Outlook's): shows another folder; raises BeforeFolderSwitch (cancelable),
-        /// FolderSwitch, then SelectionChange (the selection is emptied).</summary>
+        /// <summary>Host helper (and Outlook's): shows another folder; raises FolderSwitch, then SelectionChange
+        /// (the selection is emptied).</summary>
         public void SelectFolder(MAPIFolder Folder)
         {
             if (Folder == null || Folder == CurrentFolder) return;
-            bool cancel = false;
-            Raise.Each(BeforeFolderSwitch, h => h(Folder, ref cancel));
-            if (cancel) return;
             if (ActiveInlineResponse != null) CloseInlineResponse();
             CurrentFolder = Folder;
             Raise.Each(FolderSwitch, h => h());
             SetSelection(new object[0]);
         }
 
-        public bool IsFolderSelected(MAPIFolder Folder) => Folder == CurrentFolder;
-
         /// <summary>Host helper: selects these items (raises SelectionChange; the attachment selection is emptied).</summary>
         public void Select(IEnumerable<object> items) => SetSelection(items);
-
-        public void AddToSelection(object Item) => SetSelection(selection.Concat(new[] { Item }).Distinct().ToList());
-        public void RemoveFromSelection(object Item) => SetSelection(selection.Where(i => i != Item).ToList());
-        public void ClearSelection() => SetSelection(new object[0]);
-        public bool IsItemSelectableInView(object Item) => CurrentFolder != null && CurrentFolder.itemList.Contains(Item as OutlookItem);
 
         void SetSelection(IEnumerable<object> items)
         {
@@ -195,7 +182,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application { get; }
         public NameSpace Session => Application.Session;
         public object Parent => Application;
-        public OlObjectClass Class => OlObjectClass.olInspectors;
         public int Count => list.Count;
 
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
@@ -250,7 +236,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application { get; }
         public NameSpace Session => Application.Session;
         public object Parent => Application;
-        public OlObjectClass Class => OlObjectClass.olInspector;
         public string Caption => (string.IsNullOrEmpty(item.Subject) ? "Untitled" : item.Subject) + " - " + item.MessageClass;
 
         /// <summary>The item shown (MailItem, ContactItem, ...).</summary>
@@ -332,7 +317,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public object Parent { get; }
-        public OlObjectClass Class => OlObjectClass.olSelection;
         public int Count => list.Count;
 
         /// <summary>The 1-based selected item.</summary>

@@ -28,7 +28,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public Application Application => Store.Application;
         public NameSpace Session => Store.Session;
-        public OlObjectClass Class => OlObjectClass.olFolder;
         public string EntryID { get; }
         public string StoreID => Store.StoreID;
         public Store Store { get; internal set; }
@@ -50,29 +49,12 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        public string Description { get; set; } = "";
         public OlItemType DefaultItemType { get; internal set; }
-
-        public string DefaultMessageClass
-        {
-            get
-            {
-                switch (DefaultItemType)
-                {
-                    case OlItemType.olContactItem: return "IPM.Contact";
-                    case OlItemType.olAppointmentItem: return "IPM.Appointment";
-                    default: return "IPM.Note";
-                }
-            }
-        }
 
         /// <summary>"\\store\Inbox\Sub".</summary>
         public string FullFolderPath => parentFolder == null ? "\\\\" + name : parentFolder.FullFolderPath + "\\" + name;
-        public string FolderPath => FullFolderPath;
 
         public bool ShowAsOutlookAB { get; set; }
-        public string AddressBookName { get; set; }
-        public int UnReadItemCount => itemList.OfType<MailItem>().Count(m => m.UnRead);
 
         public Items Items => items ?? (items = new Items(this));
         public Folders Folders => folders ?? (folders = new Folders(this));
@@ -100,7 +82,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (DestinationFolder == this || DestinationFolder.IsUnder(this)) throw Model.Error("Cannot copy the folder into itself.");
             MAPIFolder copy = DestinationFolder.Folders.AddFolder(UniqueName(DestinationFolder, name), DefaultItemType);
             copy.ShowAsOutlookAB = ShowAsOutlookAB;
-            copy.Description = Description;
             foreach (OutlookItem item in itemList.ToArray())
                 item.CloneInto(copy);
             foreach (MAPIFolder sub in folderList.ToArray())
@@ -227,7 +208,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => session.Application;
         public NameSpace Session => session;
         public object Parent => (object)owner ?? session;
-        public OlObjectClass Class => OlObjectClass.olFolders;
         public int Count => List.Count;
 
         public event FoldersEvents_FolderAddEventHandler FolderAdd;
@@ -282,12 +262,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Remove(int Index) => this[Index].Delete();
 
-        int cursor;
-        public MAPIFolder GetFirst() { cursor = 0; return GetNext(); }
-        public MAPIFolder GetNext() => cursor < List.Count ? List[cursor++] : null;
-        public MAPIFolder GetLast() { cursor = List.Count; return List.LastOrDefault(); }
-        public MAPIFolder GetPrevious() { cursor -= 1; return cursor >= 1 ? List[cursor - 1] : null; }
-
         public IEnumerator GetEnumerator() => List.ToArray().GetEnumerator();
 
         internal void RaiseAdd(MAPIFolder f) => Raise.Each(FolderAdd, h => h(f));
@@ -309,7 +283,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public object Parent { get; }
-        public OlObjectClass Class => OlObjectClass.olPropertyAccessor;
 
         /// <summary>The property's value; throws as Outlook does when the property does not exist.</summary>
         public dynamic GetProperty(string SchemaName)
@@ -327,25 +300,6 @@ namespace Microsoft.Office.Interop.Outlook
         {
             values[SchemaName] = Value;
             (Parent as OutlookItem)?.MarkChanged();
-        }
-
-        public void DeleteProperty(string SchemaName)
-        {
-            if (!values.Remove(SchemaName))
-                throw Model.Error("The property \"" + SchemaName + "\" is unknown or cannot be found.");
-            (Parent as OutlookItem)?.MarkChanged();
-        }
-
-        public object[] GetProperties(object SchemaNames)
-        {
-            var names = SchemaNames as IEnumerable ?? new object[] { SchemaNames };
-            var result = new List<object>();
-            foreach (object n in names)
-            {
-                try { result.Add(GetProperty((string)n)); }
-                catch (System.Exception e) { result.Add(e.Message); }
-            }
-            return result.ToArray();
         }
 
         /// <summary>The lower-case property tag ("0x360a000b") of a proptag schema name, else the name.</summary>

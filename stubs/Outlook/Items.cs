@@ -10,7 +10,6 @@ namespace Microsoft.Office.Interop.Outlook
     public class Items : IEnumerable, ItemsEvents_Event
     {
         readonly MAPIFolder folder;
-        int cursor;
 
         internal Items(MAPIFolder folder)
         {
@@ -20,7 +19,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => folder.Application;
         public NameSpace Session => folder.Session;
         public object Parent => folder;
-        public OlObjectClass Class => OlObjectClass.olItems;
         public int Count => folder.itemList.Count;
 
         public event ItemsEvents_ItemAddEventHandler ItemAdd;
@@ -68,11 +66,6 @@ namespace Microsoft.Office.Interop.Outlook
             folder.RemoveItem(item);
         }
 
-        public dynamic GetFirst() { cursor = 0; return GetNext(); }
-        public dynamic GetNext() => cursor < Count ? folder.itemList[cursor++] : null;
-        public dynamic GetLast() { cursor = Count; return folder.itemList.LastOrDefault(); }
-        public dynamic GetPrevious() { cursor -= 1; return cursor >= 1 ? folder.itemList[cursor - 1] : null; }
-
         public IEnumerator GetEnumerator() => folder.itemList.ToArray().GetEnumerator();
 
         internal void RaiseAdd(object item) => Raise.Each(ItemAdd, h => h(item));
@@ -93,7 +86,6 @@ namespace Microsoft.Office.Interop.Outlook
         {
             Application = app;
             this.parent = parent;
-            CreationTime = LastModificationTime = DateTime.Now;
         }
 
         internal static OutlookItem Create(Application app, OlItemType type, MAPIFolder folder)
@@ -116,21 +108,13 @@ namespace Microsoft.Office.Interop.Outlook
 
         /// <summary>Empty until the item is saved.</summary>
         public string EntryID => id ?? "";
-        public abstract OlObjectClass Class { get; }
         public abstract string MessageClass { get; }
         public virtual string Subject { get; set; } = "";
         public string Body { get; set; } = "";
-        public string Categories { get; set; } = "";
-        public DateTime CreationTime { get; internal set; }
-        public DateTime LastModificationTime { get; internal set; }
         public bool Saved { get; internal set; }
-        public int Size => (Body?.Length ?? 0) * 2 + (attachments?.list.Sum(a => a.Size) ?? 0);
 
         public Attachments Attachments => attachments ?? (attachments = new Attachments(this));
         public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, ComputedProperty));
-
-        /// <summary>The item's inspector (an open one, else a new one that is not shown yet).</summary>
-        public Inspector GetInspector => Application.Inspectors.For(this) ?? Application.Inspectors.Add(this);
 
         internal virtual object ComputedProperty(string schema)
         {
@@ -152,13 +136,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public event ItemEvents_10_AttachmentAddEventHandler AttachmentAdd;
         public event ItemEvents_10_AttachmentRemoveEventHandler AttachmentRemove;
-        public event ItemEvents_10_AttachmentReadEventHandler AttachmentRead;
-        public event ItemEvents_10_BeforeAttachmentAddEventHandler BeforeAttachmentAdd;
         public event ItemEvents_10_BeforeAttachmentReadEventHandler BeforeAttachmentRead;
-        public event ItemEvents_10_BeforeAttachmentSaveEventHandler BeforeAttachmentSave;
-        public event ItemEvents_10_OpenEventHandler Open;
-        public event ItemEvents_10_WriteEventHandler Write;
-        public event ItemEvents_10_PropertyChangeEventHandler PropertyChange;
         ItemEvents_10_CloseEventHandler closeHandlers;
         ItemEvents_10_SendEventHandler sendHandlers;
 
@@ -176,23 +154,15 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal bool RaiseClose() { bool c = false; Raise.Each(closeHandlers, h => h(ref c)); return c; }
         internal bool RaiseSend() { bool c = false; Raise.Each(sendHandlers, h => h(ref c)); return c; }
-        internal bool RaiseOpen() { bool c = false; Raise.Each(Open, h => h(ref c)); return c; }
-        internal bool RaiseWrite() { bool c = false; Raise.Each(Write, h => h(ref c)); return c; }
-        internal bool RaiseBeforeAttachmentAdd(Attachment a) { bool c = false; Raise.Each(BeforeAttachmentAdd, h => h(a, ref c)); return c; }
         internal bool RaiseBeforeAttachmentRead(Attachment a) { bool c = false; Raise.Each(BeforeAttachmentRead, h => h(a, ref c)); return c; }
-        internal bool RaiseBeforeAttachmentSave(Attachment a) { bool c = false; Raise.Each(BeforeAttachmentSave, h => h(a, ref c)); return c; }
         internal void RaiseAttachmentAdd(Attachment a) => Raise.Each(AttachmentAdd, h => h(a));
         internal void RaiseAttachmentRemove(Attachment a) => Raise.Each(AttachmentRemove, h => h(a));
-        internal void RaiseAttachmentRead(Attachment a) => Raise.Each(AttachmentRead, h => h(a));
-        internal void RaisePropertyChange(string name) => Raise.Each(PropertyChange, h => h(name));
 
         // ---- actions
 
         /// <summary>Saves the item into its folder (a new item into the folder it was made for).</summary>
         public void Save()
         {
-            if (RaiseWrite()) return;
-            LastModificationTime = DateTime.Now;
             Saved = true;
             MAPIFolder folder = parent ?? DefaultFolder();
             if (folder == null) throw Model.Error("There is no folder to save the item in.");
@@ -211,7 +181,6 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Opens the item in an inspector (an open one is brought to the front).</summary>
         public void Display(object Modal = null)
         {
-            if (Application.Inspectors.For(this) == null && RaiseOpen()) return;
             Application.Inspectors.Open(this);
         }
 
@@ -265,7 +234,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         /// <summary>Host helper: opens the attachment as the user would: raises BeforeAttachmentRead and, unless
-        /// cancelled, saves it to a new temporary file (raising AttachmentRead) and returns that path; else null.</summary>
+        /// cancelled, saves it to a new temporary file and returns that path; else null.</summary>
         public string OpenAttachment(Attachment attachment)
         {
             if (RaiseBeforeAttachmentRead(attachment)) return null;
@@ -274,7 +243,6 @@ namespace Microsoft.Office.Interop.Outlook
             string file = string.IsNullOrEmpty(attachment.FileName) ? "attachment" : attachment.FileName;
             string path = System.IO.Path.Combine(dir, file);
             attachment.SaveAsFile(path);
-            RaiseAttachmentRead(attachment);
             return path;
         }
 
@@ -301,10 +269,8 @@ namespace Microsoft.Office.Interop.Outlook
             c.id = null;
             c.InFolder = false;
             c.Saved = false;
-            c.AttachmentAdd = null; c.AttachmentRemove = null; c.AttachmentRead = null;
-            c.BeforeAttachmentAdd = null; c.BeforeAttachmentRead = null; c.BeforeAttachmentSave = null;
-            c.Open = null; c.Write = null; c.PropertyChange = null; c.closeHandlers = null; c.sendHandlers = null;
-            c.CreationTime = c.LastModificationTime = DateTime.Now;
+            c.AttachmentAdd = null; c.AttachmentRemove = null; c.BeforeAttachmentRead = null;
+            c.closeHandlers = null; c.sendHandlers = null;
             c.accessor = null;
             if (accessor != null)
                 foreach (var kv in accessor.values) c.PropertyAccessor.values[kv.Key] = kv.Value;
@@ -333,11 +299,8 @@ namespace Microsoft.Office.Interop.Outlook
     public class MailItem : OutlookItem
     {
         Recipients recipients;
-        string htmlBody;
 
         internal MailItem(Application app, MAPIFolder parent) : base(app, parent) { }
-
-        public override OlObjectClass Class => OlObjectClass.olMail;
         public override string MessageClass => "IPM.Note";
 
         public Recipients Recipients => recipients ?? (recipients = new Recipients(this));
@@ -347,21 +310,11 @@ namespace Microsoft.Office.Interop.Outlook
         public string CC { get => Recipients.Names((int)OlMailRecipientType.olCC); set => Recipients.SetNames((int)OlMailRecipientType.olCC, value); }
         public string BCC { get => Recipients.Names((int)OlMailRecipientType.olBCC); set => Recipients.SetNames((int)OlMailRecipientType.olBCC, value); }
 
-        public string HTMLBody
-        {
-            get => htmlBody ?? "<html><body><pre>" + System.Net.WebUtility.HtmlEncode(Body ?? "") + "</pre></body></html>";
-            set { htmlBody = value; BodyFormat = OlBodyFormat.olFormatHTML; }
-        }
-
-        public OlBodyFormat BodyFormat { get; set; } = OlBodyFormat.olFormatPlain;
         public bool Sent { get; internal set; }
-        public bool Submitted { get; internal set; }
-        public bool UnRead { get; set; }
         public DateTime SentOn { get; set; } = new DateTime(4501, 1, 1);
         public DateTime ReceivedTime { get; set; } = new DateTime(4501, 1, 1);
         public string SenderName { get; set; } = "";
         public string SenderEmailAddress { get; set; } = "";
-        public string SenderEmailType { get; set; } = "SMTP";
 
         /// <summary>The account the mail goes out through (null: the first account).</summary>
         public Account SendUsingAccount { get; set; }
@@ -386,7 +339,6 @@ namespace Microsoft.Office.Interop.Outlook
             Recipients.ResolveAll();
             Account account = SendUsingAccount ?? Session.accountList.FirstOrDefault();
             Sent = true;
-            Submitted = true;
             SentOn = DateTime.Now;
             if (account != null)
             {
@@ -413,8 +365,6 @@ namespace Microsoft.Office.Interop.Outlook
         string fullName, firstName = "", lastName = "", email1DisplayName, email1AddressType;
 
         internal ContactItem(Application app, MAPIFolder parent) : base(app, parent) { }
-
-        public override OlObjectClass Class => OlObjectClass.olContact;
         public override string MessageClass => "IPM.Contact";
 
         public override string Subject { get => FullName; set => FullName = value; }
@@ -435,15 +385,11 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string FirstName { get => firstName; set { firstName = value ?? ""; fullName = null; } }
         public string LastName { get => lastName; set { lastName = value ?? ""; fullName = null; } }
-        public string MiddleName { get; set; } = "";
-        public string Title { get; set; } = "";
         public string Suffix { get; set; } = "";
         public string NickName { get; set; } = "";
-        public string FileAs => string.IsNullOrEmpty(firstName) ? FullName : lastName + ", " + firstName;
         public string CompanyName { get; set; } = "";
         public string Department { get; set; } = "";
         public string JobTitle { get; set; } = "";
-        public string OfficeLocation { get; set; } = "";
 
         public string Email1Address { get; set; } = "";
         public string Email1AddressType
@@ -457,21 +403,14 @@ namespace Microsoft.Office.Interop.Outlook
             get => email1DisplayName ?? (string.IsNullOrEmpty(Email1Address) ? "" : (string.IsNullOrEmpty(FullName) ? Email1Address : FullName));
             set => email1DisplayName = value;
         }
+
         public string Email2Address { get; set; } = "";
-        public string Email2AddressType { get; set; } = "";
-        public string Email2DisplayName { get; set; } = "";
         public string Email3Address { get; set; } = "";
-        public string Email3AddressType { get; set; } = "";
-        public string Email3DisplayName { get; set; } = "";
 
         public string BusinessTelephoneNumber { get; set; } = "";
         public string HomeTelephoneNumber { get; set; } = "";
         public string MobileTelephoneNumber { get; set; } = "";
         public string BusinessFaxNumber { get; set; } = "";
-        public string HomeFaxNumber { get; set; } = "";
-        public string BusinessAddress { get; set; } = "";
-        public string HomeAddress { get; set; } = "";
-        public string WebPage { get; set; } = "";
 
         internal override MAPIFolder DefaultFolder() => Session.DefaultStore?.DefaultFolder(OlDefaultFolders.olFolderContacts);
     }
@@ -481,8 +420,6 @@ namespace Microsoft.Office.Interop.Outlook
         internal List<Recipient> members = new List<Recipient>();
 
         internal DistListItem(Application app, MAPIFolder parent) : base(app, parent) { }
-
-        public override OlObjectClass Class => OlObjectClass.olDistributionList;
         public override string MessageClass => "IPM.DistList";
 
         public string DLName { get; set; } = "";
@@ -508,21 +445,6 @@ namespace Microsoft.Office.Interop.Outlook
             MarkChanged();
         }
 
-        public void AddMembers(Recipients Recipients)
-        {
-            foreach (Recipient r in Recipients) AddMember(r);
-        }
-
-        public void RemoveMember(Recipient Recipient)
-        {
-            Recipient m = members.FirstOrDefault(x => x == Recipient)
-                ?? members.FirstOrDefault(x => string.Equals(x.Address, Recipient.Address, StringComparison.OrdinalIgnoreCase)
-                                            && string.Equals(x.Name, Recipient.Name, StringComparison.OrdinalIgnoreCase));
-            if (m == null) throw Model.Error("The member could not be found.");
-            members.Remove(m);
-            MarkChanged();
-        }
-
         internal override MAPIFolder DefaultFolder() => Session.DefaultStore?.DefaultFolder(OlDefaultFolders.olFolderContacts);
 
         internal override void CloneParts(OutlookItem original)
@@ -535,22 +457,11 @@ namespace Microsoft.Office.Interop.Outlook
     {
         Recipients recipients;
 
-        internal AppointmentItem(Application app, MAPIFolder parent) : base(app, parent)
-        {
-            DateTime now = DateTime.Now;
-            Start = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).AddHours(1);
-            End = Start.AddMinutes(30);
-        }
-
-        public override OlObjectClass Class => OlObjectClass.olAppointment;
+        internal AppointmentItem(Application app, MAPIFolder parent) : base(app, parent) { }
         public override string MessageClass => "IPM.Appointment";
 
         public OlMeetingStatus MeetingStatus { get; set; } = OlMeetingStatus.olNonMeeting;
         public Recipients Recipients => recipients ?? (recipients = new Recipients(this));
-        public string Location { get; set; } = "";
-        public DateTime Start { get; set; }
-        public DateTime End { get; set; }
-        public int Duration { get => (int)(End - Start).TotalMinutes; set => End = Start.AddMinutes(value); }
         public string Organizer => Session.accountList.FirstOrDefault()?.DisplayName ?? "";
         public string RequiredAttendees { get => Recipients.Names((int)OlMeetingRecipientType.olRequired); set => Recipients.SetNames((int)OlMeetingRecipientType.olRequired, value); }
         public string OptionalAttendees { get => Recipients.Names((int)OlMeetingRecipientType.olOptional); set => Recipients.SetNames((int)OlMeetingRecipientType.olOptional, value); }

@@ -21,7 +21,6 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => owner.Application;
         public NameSpace Session => owner.Session;
         public object Parent => owner;
-        public OlObjectClass Class => OlObjectClass.olRecipients;
         public int Count => list.Count;
 
         /// <summary>1-based index, or a recipient's name.</summary>
@@ -119,14 +118,12 @@ namespace Microsoft.Office.Interop.Outlook
         public Application Application => Session.Application;
         /// <summary>The item (or distribution list) the recipient belongs to.</summary>
         public object Parent => parent is Recipients rs ? rs.owner : parent;
-        public OlObjectClass Class => OlObjectClass.olRecipient;
 
         public string Name => name;
         public string Address => address ?? "";
         /// <summary>OlMailRecipientType (To 1, Cc 2, Bcc 3) or OlMeetingRecipientType.</summary>
         public int Type { get; set; }
         public bool Resolved { get; private set; }
-        public bool Sendable => true;
         public string EntryID => entry?.ID ?? "";
         public int Index => parent is Recipients rs ? rs.list.IndexOf(this) + 1 : 0;
 
@@ -168,12 +165,6 @@ namespace Microsoft.Office.Interop.Outlook
             return true;
         }
 
-        public void Delete()
-        {
-            if (parent is Recipients rs) rs.Remove(Index);
-            else if (parent is DistListItem dl) dl.RemoveMember(this);
-        }
-
         internal string SmtpAddress
         {
             get
@@ -183,8 +174,6 @@ namespace Microsoft.Office.Interop.Outlook
                 return Address;
             }
         }
-
-        internal void SetName(string n) => name = n;
 
         internal Recipient CopyFor(object newParent)
         {

@@ -43,10 +43,7 @@ namespace Microsoft.Office.Interop.Outlook
                 string smtp = (string)a.Attribute("smtp") ?? "";
                 XElement se = a.Element("store");
                 Store store = LoadStore(app, se, (string)se?.Attribute("name") ?? smtp, lists);
-                new Account(ns, smtp, (string)a.Attribute("displayName") ?? smtp, (string)a.Attribute("userName") ?? "", store)
-                {
-                    AccountType = Enum.TryParse((string)a.Attribute("type") ?? "", out OlAccountType t) ? t : OlAccountType.olExchange
-                };
+                new Account(ns, smtp, (string)a.Attribute("displayName") ?? smtp, (string)a.Attribute("userName") ?? "", store);
             }
             foreach (XElement se in root.Elements("store"))
                 LoadStore(app, se, (string)se.Attribute("name") ?? "Outlook Data File", lists);
@@ -72,10 +69,7 @@ namespace Microsoft.Office.Interop.Outlook
                 }
                 foreach (XElement l in gal.Elements("exchangeList"))
                 {
-                    var dl = new ExchangeDistributionList(ns, list, (string)l.Attribute("name"), (string)l.Attribute("alias"), (string)l.Attribute("smtp"))
-                    {
-                        Comments = Str(l, "comments")
-                    };
+                    var dl = new ExchangeDistributionList(ns, list, (string)l.Attribute("name"), (string)l.Attribute("alias"), (string)l.Attribute("smtp"));
                     list.galEntries.Add(dl);
                     foreach (XElement m in l.Elements("member"))
                     {
@@ -181,7 +175,6 @@ namespace Microsoft.Office.Interop.Outlook
                 Body = Text(e.Element("body")),
                 SenderName = Str(e, "from"),
                 SenderEmailAddress = Str(e, "fromAddress"),
-                UnRead = Bool(e, "unread", false),
             };
             if (DateTime.TryParse((string)e.Attribute("received"), out DateTime received)) m.ReceivedTime = received;
             if (DateTime.TryParse((string)e.Attribute("sent"), out DateTime sent)) { m.SentOn = sent; }
@@ -202,7 +195,7 @@ namespace Microsoft.Office.Interop.Outlook
                 byte[] data = (string)a.Attribute("encoding") == "base64"
                     ? Convert.FromBase64String(a.Value.Trim())
                     : Encoding.UTF8.GetBytes(Text(a));
-                m.Attachments.list.Add(new Attachment(m.Attachments, (string)a.Attribute("fileName") ?? "attachment", data) { Position = m.Attachments.list.Count + 1 });
+                m.Attachments.list.Add(new Attachment(m.Attachments, (string)a.Attribute("fileName") ?? "attachment", data));
             }
             return m;
         }

@@ -19,7 +19,6 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olStores;
         public int Count => list.Count;
 
         /// <summary>1-based index, or a store's display name.</summary>
@@ -56,11 +55,8 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olStore;
         public string StoreID { get; }
         public string DisplayName { get; set; }
-        public string FilePath { get; set; } = "";
-        public bool IsDataFileStore => true;
 
         internal MAPIFolder Root { get; }
 
@@ -98,7 +94,6 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olAccounts;
         public int Count => list.Count;
 
         /// <summary>1-based index, or an account's display name or SMTP address.</summary>
@@ -135,22 +130,10 @@ namespace Microsoft.Office.Interop.Outlook
         public NameSpace Session { get; }
         public Application Application => Session.Application;
         public object Parent => Session;
-        public OlObjectClass Class => OlObjectClass.olAccount;
         public string SmtpAddress { get; }
         public string DisplayName { get; }
         public string UserName { get; }
         public Store DeliveryStore { get; }
-        public OlAccountType AccountType { get; set; } = OlAccountType.olExchange;
-        public Recipient CurrentUser
-        {
-            get
-            {
-                Recipient r = new Recipient(Session, null, SmtpAddress, (int)OlMailRecipientType.olOriginator);
-                r.Resolve();
-                if (!string.IsNullOrEmpty(UserName)) r.SetName(UserName);
-                return r;
-            }
-        }
 
         public override string ToString() => DisplayName;
     }

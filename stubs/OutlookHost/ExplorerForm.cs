@@ -21,6 +21,7 @@ namespace OutlookHost
         Outlook.Items hookedItems;
         Outlook.OutlookItem shownItem;
         bool updating;
+        bool closing;
 
         public ExplorerForm(Host host, Outlook.Explorer explorer)
         {
@@ -80,7 +81,8 @@ namespace OutlookHost
                 if (attachments.SelectedItems.Count > 0) host.OpenAttachment((Outlook.Attachment)attachments.SelectedItems[0].Tag);
             };
             explorer.FolderSwitch += () => { SelectTreeNode(); ShowItems(); };
-            ((Outlook.ExplorerEvents_10_Event)explorer).Close += () => { if (!IsDisposed) BeginInvoke(new Action(Close)); };
+            ((Outlook.ExplorerEvents_10_Event)explorer).Close += () => { if (!closing && IsHandleCreated) BeginInvoke(new Action(Close)); };
+            FormClosing += (s, e) => closing = true;
             Activated += (s, e) => { try { explorer.Activate(); } catch (Exception) { } };
 
             BuildTree();
@@ -240,7 +242,6 @@ namespace OutlookHost
             switch (item)
             {
                 case Outlook.MailItem m: return m.ReceivedTime.Year < 4000 ? m.ReceivedTime.ToString("g") : m.SentOn.Year < 4000 ? m.SentOn.ToString("g") : "";
-                case Outlook.AppointmentItem a: return a.Start.ToString("g");
                 default: return "";
             }
         }

@@ -21,6 +21,7 @@ namespace OutlookHost
         readonly ListView attachments = new ListView { Dock = DockStyle.Fill, View = View.List, HideSelection = false };
         bool updating;
         bool closedByOutlook;
+        bool closing;
 
         public InspectorForm(Host host, Outlook.Inspector inspector)
         {
@@ -40,14 +41,16 @@ namespace OutlookHost
             ((Outlook.InspectorEvents_10_Event)inspector).Close += () =>
             {
                 closedByOutlook = true;
-                if (!IsDisposed) BeginInvoke(new Action(Close));
+                if (!closing && !IsDisposed && IsHandleCreated) BeginInvoke(new Action(Close));
             };
             Activated += (s, e) => { try { if (inspector.IsOpen) inspector.Activate(); } catch (Exception) { } };
             FormClosing += (s, e) =>
             {
                 if (closedByOutlook || !inspector.IsOpen) return;
+                closing = true;
                 Push();
                 inspector.Close(Outlook.OlInspectorClose.olDiscard);
+                closing = false;
                 if (inspector.IsOpen) e.Cancel = true;
             };
         }

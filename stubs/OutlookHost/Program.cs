@@ -38,7 +38,6 @@ namespace OutlookHost
                 host.CloseInspectors();
                 explorer.Close();
                 addin.Shutdown();
-                app.RaiseQuit();
             };
             Application.Run(form);
             return 0;

@@ -68,7 +68,7 @@ namespace SsOutlook
             ExplorersManager = new ExplorersManager();
             InspectorsManager = new InspectorsManager();
             RibbonTranslator = new RibbonTranslator(this);
-            ListViewKeeper = new ListViewKeeper();
+            ListViewKeeper = new ListViewKeeper(Path.Combine(AppDataPath, "layout.xml"));
         }
 
         /// <summary>ApplicationData\company\product.</summary>
@@ -258,12 +258,22 @@ namespace SsOutlook
             if (form != null && !openForms.Contains(form))
             {
                 openForms.Add(form);
+                int[] size = ListViewKeeper.Get("form", form.GetType().Name);
+                if (size != null)
+                {
+                    form.Size = new System.Drawing.Size(size[0], size[1]);
+                }
             }
         }
 
+        /// <summary>Forgets the form and keeps its size (in the ListViewKeeper's file) for OnFormLoad.</summary>
         public void OnFormClosed(Form form, bool modeless)
         {
             openForms.Remove(form);
+            if (form != null && form.WindowState == FormWindowState.Normal)
+            {
+                ListViewKeeper.Set("form", form.GetType().Name, new[] { form.Width, form.Height });
+            }
         }
 
         /// <summary>Closes every add-in form still open (at shutdown).</summary>

@@ -79,7 +79,7 @@ namespace EvriLio.Tests
         }
 
         // A new store on the add-in's files, as after a restart; the file must read without error.
-        private static LocalSetting Local(AddinFixture fx) => Read(new LocalSettings(new SettingsVersionChecker(fx.Logic).NewLocalSettingsFile));
+        internal static LocalSetting Local(AddinFixture fx) => Read(new LocalSettings(new SettingsVersionChecker(fx.Logic).NewLocalSettingsFile));
         private static GlobalSetting Global(AddinFixture fx) => Read(new GlobalSettings(new SettingsVersionChecker(fx.Logic).NewGlobalSettingsFile));
 
         private static T Read<T>(SsSettings.SsSettings<T> settings) where T : class, new()
