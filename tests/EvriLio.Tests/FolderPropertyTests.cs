@@ -103,5 +103,21 @@ namespace EvriLio.Tests
                 Assert.Equal(dir, acc.getPreviosFolder(null, true));
             }
         }
+
+        [Fact]
+        public void AFolderWithoutAccountIsNotAssociationable()
+        {
+            using (var fx = new AddinFixture())
+            {
+                Explorer explorer = fx.Application.Explorers[1];
+                explorer.Display();
+                explorer.SelectFolder(fx.Application.Session.Folders["Archive"].Folders["Old mail"]);
+                var shown = Att.Answering(() => fx.Logic.actionAssocFolderProperty(null), f => f.DialogResult = DialogResult.OK);
+                Assert.Equal(new[] { fx.Logic.Title }, shown);
+
+                explorer.SelectFolder(fx.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderInbox));
+                Assert.Empty(Att.Answering(() => fx.Logic.actionAssocFolderProperty(null), f => f.DialogResult = DialogResult.OK));
+            }
+        }
     }
 }
