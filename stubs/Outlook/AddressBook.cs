@@ -3,42 +3,17 @@
 // an address book lists one entry per e-mail address and fax number of its contacts and one per distribution
 // list, as Outlook's address book does; the Global Address List holds Exchange users and lists.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class AddressLists : IEnumerable
+    public class AddressLists : ModelCollection<AddressList>
     {
-        readonly List<AddressList> list;
-
         internal AddressLists(NameSpace session, List<AddressList> list)
-        {
-            Session = session;
-            this.list = list;
-        }
+            : base(session, session, list, "The address list \"{0}\" could not be found.") { }
 
-        public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent => Session;
-        public int Count => list.Count;
-
-        /// <summary>1-based index, or a list's name.</summary>
-        public AddressList this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return list.FirstOrDefault(l => string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The address list \"" + name + "\" could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+        internal override bool Matches(AddressList l, string name) => Same(l.Name, name);
     }
 
     public class AddressList
@@ -126,37 +101,12 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => Name;
     }
 
-    public class AddressEntries : IEnumerable
+    public class AddressEntries : ModelCollection<AddressEntry>
     {
-        readonly Func<List<AddressEntry>> source;
         internal AddressEntries(NameSpace session, object parent, Func<List<AddressEntry>> source)
-        {
-            Session = session;
-            Parent = parent;
-            this.source = source;
-        }
+            : base(session, parent, source, "The entry \"{0}\" could not be found.") { }
 
-        public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent { get; }
-        public int Count => source().Count;
-
-        /// <summary>1-based index, or an entry's name.</summary>
-        public AddressEntry this[object Index]
-        {
-            get
-            {
-                var list = source();
-                if (Index is string name)
-                    return list.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The entry \"" + name + "\" could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => source().ToArray().GetEnumerator();
+        internal override bool Matches(AddressEntry e, string name) => Same(e.Name, name);
     }
 
     public class AddressEntry
@@ -265,11 +215,11 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public class ExchangeUser : AddressEntry
+    /// <summary>What an Exchange user and an Exchange list share: the Global Address List entry, alias, SMTP address.</summary>
+    public abstract class ExchangeAddressEntry : AddressEntry
     {
-        /// <summary>Host helper: a new Exchange user in the Global Address List.</summary>
-        internal ExchangeUser(NameSpace session, AddressList gal, string name, string alias, string smtp)
-            : base(session, gal, name, "/o=ExampleOrg/ou=Exchange Administrative Group/cn=Recipients/cn=" + alias, "EX", OlAddressEntryUserType.olExchangeUserAddressEntry)
+        internal ExchangeAddressEntry(NameSpace session, AddressList gal, string name, string alias, string smtp, OlAddressEntryUserType userType)
+            : base(session, gal, name, "/o=ExampleOrg/ou=Exchange Administrative Group/cn=Recipients/cn=" + alias, "EX", userType)
         {
             Alias = alias;
             PrimarySmtpAddress = smtp;
@@ -277,18 +227,8 @@ namespace Microsoft.Office.Interop.Outlook
 
         public string Alias { get; set; }
         public string PrimarySmtpAddress { get; set; }
-        public string FirstName { get; set; } = "";
-        public string LastName { get; set; } = "";
-        public string CompanyName { get; set; } = "";
-        public string Department { get; set; } = "";
-        public string JobTitle { get; set; } = "";
-        public string OfficeLocation { get; set; } = "";
-        public string BusinessTelephoneNumber { get; set; } = "";
-        public string MobileTelephoneNumber { get; set; } = "";
 
-        public override ExchangeUser GetExchangeUser() => this;
-
-        /// <summary>Removes the user from the Global Address List.</summary>
+        /// <summary>Removes the entry from the Global Address List.</summary>
         public override void Delete()
         {
             (Parent as AddressList)?.galEntries.Remove(this);
@@ -302,35 +242,33 @@ namespace Microsoft.Office.Interop.Outlook
             || string.Equals(Alias, text, StringComparison.OrdinalIgnoreCase);
     }
 
-    public class ExchangeDistributionList : AddressEntry
+    public class ExchangeUser : ExchangeAddressEntry
+    {
+        /// <summary>Host helper: a new Exchange user in the Global Address List.</summary>
+        internal ExchangeUser(NameSpace session, AddressList gal, string name, string alias, string smtp)
+            : base(session, gal, name, alias, smtp, OlAddressEntryUserType.olExchangeUserAddressEntry) { }
+
+        public string FirstName { get; set; } = "";
+        public string LastName { get; set; } = "";
+        public string CompanyName { get; set; } = "";
+        public string Department { get; set; } = "";
+        public string JobTitle { get; set; } = "";
+        public string OfficeLocation { get; set; } = "";
+        public string BusinessTelephoneNumber { get; set; } = "";
+        public string MobileTelephoneNumber { get; set; } = "";
+
+        public override ExchangeUser GetExchangeUser() => this;
+    }
+
+    public class ExchangeDistributionList : ExchangeAddressEntry
     {
         internal readonly List<AddressEntry> memberList = new List<AddressEntry>();
 
         internal ExchangeDistributionList(NameSpace session, AddressList gal, string name, string alias, string smtp)
-            : base(session, gal, name, "/o=ExampleOrg/ou=Exchange Administrative Group/cn=Recipients/cn=" + alias, "EX", OlAddressEntryUserType.olExchangeDistributionListAddressEntry)
-        {
-            Alias = alias;
-            PrimarySmtpAddress = smtp;
-        }
-
-        public string Alias { get; set; }
-        public string PrimarySmtpAddress { get; set; }
+            : base(session, gal, name, alias, smtp, OlAddressEntryUserType.olExchangeDistributionListAddressEntry) { }
 
         public AddressEntries GetExchangeDistributionListMembers() => Members;
         public override AddressEntries Members => new AddressEntries(Session, this, () => memberList.ToList());
         public override ExchangeDistributionList GetExchangeDistributionList() => this;
-
-        /// <summary>Removes the list from the Global Address List.</summary>
-        public override void Delete()
-        {
-            (Parent as AddressList)?.galEntries.Remove(this);
-            Model.Changed();
-        }
-
-        internal override string SmtpAddress => PrimarySmtpAddress;
-
-        internal override bool Matches(string text) =>
-            base.Matches(text) || string.Equals(PrimarySmtpAddress, text, StringComparison.OrdinalIgnoreCase)
-            || string.Equals(Alias, text, StringComparison.OrdinalIgnoreCase);
     }
 }

@@ -88,10 +88,8 @@ namespace Microsoft.Office.Interop.Outlook
             windows.Remove(window);
             windows.Add(window);
             if (old == window) return;
-            (old as Explorer)?.RaiseDeactivate();
-            (old as Inspector)?.RaiseDeactivate();
-            (window as Explorer)?.RaiseActivate();
-            (window as Inspector)?.RaiseActivate();
+            (old as ModelWindow)?.RaiseDeactivate();
+            (window as ModelWindow)?.RaiseActivate();
         }
 
         internal bool IsOpen(object window) => windows.Contains(window);
@@ -103,10 +101,7 @@ namespace Microsoft.Office.Interop.Outlook
             windows.Remove(window);
             object next = windows.LastOrDefault();
             if (wasActive && next != null)
-            {
-                (next as Explorer)?.RaiseActivate();
-                (next as Inspector)?.RaiseActivate();
-            }
+                (next as ModelWindow)?.RaiseActivate();
         }
     }
 

@@ -1,41 +1,23 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Attachments, Attachment and
 // AttachmentSelection, in memory (an attachment keeps the file's bytes).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Attachments : IEnumerable
+    public class Attachments : ModelCollection<Attachment>
     {
         internal readonly OutlookItem owner;
-        internal readonly List<Attachment> list = new List<Attachment>();
 
         internal Attachments(OutlookItem owner)
+            : base(owner.Session, owner, new List<Attachment>(), "The attachment \"{0}\" could not be found.")
         {
             this.owner = owner;
         }
 
-        public Application Application => owner.Application;
-        public NameSpace Session => owner.Session;
-        public object Parent => owner;
-        public int Count => list.Count;
-
-        /// <summary>1-based index, or a file name.</summary>
-        public Attachment this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return list.FirstOrDefault(a => string.Equals(a.FileName, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The attachment \"" + name + "\" could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
+        internal override bool Matches(Attachment a, string name) => Same(a.FileName, name);
 
         /// <summary>Attaches a copy of the file (its bytes are read now), by value; Position is 1-based (missing: at
         /// the end). Raises AttachmentAdd.</summary>
@@ -63,8 +45,6 @@ namespace Microsoft.Office.Interop.Outlook
             owner.MarkChanged();
             owner.RaiseAttachmentRemove(a);
         }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
     }
 
     public class Attachment
@@ -129,32 +109,12 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => DisplayName;
     }
 
-    public class AttachmentSelection : IEnumerable
+    public class AttachmentSelection : ModelCollection<Attachment>
     {
-        readonly List<Attachment> list;
+        internal AttachmentSelection(NameSpace session, object parent, IEnumerable<Attachment> attachments)
+            : base(session, parent, attachments.ToList()) { }
 
-        internal AttachmentSelection(object parent, IEnumerable<Attachment> attachments)
-        {
-            Parent = parent;
-            list = attachments.ToList();
-        }
-
-        public object Parent { get; }
-        public int Count => list.Count;
         // The add-in reads it through dynamic in this spelling.
-        public int count => list.Count;
-
-        /// <summary>The 1-based selected attachment.</summary>
-        public Attachment this[object Index]
-        {
-            get
-            {
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+        public int count => Count;
     }
 }

@@ -8,31 +8,11 @@ using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Explorers : IEnumerable, ExplorersEvents_Event
+    public class Explorers : ModelCollection<Explorer>, ExplorersEvents_Event
     {
-        internal readonly List<Explorer> list = new List<Explorer>();
-
-        internal Explorers(Application app)
-        {
-            Application = app;
-        }
-
-        public Application Application { get; }
-        public NameSpace Session => Application.Session;
-        public object Parent => Application;
-        public int Count => list.Count;
+        internal Explorers(Application app) : base(app.Session, app, new List<Explorer>()) { }
 
         public event ExplorersEvents_NewExplorerEventHandler NewExplorer;
-
-        public Explorer this[object Index]
-        {
-            get
-            {
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
 
         /// <summary>A new explorer on the folder (not shown until Display); raises NewExplorer.</summary>
         public Explorer Add(object Folder, object DisplayMode = null)
@@ -43,36 +23,80 @@ namespace Microsoft.Office.Interop.Outlook
             Raise.Each(NewExplorer, h => h(e));
             return e;
         }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
     }
 
-    public class Explorer : ExplorerEvents_10_Event
+    /// <summary>What an explorer and an inspector share: application, activation, closing, the attachment selection.</summary>
+    public abstract class ModelWindow
     {
-        List<object> selection = new List<object>();
-        List<Attachment> attachmentSelection = new List<Attachment>();
-        ExplorerEvents_10_ActivateEventHandler activateHandlers;
-        ExplorerEvents_10_CloseEventHandler closeHandlers;
+        internal List<Attachment> attachmentSelection = new List<Attachment>();
+        readonly string kind;
 
-        internal Explorer(Application app, MAPIFolder folder)
+        internal ModelWindow(Application app, string kind)
         {
             Application = app;
-            CurrentFolder = folder;
+            this.kind = kind;
         }
 
         public Application Application { get; }
         public NameSpace Session => Application.Session;
         public object Parent => Application;
+
+        // The open windows of this kind (the Explorers' or Inspectors' list).
+        internal abstract IList Windows { get; }
+
+        /// <summary>The attachments selected (the add-in calls it as a method).</summary>
+        public AttachmentSelection AttachmentSelection() => new AttachmentSelection(Session, this, attachmentSelection);
+
+        /// <summary>Makes the window the active one (raises Deactivate on the old one, Activate here).</summary>
+        public void Activate()
+        {
+            if (!Windows.Contains(this)) throw Model.Error("The " + kind + " has been closed.");
+            Application.ActivateWindow(this);
+        }
+
+        /// <summary>Host helper: selects attachments of the item shown; raises AttachmentSelectionChange.</summary>
+        public void SelectAttachments(IEnumerable<Attachment> attachments)
+        {
+            var next = (attachments ?? new Attachment[0]).ToList();
+            if (next.SequenceEqual(attachmentSelection)) return;
+            attachmentSelection = next;
+            RaiseAttachmentSelectionChange();
+        }
+
+        // Closes the window: raises Close, then it leaves the open windows.
+        internal void CloseWindow()
+        {
+            if (!Windows.Contains(this)) return;
+            RaiseClose();
+            Windows.Remove(this);
+            Application.RemoveWindow(this);
+        }
+
+        internal abstract void RaiseActivate();
+        internal abstract void RaiseDeactivate();
+        internal abstract void RaiseClose();
+        internal abstract void RaiseAttachmentSelectionChange();
+    }
+
+    public class Explorer : ModelWindow, ExplorerEvents_10_Event
+    {
+        List<object> selection = new List<object>();
+        ExplorerEvents_10_ActivateEventHandler activateHandlers;
+        ExplorerEvents_10_CloseEventHandler closeHandlers;
+
+        internal Explorer(Application app, MAPIFolder folder) : base(app, "explorer")
+        {
+            CurrentFolder = folder;
+        }
+
+        internal override IList Windows => Application.Explorers.list;
         public string Caption => CurrentFolder == null ? "Outlook" : CurrentFolder.Name + " - " + CurrentFolder.Store.DisplayName;
 
         /// <summary>The folder shown; setting it switches folders as SelectFolder does.</summary>
         public MAPIFolder CurrentFolder { get; private set; }
 
         /// <summary>The selected items (a snapshot).</summary>
-        public Selection Selection => new Selection(this, selection);
-
-        /// <summary>The attachments selected in the reading pane (the add-in calls it as a method).</summary>
-        public AttachmentSelection AttachmentSelection() => new AttachmentSelection(this, attachmentSelection);
+        public Selection Selection => new Selection(Session, this, selection);
 
         /// <summary>The inline reply being written in the reading pane, or null.</summary>
         public object ActiveInlineResponse { get; private set; }
@@ -99,21 +123,12 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Shows the explorer and makes it the active window.</summary>
         public void Display() => Activate();
 
-        /// <summary>Makes the explorer the active window (raises Deactivate on the old one, Activate here).</summary>
-        public void Activate()
-        {
-            if (!Application.Explorers.list.Contains(this)) throw Model.Error("The explorer has been closed.");
-            Application.ActivateWindow(this);
-        }
-
         /// <summary>Closes the explorer; raises Close.</summary>
         public void Close()
         {
-            if (!Application.Explorers.list.Contains(this)) return;
+            if (!Windows.Contains(this)) return;
             if (ActiveInlineResponse != null) CloseInlineResponse();
-            Raise.Each(closeHandlers, h => h());
-            Application.Explorers.list.Remove(this);
-            Application.RemoveWindow(this);
+            CloseWindow();
         }
 
         /// <summary>Host helper (and Outlook's): shows another folder; raises FolderSwitch, then SelectionChange
@@ -139,15 +154,6 @@ namespace Microsoft.Office.Interop.Outlook
             if (changed) Raise.Each(SelectionChange, h => h());
         }
 
-        /// <summary>Host helper: selects attachments of the selected item in the reading pane; raises AttachmentSelectionChange.</summary>
-        public void SelectAttachments(IEnumerable<Attachment> attachments)
-        {
-            var next = (attachments ?? new Attachment[0]).ToList();
-            if (next.SequenceEqual(attachmentSelection)) return;
-            attachmentSelection = next;
-            Raise.Each(AttachmentSelectionChange, h => h());
-        }
-
         /// <summary>Host helper: starts an inline reply in the reading pane; raises InlineResponse.</summary>
         public void StartInlineResponse(object item)
         {
@@ -164,37 +170,19 @@ namespace Microsoft.Office.Interop.Outlook
             Raise.Each(InlineResponseClose, h => h());
         }
 
-        internal void RaiseActivate() => Raise.Each(activateHandlers, h => h());
-        internal void RaiseDeactivate() => Raise.Each(Deactivate, h => h());
+        internal override void RaiseActivate() => Raise.Each(activateHandlers, h => h());
+        internal override void RaiseDeactivate() => Raise.Each(Deactivate, h => h());
+        internal override void RaiseClose() => Raise.Each(closeHandlers, h => h());
+        internal override void RaiseAttachmentSelectionChange() => Raise.Each(AttachmentSelectionChange, h => h());
 
         public override string ToString() => Caption;
     }
 
-    public class Inspectors : IEnumerable, InspectorsEvents_Event
+    public class Inspectors : ModelCollection<Inspector>, InspectorsEvents_Event
     {
-        internal readonly List<Inspector> list = new List<Inspector>();
-
-        internal Inspectors(Application app)
-        {
-            Application = app;
-        }
-
-        public Application Application { get; }
-        public NameSpace Session => Application.Session;
-        public object Parent => Application;
-        public int Count => list.Count;
+        internal Inspectors(Application app) : base(app.Session, app, new List<Inspector>()) { }
 
         public event InspectorsEvents_NewInspectorEventHandler NewInspector;
-
-        public Inspector this[object Index]
-        {
-            get
-            {
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
 
         /// <summary>A new inspector on the item (not shown until Display); raises NewInspector.</summary>
         public Inspector Add(object Item)
@@ -216,33 +204,24 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         internal Inspector For(object item) => list.FirstOrDefault(i => i.item == item);
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
     }
 
-    public class Inspector : InspectorEvents_10_Event
+    public class Inspector : ModelWindow, InspectorEvents_10_Event
     {
         internal readonly OutlookItem item;
-        List<Attachment> attachmentSelection = new List<Attachment>();
         InspectorEvents_10_ActivateEventHandler activateHandlers;
         InspectorEvents_10_CloseEventHandler closeHandlers;
 
-        internal Inspector(Application app, OutlookItem item)
+        internal Inspector(Application app, OutlookItem item) : base(app, "inspector")
         {
-            Application = app;
             this.item = item;
         }
 
-        public Application Application { get; }
-        public NameSpace Session => Application.Session;
-        public object Parent => Application;
+        internal override IList Windows => Application.Inspectors.list;
         public string Caption => (string.IsNullOrEmpty(item.Subject) ? "Untitled" : item.Subject) + " - " + item.MessageClass;
 
         /// <summary>The item shown (MailItem, ContactItem, ...).</summary>
         public dynamic CurrentItem => item;
-
-        /// <summary>The attachments selected in the inspector (the add-in calls it as a method).</summary>
-        public AttachmentSelection AttachmentSelection() => new AttachmentSelection(this, attachmentSelection);
 
         public event InspectorEvents_10_DeactivateEventHandler Deactivate;
         public event InspectorEvents_10_AttachmentSelectionChangeEventHandler AttachmentSelectionChange;
@@ -262,74 +241,32 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Shows the inspector and makes it the active window.</summary>
         public void Display(object Modal = null) => Activate();
 
-        /// <summary>Makes the inspector the active window (raises Deactivate on the old one, Activate here).</summary>
-        public void Activate()
-        {
-            if (!Application.Inspectors.list.Contains(this)) throw Model.Error("The inspector has been closed.");
-            Application.ActivateWindow(this);
-        }
-
         /// <summary>Closes the inspector: the item's Close event (cancelable), olSave saves the item, then the
         /// inspector's Close event.</summary>
         public void Close(OlInspectorClose SaveMode)
         {
-            if (!Application.Inspectors.list.Contains(this)) return;
+            if (!IsOpen) return;
             if (item.RaiseClose()) return;
             if (SaveMode == OlInspectorClose.olSave) item.Save();
             CloseWindow();
         }
 
-        /// <summary>Host helper: selects attachments of the item; raises AttachmentSelectionChange.</summary>
-        public void SelectAttachments(IEnumerable<Attachment> attachments)
-        {
-            var next = (attachments ?? new Attachment[0]).ToList();
-            if (next.SequenceEqual(attachmentSelection)) return;
-            attachmentSelection = next;
-            Raise.Each(AttachmentSelectionChange, h => h());
-        }
-
         /// <summary>Is the inspector still open?</summary>
-        public bool IsOpen => Application.Inspectors.list.Contains(this);
+        public bool IsOpen => Windows.Contains(this);
 
-        // Closes without asking the item (after Send, or when the item is deleted).
-        internal void CloseWindow()
-        {
-            if (!Application.Inspectors.list.Contains(this)) return;
-            Raise.Each(closeHandlers, h => h());
-            Application.Inspectors.list.Remove(this);
-            Application.RemoveWindow(this);
-        }
-
-        internal void RaiseActivate() => Raise.Each(activateHandlers, h => h());
-        internal void RaiseDeactivate() => Raise.Each(Deactivate, h => h());
+        internal override void RaiseActivate() => Raise.Each(activateHandlers, h => h());
+        internal override void RaiseDeactivate() => Raise.Each(Deactivate, h => h());
+        internal override void RaiseClose() => Raise.Each(closeHandlers, h => h());
+        internal override void RaiseAttachmentSelectionChange() => Raise.Each(AttachmentSelectionChange, h => h());
 
         public override string ToString() => Caption;
     }
 
-    public class Selection : IEnumerable
+    public class Selection : ModelCollection<object>
     {
-        readonly List<object> list;
-
-        internal Selection(object parent, IEnumerable<object> items)
-        {
-            Parent = parent;
-            list = items.ToList();
-        }
-
-        public object Parent { get; }
-        public int Count => list.Count;
+        internal Selection(NameSpace session, object parent, IEnumerable<object> items) : base(session, parent, items.ToList()) { }
 
         /// <summary>The 1-based selected item.</summary>
-        public dynamic this[object Index]
-        {
-            get
-            {
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+        public new dynamic this[object Index] => base[Index];
     }
 }

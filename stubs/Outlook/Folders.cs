@@ -1,7 +1,6 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): MAPIFolder, Folders and
 // PropertyAccessor, in memory.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -184,49 +183,24 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => FullFolderPath;
     }
 
-    public class Folders : IEnumerable, FoldersEvents_Event
+    public class Folders : ModelCollection<MAPIFolder>, FoldersEvents_Event
     {
+        const string NotFound = "The folder \"{0}\" could not be found.";
         readonly MAPIFolder owner;
-        readonly List<MAPIFolder> roots;
-        readonly NameSpace session;
 
-        internal Folders(MAPIFolder owner)
+        internal Folders(MAPIFolder owner) : base(owner.Session, owner, owner.folderList, NotFound)
         {
             this.owner = owner;
-            session = owner.Session;
         }
 
         // The session's root folders.
-        internal Folders(NameSpace session, List<MAPIFolder> roots)
-        {
-            this.session = session;
-            this.roots = roots;
-        }
-
-        List<MAPIFolder> List => owner != null ? owner.folderList : roots;
-
-        public Application Application => session.Application;
-        public NameSpace Session => session;
-        public object Parent => (object)owner ?? session;
-        public int Count => List.Count;
+        internal Folders(NameSpace session, List<MAPIFolder> roots) : base(session, session, roots, NotFound) { }
 
         public event FoldersEvents_FolderAddEventHandler FolderAdd;
         public event FoldersEvents_FolderChangeEventHandler FolderChange;
         public event FoldersEvents_FolderRemoveEventHandler FolderRemove;
 
-        /// <summary>1-based index, or a folder name.</summary>
-        public MAPIFolder this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return List.FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The folder \"" + name + "\" could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > List.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return List[i - 1];
-            }
-        }
+        internal override bool Matches(MAPIFolder f, string name) => Same(f.Name, name);
 
         /// <summary>A new subfolder; Type is an OlDefaultFolders value (contacts, calendar, inbox...), else the parent's kind.</summary>
         public MAPIFolder Add(string Name, object Type = null)
@@ -261,8 +235,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public void Remove(int Index) => this[Index].Delete();
-
-        public IEnumerator GetEnumerator() => List.ToArray().GetEnumerator();
 
         internal void RaiseAdd(MAPIFolder f) => Raise.Each(FolderAdd, h => h(f));
         internal void RaiseChange(MAPIFolder f) => Raise.Each(FolderChange, h => h(f));

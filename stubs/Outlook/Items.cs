@@ -1,44 +1,28 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Items and the items themselves
 // (MailItem, ContactItem, DistListItem, AppointmentItem), in memory.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Items : IEnumerable, ItemsEvents_Event
+    public class Items : ModelCollection<OutlookItem>, ItemsEvents_Event
     {
         readonly MAPIFolder folder;
 
-        internal Items(MAPIFolder folder)
+        internal Items(MAPIFolder folder) : base(folder.Session, folder, folder.itemList, "The item \"{0}\" could not be found.")
         {
             this.folder = folder;
         }
-
-        public Application Application => folder.Application;
-        public NameSpace Session => folder.Session;
-        public object Parent => folder;
-        public int Count => folder.itemList.Count;
 
         public event ItemsEvents_ItemAddEventHandler ItemAdd;
         public event ItemsEvents_ItemChangeEventHandler ItemChange;
         public event ItemsEvents_ItemRemoveEventHandler ItemRemove;
 
         /// <summary>1-based index, or the subject (a contact's full name, a list's name) of an item.</summary>
-        public dynamic this[object Index]
-        {
-            get
-            {
-                var list = folder.itemList;
-                if (Index is string name)
-                    return list.FirstOrDefault(i => string.Equals(i.Subject, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The item \"" + name + "\" could not be found.");
-                int n = Convert.ToInt32(Index);
-                if (n < 1 || n > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[n - 1];
-            }
-        }
+        public new dynamic this[object Index] => base[Index];
+
+        internal override bool Matches(OutlookItem i, string name) => Same(i.Subject, name);
 
         /// <summary>A new unsaved item of the folder's kind, or of the given OlItemType or message class; Save puts it in the folder.</summary>
         public dynamic Add(object Type = null)
@@ -65,8 +49,6 @@ namespace Microsoft.Office.Interop.Outlook
             item.CloseInspectors();
             folder.RemoveItem(item);
         }
-
-        public IEnumerator GetEnumerator() => folder.itemList.ToArray().GetEnumerator();
 
         internal void RaiseAdd(object item) => Raise.Each(ItemAdd, h => h(item));
         internal void RaiseChange(object item) => Raise.Each(ItemChange, h => h(item));

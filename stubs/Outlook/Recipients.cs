@@ -1,41 +1,23 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Recipients and Recipient, in memory
 // (resolved against the session's address lists, else as one-off SMTP addresses).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Recipients : IEnumerable
+    public class Recipients : ModelCollection<Recipient>
     {
         internal readonly OutlookItem owner;
-        internal readonly List<Recipient> list = new List<Recipient>();
 
         internal Recipients(OutlookItem owner)
+            : base(owner.Session, owner, new List<Recipient>(), "The recipient \"{0}\" could not be found.")
         {
             this.owner = owner;
         }
 
-        public Application Application => owner.Application;
-        public NameSpace Session => owner.Session;
-        public object Parent => owner;
-        public int Count => list.Count;
-
-        /// <summary>1-based index, or a recipient's name.</summary>
-        public Recipient this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return list.FirstOrDefault(r => string.Equals(r.Name, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The recipient \"" + name + "\" could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
+        internal override bool Matches(Recipient r, string name) => Same(r.Name, name);
 
         /// <summary>A new To (or Required) recipient, not yet resolved.</summary>
         public Recipient Add(string Name)
@@ -62,8 +44,6 @@ namespace Microsoft.Office.Interop.Outlook
                 if (!r.Resolved && !r.Resolve()) all = false;
             return all;
         }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
 
         internal string Names(int type) => string.Join("; ", list.Where(r => r.Type == type).Select(r => r.Name));
 
@@ -169,8 +149,7 @@ namespace Microsoft.Office.Interop.Outlook
         {
             get
             {
-                if (entry is ExchangeUser u) return u.PrimarySmtpAddress;
-                if (entry is ExchangeDistributionList l) return l.PrimarySmtpAddress;
+                if (entry is ExchangeAddressEntry x) return x.PrimarySmtpAddress;
                 return Address;
             }
         }

@@ -1,41 +1,13 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Stores, Store, Accounts, Account, in memory.
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Stores : IEnumerable
+    public class Stores : ModelCollection<Store>
     {
-        readonly List<Store> list;
+        internal Stores(NameSpace session, List<Store> list) : base(session, session, list, "The store could not be found.") { }
 
-        internal Stores(NameSpace session, List<Store> list)
-        {
-            Session = session;
-            this.list = list;
-        }
-
-        public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent => Session;
-        public int Count => list.Count;
-
-        /// <summary>1-based index, or a store's display name.</summary>
-        public Store this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return list.FirstOrDefault(s => string.Equals(s.DisplayName, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The store could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+        internal override bool Matches(Store s, string name) => Same(s.DisplayName, name);
     }
 
     public class Store
@@ -81,37 +53,12 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => DisplayName;
     }
 
-    public class Accounts : IEnumerable
+    public class Accounts : ModelCollection<Account>
     {
-        readonly List<Account> list;
+        internal Accounts(NameSpace session, List<Account> list) : base(session, session, list, "The account could not be found.") { }
 
-        internal Accounts(NameSpace session, List<Account> list)
-        {
-            Session = session;
-            this.list = list;
-        }
-
-        public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent => Session;
-        public int Count => list.Count;
-
-        /// <summary>1-based index, or an account's display name or SMTP address.</summary>
-        public Account this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return list.FirstOrDefault(a => string.Equals(a.DisplayName, name, StringComparison.OrdinalIgnoreCase)
-                                                 || string.Equals(a.SmtpAddress, name, StringComparison.OrdinalIgnoreCase))
-                        ?? throw Model.Error("The account could not be found.");
-                int i = Convert.ToInt32(Index);
-                if (i < 1 || i > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-                return list[i - 1];
-            }
-        }
-
-        public IEnumerator GetEnumerator() => list.ToArray().GetEnumerator();
+        /// <summary>By display name or SMTP address.</summary>
+        internal override bool Matches(Account a, string name) => Same(a.DisplayName, name) || Same(a.SmtpAddress, name);
     }
 
     public class Account

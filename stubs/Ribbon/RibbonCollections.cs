@@ -4,7 +4,45 @@ using System.Collections.ObjectModel;
 
 namespace System.Windows.Forms
 {
-    public class RibbonTabCollection : Collection<RibbonTab>
+    /// <summary>What the collections share: an item put in is attached to the owner, one taken out is detached,
+    /// and each change is passed on.</summary>
+    public abstract class RibbonOwnedCollection<T> : Collection<T>
+    {
+        internal abstract void Attach(T item, bool attach);
+
+        internal abstract void Changed();
+
+        protected override void InsertItem(int index, T item)
+        {
+            base.InsertItem(index, item);
+            Attach(item, true);
+            Changed();
+        }
+
+        protected override void SetItem(int index, T item)
+        {
+            Attach(this[index], false);
+            base.SetItem(index, item);
+            Attach(item, true);
+            Changed();
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            Attach(this[index], false);
+            base.RemoveItem(index);
+            Changed();
+        }
+
+        protected override void ClearItems()
+        {
+            foreach (T i in this) Attach(i, false);
+            base.ClearItems();
+            Changed();
+        }
+    }
+
+    public class RibbonTabCollection : RibbonOwnedCollection<RibbonTab>
     {
         private readonly Ribbon owner;
 
@@ -13,37 +51,18 @@ namespace System.Windows.Forms
             this.owner = owner;
         }
 
-        protected override void InsertItem(int index, RibbonTab item)
+        internal override void Attach(RibbonTab item, bool attach)
         {
-            base.InsertItem(index, item);
-            item.Owner = owner;
-            owner.StructureChanged();
+            item.Owner = attach ? owner : null;
         }
 
-        protected override void SetItem(int index, RibbonTab item)
+        internal override void Changed()
         {
-            this[index].Owner = null;
-            base.SetItem(index, item);
-            item.Owner = owner;
-            owner.StructureChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].Owner = null;
-            base.RemoveItem(index);
-            owner.StructureChanged();
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (RibbonTab t in this) t.Owner = null;
-            base.ClearItems();
             owner.StructureChanged();
         }
     }
 
-    public class RibbonPanelCollection : Collection<RibbonPanel>
+    public class RibbonPanelCollection : RibbonOwnedCollection<RibbonPanel>
     {
         private readonly RibbonTab owner;
 
@@ -52,38 +71,19 @@ namespace System.Windows.Forms
             this.owner = owner;
         }
 
-        protected override void InsertItem(int index, RibbonPanel item)
+        internal override void Attach(RibbonPanel item, bool attach)
         {
-            base.InsertItem(index, item);
-            item.OwnerTab = owner;
-            owner.StructureChanged();
+            item.OwnerTab = attach ? owner : null;
         }
 
-        protected override void SetItem(int index, RibbonPanel item)
+        internal override void Changed()
         {
-            this[index].OwnerTab = null;
-            base.SetItem(index, item);
-            item.OwnerTab = owner;
-            owner.StructureChanged();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            this[index].OwnerTab = null;
-            base.RemoveItem(index);
-            owner.StructureChanged();
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (RibbonPanel p in this) p.OwnerTab = null;
-            base.ClearItems();
             owner.StructureChanged();
         }
     }
 
     /// <summary>The items of a panel, or the drop-down items of a combo box.</summary>
-    public class RibbonItemCollection : Collection<RibbonItem>
+    public class RibbonItemCollection : RibbonOwnedCollection<RibbonItem>
     {
         private readonly RibbonPanel ownerPanel;
         private readonly RibbonComboBox ownerComboBox;
@@ -98,48 +98,13 @@ namespace System.Windows.Forms
             ownerComboBox = owner;
         }
 
-        protected override void InsertItem(int index, RibbonItem item)
+        internal override void Attach(RibbonItem item, bool attach)
         {
-            base.InsertItem(index, item);
-            attach(item);
-            changed();
+            item.OwnerPanel = attach ? ownerPanel : null;
+            item.OwnerComboBox = attach ? ownerComboBox : null;
         }
 
-        protected override void SetItem(int index, RibbonItem item)
-        {
-            detach(this[index]);
-            base.SetItem(index, item);
-            attach(item);
-            changed();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            detach(this[index]);
-            base.RemoveItem(index);
-            changed();
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (RibbonItem i in this) detach(i);
-            base.ClearItems();
-            changed();
-        }
-
-        private void attach(RibbonItem item)
-        {
-            item.OwnerPanel = ownerPanel;
-            item.OwnerComboBox = ownerComboBox;
-        }
-
-        private void detach(RibbonItem item)
-        {
-            item.OwnerPanel = null;
-            item.OwnerComboBox = null;
-        }
-
-        private void changed()
+        internal override void Changed()
         {
             if (ownerPanel != null)
             {

@@ -306,13 +306,19 @@ namespace System.Windows.Forms
 
         internal override Control CreateItemControl()
         {
-            Panel p = new Panel();
-            label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, BackColor = Color.Transparent };
             TextBox t = new TextBox();
             t.TextChanged += (s, e) => textBoxText = t.Text;
-            Box = t;
+            return withLabel(t);
+        }
+
+        /// <summary>The item's control: a panel with the label in front of the edit control.</summary>
+        internal Panel withLabel(Control box)
+        {
+            Panel p = new Panel();
+            label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, BackColor = Color.Transparent };
+            Box = box;
             p.Controls.Add(label);
-            p.Controls.Add(t);
+            p.Controls.Add(box);
             return p;
         }
 
@@ -412,17 +418,12 @@ namespace System.Windows.Forms
 
         internal override Control CreateItemControl()
         {
-            Panel p = new Panel();
-            label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, BackColor = Color.Transparent };
             ComboBox cb = new ComboBox();
             cb.DrawMode = DrawMode.OwnerDrawFixed;
             cb.DrawItem += drawItem;
             cb.TextChanged += (s, e) => { if (!syncing) base.TextBoxText = cb.Text; };
             cb.SelectedIndexChanged += comboSelectedIndexChanged;
-            Box = cb;
-            p.Controls.Add(label);
-            p.Controls.Add(cb);
-            return p;
+            return withLabel(cb);
         }
 
         internal override void UpdateControl()
