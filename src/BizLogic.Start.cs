@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 using Seal.General;
@@ -61,6 +62,10 @@ namespace EvriLio
         internal void Shutdown()
         {
             FormDropFiles?.Close();
+            foreach (InspectorWrapper inspector in InspectorsManager.Items.OfType<InspectorWrapper>().ToList())
+            {
+                inspector.FormDropFiles?.Close();
+            }
             ExplorerAddressbookForMail?.Close();
             ExplorerAddressbookForMeeting?.Close();
             CloseAllForms();

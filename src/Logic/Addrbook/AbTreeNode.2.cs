@@ -94,7 +94,7 @@ namespace EvriLio.Logic.Addrbook
 
     protected Folders getFolders()
     {
-      if (_Folders == null)
+      if (_Folders == null && Folder != null) // the Global Address List has no folder
       {
         try
         {
