@@ -528,16 +528,8 @@ namespace EvriLio.Accessor
             next_mail.Recipients.ResolveAll();
             string subject = text(property.Subject);
             next_mail.Subject = string.IsNullOrEmpty(mail.Subject) ? subject : subject + " - " + mail.Subject;
-            string signature = text(property.Signature);
-            next_mail.Body = signature;
-            if (property.InsertPasswordType == GlobalSecToSendPassword.EInsertPasswordType.Picture)
-            {
-                attachPasswordPicture(next_mail, property, password);
-            }
-            else
-            {
-                next_mail.Body = insertText(signature, passwordText(property, password), property);
-            }
+            next_mail.Body = text(property.Signature);
+            insertPassword(next_mail, property, password);
 
             ItemInterface next_interface = new ItemInterface(Logic, next_mail, false);
             MailItemInfoHeader next_info = new MailItemInfoHeader(Biz);

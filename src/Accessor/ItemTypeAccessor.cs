@@ -13,23 +13,15 @@ namespace EvriLio.Accessor
         {
             Other,
             Mail,
-            Appointment,
         }
 
         public EItemType ItemType { get; private set; }
 
-        public bool IsInline { get; private set; }
-
         public ItemTypeAccessor(BizLogic logic, object item, bool is_inline)
         {
-            IsInline = is_inline;
             if (item is Outlook.MailItem)
             {
                 ItemType = EItemType.Mail;
-            }
-            else if (item is Outlook.AppointmentItem)
-            {
-                ItemType = EItemType.Appointment;
             }
             else
             {

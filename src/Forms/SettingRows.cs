@@ -93,7 +93,7 @@ namespace EvriLio.Forms
         /// <summary>
         /// Writes every control back into its section, then closes with OK unless Validate refuses.
         /// </summary>
-        public void Accept()
+        private void Accept()
         {
             foreach (var commit in this.Commits)
             {
@@ -127,7 +127,7 @@ namespace EvriLio.Forms
         /// The control is named after the member, so it can be found with Controls.Find. Byte
         /// arrays (UTF-8 text) get a multi-line box unless multiline is false.
         /// </summary>
-        public Control Add(object section, string member, string text, bool read_only = false, bool multiline = true)
+        public void Add(object section, string member, string text, bool read_only = false, bool multiline = true)
         {
             PropertyInfo prop = section.GetType().GetProperty(member);
             Type type = prop.PropertyType;
@@ -155,7 +155,7 @@ namespace EvriLio.Forms
                 control = c;
                 read = () => c.Checked;
             }
-            else if (valueType == typeof(int) || valueType == typeof(float) || valueType == typeof(double))
+            else if (valueType == typeof(int) || valueType == typeof(float))
             {
                 bool integer = valueType == typeof(int);
                 var c = new NumericUpDown
@@ -271,7 +271,6 @@ namespace EvriLio.Forms
             {
                 this.Commits.Add(() => write(read()));
             }
-            return control;
         }
     }
 }

@@ -10,8 +10,6 @@ namespace EvriLio.Forms.Addrbook
     /// </summary>
     public class FormAddrbookOptions : Form
     {
-        private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したローカル設定（渡されたもののコピー）</summary>
         public SecAddrbookOption LOption { get; private set; }
@@ -22,8 +20,6 @@ namespace EvriLio.Forms.Addrbook
         /// </summary>
         public FormAddrbookOptions(BizLogic logic, Sealed.ELicenseType run_type, SecAddrbookOption option)
         {
-            Logic = logic;
-            RunType = run_type;
             LOption = new SecAddrbookOption(option ?? new SecAddrbookOption());
 
             var rows = new SettingRows(logic, this, "Address book options");

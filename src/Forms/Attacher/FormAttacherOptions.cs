@@ -12,8 +12,6 @@ namespace EvriLio.Forms.Attacher
     /// </summary>
     public class FormAttacherOptions : Form
     {
-        private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したグローバル設定（渡されたもののコピー）</summary>
         public GlobalOption GOption { get; private set; }
@@ -27,8 +25,6 @@ namespace EvriLio.Forms.Attacher
         public FormAttacherOptions(BizLogic logic, Sealed.ELicenseType run_type, bool locked,
             GlobalOption global_option, LocalOption local_option, LocalAttachment local_attachment)
         {
-            Logic = logic;
-            RunType = run_type;
             GOption = new GlobalOption(global_option);
             LOption = new LocalOption(local_option);
             LAttachmentSetting = new LocalAttachment(local_attachment);

@@ -11,8 +11,6 @@ namespace EvriLio.Forms.Attacher
     /// </summary>
     public class FormAttachmentSettings : Form
     {
-        private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したグローバル設定（渡されたもののコピー）</summary>
         public GlobalAttachment GAttachmentSetting { get; private set; }
@@ -26,8 +24,6 @@ namespace EvriLio.Forms.Attacher
         public FormAttachmentSettings(BizLogic logic, Sealed.ELicenseType run_type, bool locked,
             GlobalAttachment global_attachment, LocalAttachment local_attachment)
         {
-            Logic = logic;
-            RunType = run_type;
             GAttachmentSetting = new GlobalAttachment(global_attachment);
             LAttachmentSetting = new LocalAttachment(local_attachment);
 

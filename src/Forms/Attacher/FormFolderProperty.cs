@@ -13,7 +13,6 @@ namespace EvriLio.Forms.Attacher
     public class FormFolderProperty : Form
     {
         protected BizLogic Logic;
-        protected bool Locked;
 
         /// <summary>
         /// The definition as edited (a copy of the one given; read it after OK).
@@ -29,7 +28,6 @@ namespace EvriLio.Forms.Attacher
             string folder_path, string account_name, FolderProperty folder_property, bool is_inherited, string title)
         {
             Logic = logic;
-            Locked = locked;
             FolderProperty = folder_property != null ? new FolderProperty(folder_property) : new FolderProperty(logic);
 
             Text = Logic.tr(title);

@@ -12,7 +12,6 @@ namespace EvriLio.Forms.Attacher
     public class FormMakingPassword : Form
     {
         private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したグローバル設定（渡されたもののコピー）</summary>
         public GlobalMaking GMakingPassword { get; private set; }
@@ -28,7 +27,6 @@ namespace EvriLio.Forms.Attacher
             GlobalMaking global_making, LocalMaking local_making)
         {
             Logic = logic;
-            RunType = run_type;
             GMakingPassword = new GlobalMaking(global_making);
             LMakingPassword = new LocalMaking(local_making);
 

@@ -11,8 +11,6 @@ namespace EvriLio.Forms.Attacher
     /// </summary>
     public class FormSaveAndOpenSetting : Form
     {
-        private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したグローバル設定（渡されたもののコピー）</summary>
         public GlobalOption GAttacherOption { get; private set; }
@@ -23,8 +21,6 @@ namespace EvriLio.Forms.Attacher
         public FormSaveAndOpenSetting(BizLogic logic, Sealed.ELicenseType run_type, bool locked,
             GlobalOption global_option, LocalOption local_option)
         {
-            Logic = logic;
-            RunType = run_type;
             GAttacherOption = new GlobalOption(global_option);
             LAttacherOption = new LocalOption(local_option);
 

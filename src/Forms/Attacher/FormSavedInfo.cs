@@ -14,12 +14,10 @@ namespace EvriLio.Forms.Attacher
     public class FormSavedInfo : Form
     {
         private BizLogic Logic;
-        private SavedInfo Info;
 
         public FormSavedInfo(BizLogic logic, ItemInterfaceAccessor item, Attachment attachment, int index, SavedInfo saved_info)
         {
             Logic = logic;
-            Info = saved_info;
 
             Text = Logic.tr("Saved file information");
             FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -38,7 +36,7 @@ namespace EvriLio.Forms.Attacher
             FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.RightToLeft };
             Button buttonClose = new Button { Text = Logic.tr("Close"), DialogResult = DialogResult.Cancel };
             Button buttonPassword = new Button { Text = Logic.tr("Password..."), AutoSize = true, Enabled = saved_info.hasPassword() };
-            buttonPassword.Click += (s, e) => new FormShowPassword(Logic, Info.Password, false).ShowDialog(this);
+            buttonPassword.Click += (s, e) => new FormShowPassword(Logic, saved_info.Password, false).ShowDialog(this);
             buttons.Controls.AddRange(new Control[] { buttonClose, buttonPassword });
             table.Controls.Add(buttons);
             table.SetColumnSpan(buttons, 2);

@@ -11,8 +11,6 @@ namespace EvriLio.Forms.Attacher
     /// </summary>
     public class FormToSendPassword : Form
     {
-        private BizLogic Logic;
-        private Sealed.ELicenseType RunType;
 
         /// <summary>編集したグローバル設定（渡されたもののコピー）</summary>
         public GlobalToSend GToSendPassword { get; private set; }
@@ -27,8 +25,6 @@ namespace EvriLio.Forms.Attacher
         public FormToSendPassword(BizLogic logic, Sealed.ELicenseType run_type, bool locked,
             GlobalToSend global_to_send, LocalToSend local_to_send)
         {
-            Logic = logic;
-            RunType = run_type;
             GToSendPassword = new GlobalToSend(global_to_send);
             LToSendPassword = new LocalToSend(local_to_send);
 

@@ -17,7 +17,6 @@ namespace EvriLio.Forms.Common
         public string Word { get { return textWord.Text; } }
 
         /// <param name="word">The text the box starts with.</param>
-        /// <param name="note">A line shown under the box; none when empty.</param>
         public FormSingleEdit(BizLogic logic, string title, string label, string word, string note)
         {
             Logic = logic;
@@ -32,10 +31,9 @@ namespace EvriLio.Forms.Common
 
             Label labelWord = new Label { Text = Logic.tr(label), Location = new Point(10, 14), AutoSize = true };
             textWord = new TextBox { Text = word ?? "", Location = new Point(120, 10), Width = 230 };
-            Label labelNote = new Label { Text = string.IsNullOrEmpty(note) ? "" : Logic.tr(note), Location = new Point(120, 40), AutoSize = true };
             Button buttonOk = new Button { Text = Logic.tr("OK"), Location = new Point(194, 75), Width = 75, DialogResult = DialogResult.OK };
             Button buttonCancel = new Button { Text = Logic.tr("Cancel"), Location = new Point(275, 75), Width = 75, DialogResult = DialogResult.Cancel };
-            Controls.AddRange(new Control[] { labelWord, textWord, labelNote, buttonOk, buttonCancel });
+            Controls.AddRange(new Control[] { labelWord, textWord, buttonOk, buttonCancel });
             AcceptButton = buttonOk;
             CancelButton = buttonCancel;
         }

@@ -5,10 +5,7 @@ namespace EvriLio.Logic.Addrbook
     /// </summary>
     public enum EAddrbookIcon
     {
-        ADDRBOOK = 0,
         ACCOUNT = 1,
-        ADDRLIST = 2,
         FOLDER = 3,
-        GROUP = 4,
     }
 }
