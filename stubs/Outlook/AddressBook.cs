@@ -43,12 +43,8 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent => Session;
         public string ID { get; }
         public string Name => folder != null ? folder.Name : name;
-        public OlAddressListType AddressListType => folder != null ? OlAddressListType.olOutlookAddressList : OlAddressListType.olExchangeGlobalAddressList;
-        public bool IsReadOnly => folder == null;
         public AddressEntries AddressEntries => new AddressEntries(Session, this, Entries);
 
         /// <summary>The contacts folder behind the list, or null (Global Address List).</summary>
@@ -111,7 +107,6 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class AddressEntry
     {
-        PropertyAccessor accessor;
         string name, address, type;
 
         internal AddressEntry(NameSpace session, object parent, string name, string address, string type, OlAddressEntryUserType userType)
@@ -126,7 +121,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public NameSpace Session { get; }
-        public Application Application => Session.Application;
         /// <summary>The address list the entry belongs to (null for a one-off address).</summary>
         public object Parent { get; internal set; }
         public string ID { get; }
@@ -139,16 +133,6 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>The members of a distribution list, else null.</summary>
         public virtual AddressEntries Members => null;
 
-        public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
-        {
-            switch (PropertyAccessor.Tag(schema))
-            {
-                case "0x39fe001e": case "0x39fe001f": return SmtpAddress;        // PR_SMTP_ADDRESS
-                case "0x3001001e": case "0x3001001f": return Name;               // PR_DISPLAY_NAME
-                default: return PropertyAccessor.NotComputed;
-            }
-        }));
-
         public virtual ExchangeUser GetExchangeUser() => null;
         public virtual ExchangeDistributionList GetExchangeDistributionList() => null;
         public virtual ContactItem GetContact() => null;
@@ -160,7 +144,6 @@ namespace Microsoft.Office.Interop.Outlook
         public virtual void Details(object HWnd = null) => Session.ShowDetails(this);
 
         internal virtual OutlookItem Item => null;
-        internal virtual string SmtpAddress => Type == "SMTP" ? Address : "";
 
         internal virtual bool Matches(string text) =>
             string.Equals(Name, text, StringComparison.OrdinalIgnoreCase) || string.Equals(Address, text, StringComparison.OrdinalIgnoreCase);
@@ -235,8 +218,6 @@ namespace Microsoft.Office.Interop.Outlook
             Model.Changed();
         }
 
-        internal override string SmtpAddress => PrimarySmtpAddress;
-
         internal override bool Matches(string text) =>
             base.Matches(text) || string.Equals(PrimarySmtpAddress, text, StringComparison.OrdinalIgnoreCase)
             || string.Equals(Alias, text, StringComparison.OrdinalIgnoreCase);
@@ -267,7 +248,6 @@ namespace Microsoft.Office.Interop.Outlook
         internal ExchangeDistributionList(NameSpace session, AddressList gal, string name, string alias, string smtp)
             : base(session, gal, name, alias, smtp, OlAddressEntryUserType.olExchangeDistributionListAddressEntry) { }
 
-        public AddressEntries GetExchangeDistributionListMembers() => Members;
         public override AddressEntries Members => new AddressEntries(Session, this, () => memberList.ToList());
         public override ExchangeDistributionList GetExchangeDistributionList() => this;
     }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Application : ApplicationEvents_11_Event
+    public class Application
     {
         // Open windows (Explorer / Inspector), the most recently activated last.
         readonly List<object> windows = new List<object>();
@@ -25,15 +25,7 @@ namespace Microsoft.Office.Interop.Outlook
                 StoreLoader.Load(this, storeXmlPath);
         }
 
-        /// <summary>Host helper: an Application on the store described by the XML file.</summary>
-        public static Application LoadStore(string xmlPath) => new Application(xmlPath);
-
-        public object Parent => null;
-        public string Name => "Outlook";
-        public string Version => "16.0.0.0";
-
         public NameSpace Session { get; }
-        public NameSpace GetNamespace(string Type) => Session;
 
         public Explorers Explorers { get; }
         public Inspectors Inspectors { get; }
@@ -92,8 +84,6 @@ namespace Microsoft.Office.Interop.Outlook
             (window as ModelWindow)?.RaiseActivate();
         }
 
-        internal bool IsOpen(object window) => windows.Contains(window);
-
         // A closed window leaves; the next one becomes active.
         internal void RemoveWindow(object window)
         {
@@ -118,9 +108,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public Application Application { get; }
-        public object Parent => Application;
-        public NameSpace Session => this;
-        public string Type => "MAPI";
 
         public Stores Stores => new Stores(this, storeList);
         public Accounts Accounts => new Accounts(this, accountList);
@@ -191,7 +178,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public Recipient CreateRecipient(string RecipientName)
         {
-            return new Recipient(this, null, RecipientName, (int)OlMailRecipientType.olTo);
+            return new Recipient(this, RecipientName, (int)OlMailRecipientType.olTo);
         }
 
         IEnumerable<Store> StoresFor(object storeId)

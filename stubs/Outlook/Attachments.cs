@@ -35,16 +35,6 @@ namespace Microsoft.Office.Interop.Outlook
             owner.RaiseAttachmentAdd(a);
             return a;
         }
-
-        /// <summary>Removes the 1-based attachment; raises AttachmentRemove.</summary>
-        public void Remove(int Index)
-        {
-            if (Index < 1 || Index > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-            Attachment a = list[Index - 1];
-            list.RemoveAt(Index - 1);
-            owner.MarkChanged();
-            owner.RaiseAttachmentRemove(a);
-        }
     }
 
     public class Attachment
@@ -52,7 +42,6 @@ namespace Microsoft.Office.Interop.Outlook
         Attachments parent;
         byte[] data;
         string displayName;
-        PropertyAccessor accessor;
 
         internal Attachment(Attachments parent, string fileName, byte[] data)
         {
@@ -61,8 +50,6 @@ namespace Microsoft.Office.Interop.Outlook
             this.data = data;
         }
 
-        public Application Application => parent.Application;
-        public NameSpace Session => parent.Session;
         /// <summary>The item the attachment belongs to.</summary>
         public object Parent => parent.owner;
 
@@ -71,17 +58,6 @@ namespace Microsoft.Office.Interop.Outlook
         public string FileName { get; set; }
         public string DisplayName { get => displayName ?? FileName; set => displayName = value; }
         public int Size => data.Length;
-        public OlAttachmentType Type => OlAttachmentType.olByValue;
-
-        public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
-        {
-            switch (PropertyAccessor.Tag(schema))
-            {
-                case "0x3707001f": case "0x3707001e": return FileName;           // PR_ATTACH_LONG_FILENAME
-                case "0x37010102": return data.ToArray();                         // PR_ATTACH_DATA_BIN
-                default: return PropertyAccessor.NotComputed;
-            }
-        }));
 
         /// <summary>Writes the attachment's bytes to the file.</summary>
         public void SaveAsFile(string Path)
@@ -89,20 +65,10 @@ namespace Microsoft.Office.Interop.Outlook
             File.WriteAllBytes(Path, data);
         }
 
-        public void Delete()
-        {
-            int i = Index;
-            if (i > 0) parent.Remove(i);
-        }
-
-        /// <summary>Host helper: the attachment's bytes.</summary>
-        public byte[] GetBytes() => data.ToArray();
-
         internal Attachment CloneFor(OutlookItem owner)
         {
             Attachment a = (Attachment)MemberwiseClone();
             a.parent = owner.Attachments;
-            a.accessor = null;
             return a;
         }
 

@@ -9,7 +9,6 @@ namespace Microsoft.Office.Interop.Outlook
         olTaskItem = 3,
         olJournalItem = 4,
         olNoteItem = 5,
-        olPostItem = 6,
         olDistributionListItem = 7
     }
 
@@ -24,8 +23,7 @@ namespace Microsoft.Office.Interop.Outlook
         olFolderJournal = 11,
         olFolderNotes = 12,
         olFolderTasks = 13,
-        olFolderDrafts = 16,
-        olFolderJunk = 23
+        olFolderDrafts = 16
     }
 
     public enum OlAddressEntryUserType
@@ -38,32 +36,18 @@ namespace Microsoft.Office.Interop.Outlook
         olExchangeRemoteUserAddressEntry = 5,
         olOutlookContactAddressEntry = 10,
         olOutlookDistributionListAddressEntry = 11,
-        olLdapAddressEntry = 20,
         olSmtpAddressEntry = 30,
         olOtherAddressEntry = 40
-    }
-
-    public enum OlAddressListType
-    {
-        olExchangeGlobalAddressList = 0,
-        olExchangeContainer = 1,
-        olOutlookAddressList = 2,
-        olOutlookLdapAddressList = 3,
-        olCustomAddressList = 4
     }
 
     public enum OlMeetingStatus
     {
         olNonMeeting = 0,
-        olMeeting = 1,
-        olMeetingReceived = 3,
-        olMeetingCanceled = 5,
-        olMeetingReceivedAndCanceled = 7
+        olMeeting = 1
     }
 
     public enum OlMailRecipientType
     {
-        olOriginator = 0,
         olTo = 1,
         olCC = 2,
         olBCC = 3
@@ -71,25 +55,14 @@ namespace Microsoft.Office.Interop.Outlook
 
     public enum OlMeetingRecipientType
     {
-        olOrganizer = 0,
         olRequired = 1,
         olOptional = 2,
         olResource = 3
     }
 
-    public enum OlAttachmentType
-    {
-        olByValue = 1,
-        olByReference = 4,
-        olEmbeddeditem = 5,
-        olOLE = 6
-    }
-
     public enum OlInspectorClose
     {
         olSave = 0,
-        olDiscard = 1,
-        olPromptForSave = 2
+        olDiscard = 1
     }
-
 }

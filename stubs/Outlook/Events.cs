@@ -8,28 +8,12 @@ namespace Microsoft.Office.Interop.Outlook
     // Application
     public delegate void ApplicationEvents_11_ItemSendEventHandler(object Item, ref bool Cancel);
 
-    public interface ApplicationEvents_11_Event
-    {
-        event ApplicationEvents_11_ItemSendEventHandler ItemSend;
-    }
-
     // Explorers / Inspectors
     public delegate void ExplorersEvents_NewExplorerEventHandler(Explorer Explorer);
     public delegate void InspectorsEvents_NewInspectorEventHandler(Inspector Inspector);
 
-    public interface ExplorersEvents_Event
-    {
-        event ExplorersEvents_NewExplorerEventHandler NewExplorer;
-    }
-
-    public interface InspectorsEvents_Event
-    {
-        event InspectorsEvents_NewInspectorEventHandler NewInspector;
-    }
-
     // Explorer
     public delegate void ExplorerEvents_10_ActivateEventHandler();
-    public delegate void ExplorerEvents_10_DeactivateEventHandler();
     public delegate void ExplorerEvents_10_SelectionChangeEventHandler();
     public delegate void ExplorerEvents_10_FolderSwitchEventHandler();
     public delegate void ExplorerEvents_10_AttachmentSelectionChangeEventHandler();
@@ -40,7 +24,6 @@ namespace Microsoft.Office.Interop.Outlook
     public interface ExplorerEvents_10_Event
     {
         event ExplorerEvents_10_ActivateEventHandler Activate;
-        event ExplorerEvents_10_DeactivateEventHandler Deactivate;
         event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         event ExplorerEvents_10_FolderSwitchEventHandler FolderSwitch;
         event ExplorerEvents_10_AttachmentSelectionChangeEventHandler AttachmentSelectionChange;
@@ -79,19 +62,11 @@ namespace Microsoft.Office.Interop.Outlook
     public delegate void FoldersEvents_FolderChangeEventHandler(MAPIFolder Folder);
     public delegate void FoldersEvents_FolderRemoveEventHandler();
 
-    public interface FoldersEvents_Event
-    {
-        event FoldersEvents_FolderAddEventHandler FolderAdd;
-        event FoldersEvents_FolderChangeEventHandler FolderChange;
-        event FoldersEvents_FolderRemoveEventHandler FolderRemove;
-    }
-
     // Items (mail, contact, appointment, distribution list)
     public delegate void ItemEvents_10_AttachmentAddEventHandler(Attachment Attachment);
     public delegate void ItemEvents_10_AttachmentRemoveEventHandler(Attachment Attachment);
     public delegate void ItemEvents_10_BeforeAttachmentReadEventHandler(Attachment Attachment, ref bool Cancel);
     public delegate void ItemEvents_10_CloseEventHandler(ref bool Cancel);
-    public delegate void ItemEvents_10_SendEventHandler(ref bool Cancel);
 
     public interface ItemEvents_10_Event
     {
@@ -99,7 +74,6 @@ namespace Microsoft.Office.Interop.Outlook
         event ItemEvents_10_AttachmentRemoveEventHandler AttachmentRemove;
         event ItemEvents_10_BeforeAttachmentReadEventHandler BeforeAttachmentRead;
         event ItemEvents_10_CloseEventHandler Close;
-        event ItemEvents_10_SendEventHandler Send;
     }
 
     /// <summary>Raises an event handler by handler; an exception from one is written to Console.Error.</summary>

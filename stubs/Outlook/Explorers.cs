@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Microsoft.Office.Interop.Outlook
 {
-    public class Explorers : ModelCollection<Explorer>, ExplorersEvents_Event
+    public class Explorers : ModelCollection<Explorer>
     {
         internal Explorers(Application app) : base(app.Session, app, new List<Explorer>()) { }
 
@@ -39,7 +39,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public Application Application { get; }
         public NameSpace Session => Application.Session;
-        public object Parent => Application;
 
         // The open windows of this kind (the Explorers' or Inspectors' list).
         internal abstract IList Windows { get; }
@@ -73,7 +72,7 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         internal abstract void RaiseActivate();
-        internal abstract void RaiseDeactivate();
+        internal virtual void RaiseDeactivate() { }
         internal abstract void RaiseClose();
         internal abstract void RaiseAttachmentSelectionChange();
     }
@@ -98,10 +97,6 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>The selected items (a snapshot).</summary>
         public Selection Selection => new Selection(Session, this, selection);
 
-        /// <summary>The inline reply being written in the reading pane, or null.</summary>
-        public object ActiveInlineResponse { get; private set; }
-
-        public event ExplorerEvents_10_DeactivateEventHandler Deactivate;
         public event ExplorerEvents_10_SelectionChangeEventHandler SelectionChange;
         public event ExplorerEvents_10_FolderSwitchEventHandler FolderSwitch;
         public event ExplorerEvents_10_AttachmentSelectionChangeEventHandler AttachmentSelectionChange;
@@ -123,11 +118,16 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>Shows the explorer and makes it the active window.</summary>
         public void Display() => Activate();
 
+        /// <summary>Starts an inline reply in the reading pane; raises InlineResponse.</summary>
+        public void StartInlineResponse(object item) => Raise.Each(InlineResponse, h => h(item));
+
+        /// <summary>Ends the inline reply; raises InlineResponseClose.</summary>
+        public void CloseInlineResponse() => Raise.Each(InlineResponseClose, h => h());
+
         /// <summary>Closes the explorer; raises Close.</summary>
         public void Close()
         {
             if (!Windows.Contains(this)) return;
-            if (ActiveInlineResponse != null) CloseInlineResponse();
             CloseWindow();
         }
 
@@ -136,7 +136,6 @@ namespace Microsoft.Office.Interop.Outlook
         public void SelectFolder(MAPIFolder Folder)
         {
             if (Folder == null || Folder == CurrentFolder) return;
-            if (ActiveInlineResponse != null) CloseInlineResponse();
             CurrentFolder = Folder;
             Raise.Each(FolderSwitch, h => h());
             SetSelection(new object[0]);
@@ -154,31 +153,14 @@ namespace Microsoft.Office.Interop.Outlook
             if (changed) Raise.Each(SelectionChange, h => h());
         }
 
-        /// <summary>Host helper: starts an inline reply in the reading pane; raises InlineResponse.</summary>
-        public void StartInlineResponse(object item)
-        {
-            if (ActiveInlineResponse != null) CloseInlineResponse();
-            ActiveInlineResponse = item;
-            Raise.Each(InlineResponse, h => h(item));
-        }
-
-        /// <summary>Host helper: ends the inline reply; raises InlineResponseClose.</summary>
-        public void CloseInlineResponse()
-        {
-            if (ActiveInlineResponse == null) return;
-            ActiveInlineResponse = null;
-            Raise.Each(InlineResponseClose, h => h());
-        }
-
         internal override void RaiseActivate() => Raise.Each(activateHandlers, h => h());
-        internal override void RaiseDeactivate() => Raise.Each(Deactivate, h => h());
         internal override void RaiseClose() => Raise.Each(closeHandlers, h => h());
         internal override void RaiseAttachmentSelectionChange() => Raise.Each(AttachmentSelectionChange, h => h());
 
         public override string ToString() => Caption;
     }
 
-    public class Inspectors : ModelCollection<Inspector>, InspectorsEvents_Event
+    public class Inspectors : ModelCollection<Inspector>
     {
         internal Inspectors(Application app) : base(app.Session, app, new List<Inspector>()) { }
 

@@ -127,8 +127,6 @@ namespace Microsoft.Office.Interop.Outlook
             old.Folders.RaiseRemove();
         }
 
-        public void Display() => Application.Explorers.Add(this).Display();
-
         internal bool IsUnder(MAPIFolder ancestor)
         {
             for (MAPIFolder f = parentFolder; f != null; f = f.parentFolder)
@@ -183,7 +181,7 @@ namespace Microsoft.Office.Interop.Outlook
         public override string ToString() => FullFolderPath;
     }
 
-    public class Folders : ModelCollection<MAPIFolder>, FoldersEvents_Event
+    public class Folders : ModelCollection<MAPIFolder>
     {
         const string NotFound = "The folder \"{0}\" could not be found.";
         readonly MAPIFolder owner;
@@ -233,8 +231,6 @@ namespace Microsoft.Office.Interop.Outlook
             RaiseAdd(folder);
             return folder;
         }
-
-        public void Remove(int Index) => this[Index].Delete();
 
         internal void RaiseAdd(MAPIFolder f) => Raise.Each(FolderAdd, h => h(f));
         internal void RaiseChange(MAPIFolder f) => Raise.Each(FolderChange, h => h(f));

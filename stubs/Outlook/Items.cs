@@ -42,14 +42,6 @@ namespace Microsoft.Office.Interop.Outlook
             return OutlookItem.Create(folder.Application, type, folder);
         }
 
-        /// <summary>Removes the item for good.</summary>
-        public void Remove(int Index)
-        {
-            OutlookItem item = this[Index];
-            item.CloseInspectors();
-            folder.RemoveItem(item);
-        }
-
         internal void RaiseAdd(object item) => Raise.Each(ItemAdd, h => h(item));
         internal void RaiseChange(object item) => Raise.Each(ItemChange, h => h(item));
         internal void RaiseRemove() => Raise.Each(ItemRemove, h => h());
@@ -120,7 +112,6 @@ namespace Microsoft.Office.Interop.Outlook
         public event ItemEvents_10_AttachmentRemoveEventHandler AttachmentRemove;
         public event ItemEvents_10_BeforeAttachmentReadEventHandler BeforeAttachmentRead;
         ItemEvents_10_CloseEventHandler closeHandlers;
-        ItemEvents_10_SendEventHandler sendHandlers;
 
         event ItemEvents_10_CloseEventHandler ItemEvents_10_Event.Close
         {
@@ -128,17 +119,9 @@ namespace Microsoft.Office.Interop.Outlook
             remove { closeHandlers -= value; }
         }
 
-        event ItemEvents_10_SendEventHandler ItemEvents_10_Event.Send
-        {
-            add { sendHandlers += value; }
-            remove { sendHandlers -= value; }
-        }
-
         internal bool RaiseClose() { bool c = false; Raise.Each(closeHandlers, h => h(ref c)); return c; }
-        internal bool RaiseSend() { bool c = false; Raise.Each(sendHandlers, h => h(ref c)); return c; }
         internal bool RaiseBeforeAttachmentRead(Attachment a) { bool c = false; Raise.Each(BeforeAttachmentRead, h => h(a, ref c)); return c; }
         internal void RaiseAttachmentAdd(Attachment a) => Raise.Each(AttachmentAdd, h => h(a));
-        internal void RaiseAttachmentRemove(Attachment a) => Raise.Each(AttachmentRemove, h => h(a));
 
         // ---- actions
 
@@ -166,18 +149,6 @@ namespace Microsoft.Office.Interop.Outlook
             Application.Inspectors.Open(this);
         }
 
-        /// <summary>Closes the item's inspectors; olSave saves the item first.</summary>
-        public void Close(OlInspectorClose SaveMode)
-        {
-            Inspector insp = Application.Inspectors.For(this);
-            if (insp != null)
-            {
-                insp.Close(SaveMode);
-                return;
-            }
-            if (RaiseClose()) return;
-            if (SaveMode == OlInspectorClose.olSave) Save();
-        }
 
         /// <summary>Moves the item into Deleted Items, or removes it for good when it is there already.</summary>
         public void Delete()
@@ -252,7 +223,7 @@ namespace Microsoft.Office.Interop.Outlook
             c.InFolder = false;
             c.Saved = false;
             c.AttachmentAdd = null; c.AttachmentRemove = null; c.BeforeAttachmentRead = null;
-            c.closeHandlers = null; c.sendHandlers = null;
+            c.closeHandlers = null;
             c.accessor = null;
             if (accessor != null)
                 foreach (var kv in accessor.values) c.PropertyAccessor.values[kv.Key] = kv.Value;
@@ -311,12 +282,11 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        /// <summary>Raises the item's Send and Application.ItemSend; unless cancelled, the mail is marked sent,
+        /// <summary>Raises Application.ItemSend; unless cancelled, the mail is marked sent,
         /// its inspector closes and it moves into Sent Items of its store.</summary>
         public void Send()
         {
             if (Sent) throw Model.Error("The item has already been sent.");
-            if (RaiseSend()) return;
             if (Application.RaiseItemSend(this)) return;
             Recipients.ResolveAll();
             Account account = SendUsingAccount ?? Session.accountList.FirstOrDefault();
@@ -408,19 +378,12 @@ namespace Microsoft.Office.Interop.Outlook
         public override string Subject { get => DLName; set => DLName = value; }
         public int MemberCount => members.Count;
 
-        /// <summary>The 1-based member.</summary>
-        public Recipient GetMember(int Index)
-        {
-            if (Index < 1 || Index > members.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-            return members[Index - 1];
-        }
-
         /// <summary>Adds a (resolved) recipient as member; a member with the same name and address is kept once.</summary>
         public void AddMember(Recipient Recipient)
         {
             if (Recipient == null) throw Model.Error("No recipient.");
             if (!Recipient.Resolved) Recipient.Resolve();
-            Recipient m = Recipient.CopyFor(this);
+            Recipient m = Recipient.Copy();
             if (members.Any(x => string.Equals(x.Address, m.Address, StringComparison.OrdinalIgnoreCase)
                               && string.Equals(x.Name, m.Name, StringComparison.OrdinalIgnoreCase))) return;
             members.Add(m);
@@ -431,7 +394,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal override void CloneParts(OutlookItem original)
         {
-            members = ((DistListItem)original).members.Select(m => m.CopyFor(this)).ToList();
+            members = ((DistListItem)original).members.Select(m => m.Copy()).ToList();
         }
     }
 
@@ -449,11 +412,10 @@ namespace Microsoft.Office.Interop.Outlook
         public string OptionalAttendees { get => Recipients.Names((int)OlMeetingRecipientType.olOptional); set => Recipients.SetNames((int)OlMeetingRecipientType.olOptional, value); }
         public string Resources { get => Recipients.Names((int)OlMeetingRecipientType.olResource); set => Recipients.SetNames((int)OlMeetingRecipientType.olResource, value); }
 
-        /// <summary>Sends the meeting request: raises the item's Send and Application.ItemSend; unless cancelled,
+        /// <summary>Sends the meeting request: raises Application.ItemSend; unless cancelled,
         /// the appointment is saved in its calendar and its inspector closes.</summary>
         public void Send()
         {
-            if (RaiseSend()) return;
             if (Application.RaiseItemSend(this)) return;
             Recipients.ResolveAll();
             CloseInspectors();

@@ -22,7 +22,7 @@ namespace Microsoft.Office.Interop.Outlook
         /// <summary>A new To (or Required) recipient, not yet resolved.</summary>
         public Recipient Add(string Name)
         {
-            Recipient r = new Recipient(Session, this, Name, (int)OlMailRecipientType.olTo);
+            Recipient r = new Recipient(Session, Name, (int)OlMailRecipientType.olTo);
             list.Add(r);
             owner.MarkChanged();
             return r;
@@ -31,7 +31,6 @@ namespace Microsoft.Office.Interop.Outlook
         public void Remove(int Index)
         {
             if (Index < 1 || Index > list.Count) throw new IndexOutOfRangeException("Array index out of bounds.");
-            list[Index - 1].parent = null;
             list.RemoveAt(Index - 1);
             owner.MarkChanged();
         }
@@ -64,21 +63,18 @@ namespace Microsoft.Office.Interop.Outlook
         internal void CopyFrom(Recipients other)
         {
             foreach (Recipient r in other.list)
-                list.Add(r.CopyFor(this));
+                list.Add(r.Copy());
         }
     }
 
     public class Recipient
     {
-        internal object parent;
         string name, address;
         AddressEntry entry;
-        PropertyAccessor accessor;
 
-        internal Recipient(NameSpace session, object parent, string name, int type)
+        internal Recipient(NameSpace session, string name, int type)
         {
             Session = session;
-            this.parent = parent;
             this.name = name ?? "";
             Type = type;
             var m = Regex.Match(this.name, @"^\s*(.*?)\s*<\s*([^<>\s]+@[^<>\s]+)\s*>\s*$");
@@ -95,17 +91,12 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        /// <summary>The item (or distribution list) the recipient belongs to.</summary>
-        public object Parent => parent is Recipients rs ? rs.owner : parent;
 
         public string Name => name;
         public string Address => address ?? "";
         /// <summary>OlMailRecipientType (To 1, Cc 2, Bcc 3) or OlMeetingRecipientType.</summary>
         public int Type { get; set; }
         public bool Resolved { get; private set; }
-        public string EntryID => entry?.ID ?? "";
-        public int Index => parent is Recipients rs ? rs.list.IndexOf(this) + 1 : 0;
 
         /// <summary>The address entry the recipient resolved to; setting it resolves the recipient to that entry.</summary>
         public AddressEntry AddressEntry
@@ -123,16 +114,6 @@ namespace Microsoft.Office.Interop.Outlook
             }
         }
 
-        public PropertyAccessor PropertyAccessor => accessor ?? (accessor = new PropertyAccessor(this, schema =>
-        {
-            switch (PropertyAccessor.Tag(schema))
-            {
-                case "0x39fe001e": case "0x39fe001f": return SmtpAddress;        // PR_SMTP_ADDRESS
-                case "0x3001001e": case "0x3001001f": return Name;               // PR_DISPLAY_NAME
-                default: return PropertyAccessor.NotComputed;
-            }
-        }));
-
         /// <summary>Resolves the name against the address lists (name, address, SMTP address or alias),
         /// else a "name &lt;address&gt;" or an address becomes a one-off SMTP entry.</summary>
         public bool Resolve()
@@ -145,22 +126,7 @@ namespace Microsoft.Office.Interop.Outlook
             return true;
         }
 
-        internal string SmtpAddress
-        {
-            get
-            {
-                if (entry is ExchangeAddressEntry x) return x.PrimarySmtpAddress;
-                return Address;
-            }
-        }
-
-        internal Recipient CopyFor(object newParent)
-        {
-            Recipient r = (Recipient)MemberwiseClone();
-            r.parent = newParent;
-            r.accessor = null;
-            return r;
-        }
+        internal Recipient Copy() => (Recipient)MemberwiseClone();
 
         public override string ToString() => Name;
     }

@@ -26,7 +26,6 @@ namespace Microsoft.Office.Interop.Outlook
 
         public NameSpace Session { get; }
         public Application Application => Session.Application;
-        public object Parent => Session;
         public string StoreID { get; }
         public string DisplayName { get; set; }
 
@@ -75,8 +74,6 @@ namespace Microsoft.Office.Interop.Outlook
         }
 
         public NameSpace Session { get; }
-        public Application Application => Session.Application;
-        public object Parent => Session;
         public string SmtpAddress { get; }
         public string DisplayName { get; }
         public string UserName { get; }

@@ -192,17 +192,9 @@ namespace OutlookHost
         void ShowAttachments()
         {
             Outlook.OutlookItem item = items.SelectedItems.Count == 1 ? (Outlook.OutlookItem)items.SelectedItems[0].Tag : null;
-            if (shownItem != null)
-            {
-                shownItem.AttachmentAdd -= OnAttachmentsChanged;
-                shownItem.AttachmentRemove -= OnAttachmentsChanged;
-            }
+            if (shownItem != null) shownItem.AttachmentAdd -= OnAttachmentsChanged;
             shownItem = item;
-            if (item != null)
-            {
-                item.AttachmentAdd += OnAttachmentsChanged;
-                item.AttachmentRemove += OnAttachmentsChanged;
-            }
+            if (item != null) item.AttachmentAdd += OnAttachmentsChanged;
             updating = true;
             attachments.Items.Clear();
             if (item != null)

@@ -104,7 +104,6 @@ namespace OutlookHost
                 if (attachments.SelectedItems.Count > 0) host.OpenAttachment((Outlook.Attachment)attachments.SelectedItems[0].Tag);
             };
             item.AttachmentAdd += a => ShowAttachments();
-            item.AttachmentRemove += a => ShowAttachments();
             Pull();
         }
 

@@ -7,7 +7,7 @@ using System.Drawing;
 
 namespace System.Windows.Forms
 {
-    public enum RibbonOrbStyle { Office_2007, Office_2010, Office_2010_Extended, Office_2013 }
+    public enum RibbonOrbStyle { Office_2007, Office_2010_Extended, Office_2013 }
 
     public enum RibbonTheme { Normal, Blue }
 

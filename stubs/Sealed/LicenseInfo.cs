@@ -1,23 +1,15 @@
-// Stand-in for the licence library (Sealed.LicenseInfo): the result of a licence check.
+// Stand-in for the licence library (Sealed.LicenseInfo): the result of a licence check. There is no
+// licence key here, so a LicenseInfo is never enabled and nothing can make it so.
 namespace Sealed
 {
     public class LicenseInfo
     {
         public enum ERunType { Free, Standard, Premium }
 
-        /// <summary>The licensed product kind; etNone when there is no licence.</summary>
-        public ELicenseType RunType { get; set; } = ELicenseType.etNone;
-
-        /// <summary>True only for a valid licence.</summary>
-        public bool Enabled { get; set; }
-
-        /// <summary>The activation code of the licence; null without one.</summary>
-        public string ActivationCode { get; set; }
-
-        /// <summary>True when this client is the master of locked settings.</summary>
-        public bool Master { get; set; }
-
-        /// <summary>True when the licence makes the settings lockable.</summary>
-        public bool SettingLock { get; set; }
+        public ELicenseType RunType { get; } = ELicenseType.etNone;
+        public bool Enabled { get; }
+        public string ActivationCode { get; }
+        public bool Master { get; }
+        public bool SettingLock { get; }
     }
 }

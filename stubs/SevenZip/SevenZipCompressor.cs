@@ -1,5 +1,5 @@
 // Stand-in for SevenZipSharp (SevenZip.SevenZipCompressor): writes zip archives, optionally
-// password-protected (ZipCrypto or AES), handing the work on to SharpZipLib.
+// password-protected (ZipCrypto or AES-256), handing the work on to SharpZipLib.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,30 +7,18 @@ using ICSharpCode.SharpZipLib.Zip;
 
 namespace SevenZip
 {
-    /// <summary>Archive formats that can be written. Only zip here.</summary>
-    public enum OutArchiveFormat { Zip }
-
-    /// <summary>Encryption of a password-protected zip.</summary>
-    public enum ZipEncryptionMethod { ZipCrypto, Aes128, Aes256 }
+    public enum ZipEncryptionMethod { ZipCrypto, Aes256 }
 
     public class SevenZipCompressor
     {
-        /// <summary>The folder for temporary files (the archive is written there first).</summary>
-        public string TempFolderPath { get; set; }
-
-        public OutArchiveFormat ArchiveFormat { get; set; } = OutArchiveFormat.Zip;
+        // The folder for temporary files (the archive is written there first).
+        private readonly string tempFolderPath;
 
         public ZipEncryptionMethod ZipEncryptionMethod { get; set; } = ZipEncryptionMethod.ZipCrypto;
 
         public SevenZipCompressor(string temporaryPath)
         {
-            TempFolderPath = temporaryPath;
-        }
-
-        /// <summary>Packs the files (by their file names, no folders) into a new archive.</summary>
-        public void CompressFiles(string archiveName, params string[] fileFullNames)
-        {
-            CompressFilesEncrypted(archiveName, null, fileFullNames);
+            tempFolderPath = temporaryPath;
         }
 
         /// <summary>
@@ -47,7 +35,7 @@ namespace SevenZip
             {
                 throw new ArgumentException("No files to compress.", nameof(fileFullNames));
             }
-            string tempDir = !string.IsNullOrEmpty(TempFolderPath) ? TempFolderPath : Path.GetTempPath();
+            string tempDir = !string.IsNullOrEmpty(tempFolderPath) ? tempFolderPath : Path.GetTempPath();
             Directory.CreateDirectory(tempDir);
             string tmp = Path.Combine(tempDir, Guid.NewGuid().ToString("N") + ".tmp");
             try
@@ -76,7 +64,6 @@ namespace SevenZip
                         if (!string.IsNullOrEmpty(password))
                         {
                             if (ZipEncryptionMethod == ZipEncryptionMethod.Aes256) entry.AESKeySize = 256;
-                            else if (ZipEncryptionMethod == ZipEncryptionMethod.Aes128) entry.AESKeySize = 128;
                         }
                         zos.PutNextEntry(entry);
                         using (FileStream fs = fi.OpenRead())

@@ -43,12 +43,6 @@ namespace SevenZip
             }
         }
 
-        /// <summary>The number of files in the archive.</summary>
-        public int FilesCount
-        {
-            get { return ArchiveFileNames.Count; }
-        }
-
         /// <summary>
         /// Extracts every file below directory, keeping the archive's folders. An entry that would
         /// land outside the directory is refused. A wrong password throws.

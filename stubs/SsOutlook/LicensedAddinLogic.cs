@@ -21,23 +21,15 @@ namespace SsOutlook
         {
         }
 
-        /// <summary>The licence state of this add-in, from the Sealed check.</summary>
+        /// <summary>The licence state of this add-in: never enabled (there is no key).</summary>
         public Sealed.LicenseInfo CheckLicense()
         {
-            return Sealed.LicenseChecker.Check(AddinFileNode);
+            return new Sealed.LicenseInfo();
         }
 
-        /// <summary>
-        /// The licence for a guarded feature, or null when the feature is not licensed (the user
-        /// is told so unless Quiet is set).
-        /// </summary>
+        /// <summary>The licence for a guarded feature: always null (refused); the user is told so unless Quiet is set.</summary>
         public Sealed.LicenseInfo CheckLicenseGuard(Sealed.ELicenseType license_type)
         {
-            Sealed.LicenseInfo info = CheckLicense();
-            if (info != null && info.Enabled)
-            {
-                return info;
-            }
             TraceLog("Feature not licensed: " + license_type, "CheckLicenseGuard");
             if (!Quiet)
             {

@@ -130,6 +130,21 @@ namespace EvriLio.Tests
         }
 
         [Fact]
+        public void NewMailAndInlineReplyShowTheDropWindow()
+        {
+            using (var fx = new AddinFixture())
+            {
+                Att.NewMail(fx, out MailItem mail);
+                Assert.True(((InspectorWrapper)fx.Logic.InspectorsManager.Items.Last()).FormDropFiles.Visible);
+                Explorer explorer = fx.Application.Explorers[1];
+                explorer.StartInlineResponse(fx.Application.CreateItem(OlItemType.olMailItem));
+                Assert.True(fx.Logic.FormDropFiles.Visible);
+                explorer.CloseInlineResponse();
+                Assert.Null(fx.Logic.FormDropFiles);
+            }
+        }
+
+        [Fact]
         public void DropWindowArchivesDroppedFilesAndCtrlAttachesThemAsTheyAre()
         {
             using (var fx = new AddinFixture())
