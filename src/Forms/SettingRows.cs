@@ -36,6 +36,19 @@ namespace EvriLio.Forms
         public Func<bool> Validate { get; set; }
 
         /// <summary>
+        /// The window style every add-in dialog has: a fixed dialog titled title, centred on its owner.
+        /// </summary>
+        internal static void SetDialogStyle(BizLogic logic, Form form, string title)
+        {
+            form.Text = logic.tr(title);
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.CenterParent;
+        }
+
+        /// <summary>
         /// Lays out the form: the rows on top, OK and Cancel below.
         /// </summary>
         public SettingRows(BizLogic logic, Form owner, string title)
@@ -43,12 +56,7 @@ namespace EvriLio.Forms
             this.Logic = logic;
             this.Owner = owner;
 
-            owner.Text = logic.tr(title);
-            owner.FormBorderStyle = FormBorderStyle.FixedDialog;
-            owner.MaximizeBox = false;
-            owner.MinimizeBox = false;
-            owner.ShowInTaskbar = false;
-            owner.StartPosition = FormStartPosition.CenterParent;
+            SetDialogStyle(logic, owner, title);
             owner.AutoSize = true;
             owner.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             owner.Padding = new Padding(8);

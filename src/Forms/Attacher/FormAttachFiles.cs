@@ -30,11 +30,7 @@ namespace EvriLio.Forms.Attacher
             Logic = logic;
             FileNames = new List<string>();
 
-            Text = Logic.tr("Attach files");
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            SettingRows.SetDialogStyle(Logic, this, "Attach files");
             ClientSize = new Size(460, 300);
 
             listFiles = new ListBox { Location = new Point(10, 10), Size = new Size(350, 210), IntegralHeight = false, SelectionMode = SelectionMode.MultiExtended, AllowDrop = true };

@@ -30,11 +30,7 @@ namespace EvriLio.Forms.Attacher
             Logic = logic;
             FolderProperty = folder_property != null ? new FolderProperty(folder_property) : new FolderProperty(logic);
 
-            Text = Logic.tr(title);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            SettingRows.SetDialogStyle(Logic, this, title);
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
 

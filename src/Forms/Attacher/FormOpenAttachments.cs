@@ -19,11 +19,7 @@ namespace EvriLio.Forms.Attacher
         {
             Logic = logic;
 
-            Text = Logic.tr("Attachments");
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            SettingRows.SetDialogStyle(Logic, this, "Attachments");
             ClientSize = new Size(360, 240);
 
             listAttachments = new ListBox { Location = new Point(10, 10), Size = new Size(340, 186), IntegralHeight = false };

@@ -19,11 +19,7 @@ namespace EvriLio.Forms.Attacher
         {
             Logic = logic;
 
-            Text = Logic.tr("Saved file information");
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            SettingRows.SetDialogStyle(Logic, this, "Saved file information");
             AutoSize = true;
             AutoSizeMode = AutoSizeMode.GrowAndShrink;
 

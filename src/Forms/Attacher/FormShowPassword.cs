@@ -33,11 +33,7 @@ namespace EvriLio.Forms.Attacher
             Logic = logic;
             Editable = editable;
 
-            Text = Logic.tr("Password");
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
+            SettingRows.SetDialogStyle(Logic, this, "Password");
             ClientSize = new Size(360, 110);
 
             Label label = new Label { Text = Logic.tr(editable ? "Enter the password:" : "Password:"), Location = new Point(10, 12), AutoSize = true };

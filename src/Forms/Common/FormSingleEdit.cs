@@ -21,12 +21,7 @@ namespace EvriLio.Forms.Common
         {
             Logic = logic;
 
-            Text = Logic.tr(title);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
+            SettingRows.SetDialogStyle(Logic, this, title);
             ClientSize = new Size(360, 110);
 
             Label labelWord = new Label { Text = Logic.tr(label), Location = new Point(10, 14), AutoSize = true };
