@@ -58,9 +58,10 @@ namespace EvriLio
         internal ItemInterfaceAccessor FindExplorerItemAccessor(Outlook.Explorer explorer, object item)
         {
             ExplorerWrapper wexplorer = ExplorersManager.Find(explorer) as ExplorerWrapper;
-            if (wexplorer != null)
+            ItemInterfaceAccessor proper = wexplorer?.GetCurrentAccessor() as ItemInterfaceAccessor;
+            if (proper != null && proper.OutlookItem == item)
             {
-                return wexplorer.GetCurrentAccessor() as ItemInterfaceAccessor;
+                return proper;
             }
 
             return null;

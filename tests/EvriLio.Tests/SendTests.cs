@@ -1,7 +1,10 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using EvriLio.Accessor;
 using EvriLio.Forms.Attacher;
+using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Office.Interop.Outlook;
 using Xunit;
 
@@ -39,6 +42,34 @@ namespace EvriLio.Tests
                 Assert.Equal(mail.To, pass.To);
                 Assert.Equal(0, pass.Attachments.Count);
                 Assert.EndsWith("Hello", pass.Subject);
+            }
+        }
+
+        /// <summary>Issue 13: the password mail of an inline reply is sent once, unchecked.</summary>
+        [Fact]
+        public void InlineReplySendsOnePasswordMail()
+        {
+            using (var fx = new AddinFixture())
+            {
+                fx.Logic.localSettings.Data.ToSendPassword.AutoSend = true;
+                MailItem reply = fx.Application.CreateItem(OlItemType.olMailItem);
+                reply.To = "alice.johnson@example.com";
+                reply.Subject = "RE: Quarterly figures";
+                Explorer explorer = fx.Application.Explorers[1];
+                explorer.Display();
+                explorer.StartInlineResponse(reply);
+                fx.Logic.FormDropFiles.DropFiles(Att.Files(fx, "a.txt"), false);
+                string password = ((ItemInterfaceAccessor)fx.Logic.CurrentExplorer.ActiveInlineAccessor).MeltPassword(0);
+                reply.Send();
+
+                MailItem pass = SentItems(fx).Single(m => m != reply);
+                Assert.Equal(2, SentItems(fx).Length);
+                Assert.Equal(reply.To, pass.To);
+                Assert.Contains(password, pass.Body);
+                string zip = Path.Combine(fx.DataHome, "a.zip");
+                reply.Attachments[1].SaveAsFile(zip);
+                new FastZip { Password = password }.ExtractZip(zip, fx.DataHome, null);
+                Assert.Equal("content of a.txt", File.ReadAllText(Path.Combine(fx.DataHome, "a.txt")));
             }
         }
 
