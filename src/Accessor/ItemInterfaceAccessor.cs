@@ -67,6 +67,8 @@ namespace EvriLio.Accessor
             ArchivedFiles = new List<ArchivedFile>();
             PasswordInfo = new PasswordInfoHeader(logic);
             PasswordInfo.Load(this);
+            _savedInfoHeader = new SavedInfoHeader();
+            _savedInfoHeader.Load(this);
             ChangedAttachmentsProperies();
             if (manage_attachments)
             {
@@ -300,7 +302,7 @@ namespace EvriLio.Accessor
         /// </summary>
         private void onBeforeAttachmentRead(Outlook.Attachment attachment, ref bool Cancel)
         {
-            if (!Sent)
+            if (Cancel || !Sent)
             {
                 return;
             }

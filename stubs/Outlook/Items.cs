@@ -208,11 +208,15 @@ namespace Microsoft.Office.Interop.Outlook
 
         internal virtual MAPIFolder DefaultFolder() => Session.DefaultStore?.DefaultFolder(OlDefaultFolders.olFolderDrafts);
 
+        /// <summary>Closes the item's inspectors; each raises the item's Close first, as Outlook does after Send or Delete.</summary>
         internal void CloseInspectors()
         {
             Inspector insp;
             while ((insp = Application.Inspectors.For(this)) != null)
+            {
+                RaiseClose();
                 insp.CloseWindow();
+            }
         }
 
         /// <summary>A copy with a new identity, no handlers, and its own attachments and properties.</summary>
