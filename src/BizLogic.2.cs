@@ -846,6 +846,7 @@ namespace EvriLio
         }
         internal void onAddedFolder(Outlook.MAPIFolder new_folder, EvriLio.Logic.Addrbook.AbMembersNode destNode)
         {
+            AddressListManager.AddFolder(this, new_folder);
             if (destNode != null)
             {
                 try

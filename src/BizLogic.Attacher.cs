@@ -23,11 +23,11 @@ namespace EvriLio
         internal FormDropFiles FormDropFiles;
 
         /// <summary>
-        /// Only mail items are managed by the add-in.
+        /// Mail, appointment and meeting items are managed by the add-in.
         /// </summary>
         public bool IsTargetItemType(ItemTypeAccessor.EItemType item_type)
         {
-            return item_type == ItemTypeAccessor.EItemType.Mail;
+            return item_type != ItemTypeAccessor.EItemType.Other;
         }
 
         /// <summary>

@@ -39,9 +39,9 @@ namespace EvriLio
                 }
                 if (CurrentItemInterface != null)
                 {
-                    // The drop window is shown only for messages that have not been sent yet, and
+                    // The drop window is shown only for mails that have not been sent yet, and
                     // only when the local attacher option turns it on.
-                    if (logic.localSettings.Data.AttacherOption.UseDropTargetWindow && !CurrentItemInterface.Sent)
+                    if (logic.localSettings.Data.AttacherOption.UseDropTargetWindow && CurrentItem is Microsoft.Office.Interop.Outlook.MailItem && !CurrentItemInterface.Sent)
                     {
                         CryptAttachProperty? attachment = CurrentItemInterface.AttachmentProperty;
                         if (attachment != null)

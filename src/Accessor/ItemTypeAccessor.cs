@@ -13,6 +13,8 @@ namespace EvriLio.Accessor
         {
             Other,
             Mail,
+            Appointment,
+            Meeting,
         }
 
         public EItemType ItemType { get; private set; }
@@ -22,6 +24,14 @@ namespace EvriLio.Accessor
             if (item is Outlook.MailItem)
             {
                 ItemType = EItemType.Mail;
+            }
+            else if (item is Outlook.AppointmentItem)
+            {
+                ItemType = EItemType.Appointment;
+            }
+            else if (item is Outlook.MeetingItem)
+            {
+                ItemType = EItemType.Meeting;
             }
             else
             {

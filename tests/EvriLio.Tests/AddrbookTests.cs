@@ -219,6 +219,25 @@ namespace EvriLio.Tests
         }
 
         [Fact]
+        public void AnAppointmentsAddressBookSetsItsAttendees()
+        {
+            using (var fx = new AddinFixture())
+            {
+                AppointmentItem appointment = fx.Application.CreateItem(OlItemType.olAppointmentItem);
+                appointment.RequiredAttendees = "erin.green@example.org";
+                var acc = Att.Open(fx, appointment);
+                Att.Answering(() => fx.Logic.ShowAddressbook(true, acc, Mode.ELM_MEETINGITEM), d =>
+                {
+                    var f = (FormBizAddrbook)d;
+                    Go(f, Contacts);
+                    AddTo(f, 1, "Bob");
+                    Call(f, "actionSendMail");
+                });
+                Assert.Equal(new[] { "1:erin.green@example.org", "2:bob.smith@example.org" }, Recipients(appointment));
+            }
+        }
+
+        [Fact]
         public void PasteAfterCopyAddsTheContactAndAfterCutMovesIt()
         {
             using (var fx = new AddinFixture())
@@ -272,6 +291,20 @@ namespace EvriLio.Tests
                 Do(f, "actionDeleteFolder", answer: d => Att.Click(d, "Yes"));
                 Assert.Equal(new[] { "Partners" }, contacts.Folder.Folders.Cast<MAPIFolder>().Select(x => x.Name));
                 Assert.DoesNotContain(friends, contacts.Nodes.Cast<TreeNode>());
+            }
+        }
+
+        [Fact]
+        public void AFolderMadeInTheWindowListsAGroupMadeInIt()
+        {
+            using (var fx = new AddinFixture())
+            {
+                var f = Open(fx);
+                Go(f, Contacts);
+                Do(f, "actionAddFolder", answer: Type("Friends"));
+                Go(f, "user@example.com", "Contacts", "Friends");
+                Do(f, "actionNewGroup", answer: Type("Team"));
+                Assert.Equal(new[] { "Team" }, Members(f));
             }
         }
 

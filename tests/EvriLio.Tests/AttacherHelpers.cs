@@ -21,9 +21,9 @@ namespace EvriLio.Tests
             return Open(fx, mail);
         }
 
-        public static ItemInterfaceAccessor Open(AddinFixture fx, MailItem mail)
+        public static ItemInterfaceAccessor Open(AddinFixture fx, object item)
         {
-            Inspector inspector = fx.Application.Inspectors.Add(mail);
+            Inspector inspector = fx.Application.Inspectors.Add(item);
             inspector.Display();
             return ((InspectorWrapper)fx.Logic.InspectorsManager.Find(inspector)).CurrentItemInterface;
         }
