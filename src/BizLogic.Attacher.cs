@@ -23,7 +23,7 @@ namespace EvriLio
         internal FormDropFiles FormDropFiles;
 
         /// <summary>
-        /// Mail, appointment and meeting items are managed by the add-in.
+        /// Mail and appointment (meeting request) items are managed by the add-in.
         /// </summary>
         public bool IsTargetItemType(ItemTypeAccessor.EItemType item_type)
         {

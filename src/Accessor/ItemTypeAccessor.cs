@@ -14,7 +14,6 @@ namespace EvriLio.Accessor
             Other,
             Mail,
             Appointment,
-            Meeting,
         }
 
         public EItemType ItemType { get; private set; }
@@ -28,10 +27,6 @@ namespace EvriLio.Accessor
             else if (item is Outlook.AppointmentItem)
             {
                 ItemType = EItemType.Appointment;
-            }
-            else if (item is Outlook.MeetingItem)
-            {
-                ItemType = EItemType.Meeting;
             }
             else
             {

@@ -1,5 +1,5 @@
 // Stand-in for the Outlook object model (Microsoft.Office.Interop.Outlook): Items and the items themselves
-// (MailItem, ContactItem, DistListItem, AppointmentItem, MeetingItem), in memory.
+// (MailItem, ContactItem, DistListItem, AppointmentItem), in memory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -430,16 +430,5 @@ namespace Microsoft.Office.Interop.Outlook
             AppointmentItem a = (AppointmentItem)original;
             if (a.recipients != null) Recipients.CopyFrom(a.recipients);
         }
-    }
-
-    /// <summary>A meeting request as received; Outlook makes these, CreateItem does not.</summary>
-    public class MeetingItem : OutlookItem
-    {
-        Recipients recipients;
-
-        internal MeetingItem(Application app, MAPIFolder parent) : base(app, parent) { }
-        public override string MessageClass => "IPM.Schedule.Meeting.Request";
-
-        public Recipients Recipients => recipients ?? (recipients = new Recipients(this));
     }
 }
