@@ -13,6 +13,7 @@ namespace EvriLio.Accessor
         {
             Other,
             Mail,
+            Appointment,
         }
 
         public EItemType ItemType { get; private set; }
@@ -22,6 +23,10 @@ namespace EvriLio.Accessor
             if (item is Outlook.MailItem)
             {
                 ItemType = EItemType.Mail;
+            }
+            else if (item is Outlook.AppointmentItem)
+            {
+                ItemType = EItemType.Appointment;
             }
             else
             {
