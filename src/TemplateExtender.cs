@@ -104,6 +104,7 @@ namespace EvriLio
             public bool ChangedPart { get; set; }
             public bool ChangeNextPart { get; set; }
             public bool LastMember { get; set; }
+            public bool EndsEntry { get; set; }
         };
 
         public TemplateExtender()
@@ -496,7 +497,7 @@ namespace EvriLio
                         return -1;
                     }
                 }
-                else if (text[pos] != '$')
+                else if (text[pos] != '$' && pos < tail)
                 {
                     // A following character that is neither 'r', 's' nor '$' starts a literal
                     // separator that replaces the default single space.
@@ -652,8 +653,7 @@ namespace EvriLio
                 if (j == addrList.Count - 1)
                 {
                     Status.LastMember = true;
-                    // After the last recipient the next group always differs, so the name-style
-                    // fields drop the trailing separator.
+                    // After the last recipient the next group always differs.
                     Status.ChangeNextPart = true;
                 }
                 else
@@ -664,10 +664,16 @@ namespace EvriLio
                 }
                 if (0 < Params)
                 {
+                    // The name-style fields drop their separator only where it ends the entry: at the
+                    // block's last field, for the last recipient or at a company change that a line
+                    // break follows (the field's own return, a closing $r, or the next company line).
+                    int lastField = ParamQueue.FindLastIndex(p => p.Function != FuncSpace && p.Function != FuncCR);
+                    bool breakFollows = ParamQueue[Params - 1].Function == FuncCR || ParamQueue[0].Function == FuncOrg;
                     for (int k = 0; k < Params; k++)
                     {
                         var functor = ParamQueue[k];
                         var func = functor.Function;
+                        Status.EndsEntry = k == lastField && (Status.LastMember || Status.ChangeNextPart && (functor.Return || breakFollows));
 
                         if (func != null)
                         {
@@ -821,7 +827,7 @@ namespace EvriLio
             expand += name;
             nextColumn += name_len;
 
-            if (Status.LastMember == false && Status.ChangeNextPart == false)
+            if (!Status.EndsEntry)
             {
                 expand += separator;
                 nextColumn += separator_len;
@@ -870,7 +876,7 @@ namespace EvriLio
             expand += card.Suffix;
             nextColumn += name_len;
 
-            if (Status.LastMember == false && Status.ChangeNextPart == false)
+            if (!Status.EndsEntry)
             {
                 expand += separator;
                 nextColumn += separator_len;
@@ -914,7 +920,7 @@ namespace EvriLio
             expand += card.JobTitle;
             nextColumn += name_len;
 
-            if (Status.LastMember == false && Status.ChangeNextPart == false)
+            if (!Status.EndsEntry)
             {
                 expand += separator;
                 nextColumn += separator_len;
@@ -958,7 +964,7 @@ namespace EvriLio
             expand += card.FirstName;
             nextColumn += name_len;
 
-            if (Status.LastMember == false && Status.ChangeNextPart == false)
+            if (!Status.EndsEntry)
             {
                 expand += separator;
                 nextColumn += separator_len;
@@ -1002,7 +1008,7 @@ namespace EvriLio
             expand += card.LastName;
             nextColumn += name_len;
 
-            if (Status.LastMember == false && Status.ChangeNextPart == false)
+            if (!Status.EndsEntry)
             {
                 expand += separator;
                 nextColumn += separator_len;
@@ -1125,12 +1131,12 @@ namespace EvriLio
 
         /// <summary>
         /// Puts expander back in place of text[start..end). It returns null when either offset is
-        /// not inside the text, which also rejects an expansion that reaches the very end.
+        /// past the end of the text.
         /// </summary>
         string UndoTemplateMethod(string text, string expander, int start, int end)
         {
             int size = text.Length;
-            if (size <= start || size <= end)
+            if (size < start || size < end)
             {
                 return null;
             }

@@ -6,9 +6,11 @@ namespace EvriLio.Tests
     /// <summary>Issue 10: template expansion through the accessor's TemplateExtender (behind the etExtendTemplate guard).</summary>
     public class TemplateTests
     {
-        static string Expand(AddinFixture fx, string body, out bool changed, out MailItem mail)
+        const string AC = "alice.johnson@example.com; carol.white@example.com";
+
+        static string Expand(AddinFixture fx, string body, out bool changed, out MailItem mail, string to = AC)
         {
-            var acc = Att.NewMail(fx, out mail);
+            var acc = Att.NewMail(fx, out mail, to);
             mail.CC = "david.brown@example.com";
             mail.Body = body;
             changed = acc.TemplateExtender.ExchangeTemplate(acc);
@@ -35,8 +37,33 @@ namespace EvriLio.Tests
             using (var fx = new AddinFixture())
             {
                 Assert.Equal("Dear Example Corp Alice Johnson, Carol White\nthanks", Expand(fx, "Dear $t($o$n, )\nthanks", out _, out _));
-                Assert.Equal("Dear Example Corp Alice Johnson\nExample Corp Carol White\nthanks".Replace("\nE", System.Environment.NewLine + "E"),
+                Assert.Equal("Dear Example Corp Alice Johnson \nExample Corp Carol White\nthanks".Replace("\nE", System.Environment.NewLine + "E"),
                              Expand(fx, "Dear $t($O$n)\nthanks", out _, out _));
+            }
+        }
+
+        /// <summary>Issue 17: a separator is dropped only where it ends an entry: the last recipient's, or at a company change a line break follows.</summary>
+        [Theory]
+        [InlineData("Dear $t($n, )", "Dear Alice Johnson, Bob Smith", "alice.johnson@example.com; bob.smith@example.org")]
+        [InlineData("Hi $t($f$l, )", "Hi Alice Johnson, Carol White", AC)]
+        [InlineData("$t($j$n, )", "Sales Manager Alice Johnson, Sales Assistant Carol White", AC)]
+        [InlineData("Dear $t($n)", "Dear Alice Johnson Carol White", AC)]
+        [InlineData("$t($o$n, )", "Example Corp Alice Johnson, Carol White\nExample Org Bob Smith", AC + "; bob.smith@example.org")]
+        public void SeparatorsEndOnlyAnEntry(string body, string expected, string to)
+        {
+            using (var fx = new AddinFixture())
+            {
+                Assert.Equal(expected.Replace("\n", System.Environment.NewLine), Expand(fx, body, out _, out _, to));
+            }
+        }
+
+        [Fact]
+        public void ExpansionAtTheEndOfTheBodyIsUndone()
+        {
+            using (var fx = new AddinFixture())
+            {
+                Expand(fx, "Dear $t($n, )", out _, out MailItem mail);
+                Assert.Equal("Dear $t($n, )", mail.Body);
             }
         }
 
