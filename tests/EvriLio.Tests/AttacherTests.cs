@@ -56,6 +56,34 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>Issue 15: generated passwords pass the add-in's own rule check and span [Min, Max].</summary>
+        [Theory]
+        [InlineData(false, true, true, 8, 12)]
+        [InlineData(true, false, false, 8, 12)]
+        [InlineData(true, true, true, 10, 10)]
+        public void GeneratedPasswordsFollowTheMakingPasswordSettings(bool letters, bool symbols, bool mixed, int min, int max)
+        {
+            using (var fx = new AddinFixture())
+            {
+                var making = fx.Logic.globalSettings.Data.MakingPassword;
+                making.UseAlphabets.Value = letters;
+                making.UseSymbols.Value = symbols;
+                making.NeedMixed.Value = mixed;
+                making.MinCharacters.Value = min;
+                making.MaxCharacters.Value = max;
+                var acc = Att.NewMail(fx, out _);
+                var lengths = new HashSet<int>();
+                for (int i = 0; i < 200; i++)
+                {
+                    string password = fx.Logic.makePassword(acc.AttachmentProperty).FullPassword, msg = "";
+                    Assert.True(fx.Logic.CheckPasswordRule(password, ref msg), password + ": " + msg);
+                    lengths.Add(password.Length);
+                }
+                Assert.Equal(min, lengths.Min());
+                Assert.Equal(max, lengths.Max());
+            }
+        }
+
         [Fact]
         public void ArchiveTypeNoneAttachesTheFilesAsTheyAre()
         {

@@ -316,25 +316,30 @@ namespace EvriLio.Logic.Attacher
 
 			CryptAttachProperty setting = builder.AttachmentProperty;
 
-			// NextSecure excludes its upper bound, so the length ranges from MinCharacters to
-			// MaxCharacters - 1. When Max equals Min, the length is exactly Min.
+			// NextSecure excludes its upper bound, so drawing below diff + 1 lets the length range
+			// from MinCharacters to MaxCharacters. When Max equals Min, the length is exactly Min.
 			int diff = setting.MaxCharacters - setting.MinCharacters;
-			int len = ((0 < diff) ? NextSecure(diff) : 0) + setting.MinCharacters;
+			int len = NextSecure(diff + 1) + setting.MinCharacters;
+
+			// The characters of the types the settings allow, in the order of UsablePasswordCharacters.
+			string usable = (setting.UseDigits ? BizLogic.UsablePasswordDigits : "")
+				+ (setting.UseAlphabets ? BizLogic.UsablePasswordAlphabets : "")
+				+ (setting.UseSymbols ? BizLogic.UsablePasswordSymbols : "");
 
 			if (setting.NeedMixed == false)
 			{
 				//使用文字からランダムに選択する
-				int set_len = BizLogic.UsablePasswordCharacters.Length;
+				int set_len = usable.Length;
 
 				for (int i = 0; i < len; i++)
 				{
 					int p = NextSecure(set_len);
-					result += BizLogic.UsablePasswordCharacters[p];
+					result += usable[p];
 				}
 			}
 			else
 			{
-				//記号と数字を一定割合で配置し、残りを英字にする
+				//記号と数字を一定割合で配置し、残りを英字（英字を使わない場合は使える文字）にする
 				bool need_alphabet = setting.UseAlphabets;
 				bool need_digit = setting.UseDigits;
 				bool need_symbol = setting.UseSymbols;
@@ -342,13 +347,14 @@ namespace EvriLio.Logic.Attacher
 				int remain_len = len;
 				// Symbols and digits take rounded-up shares: with a length of 10, that is 1 symbol
 				// (0.8 rounds up) and 2 digits (1.3 rounds up), and the other 7 characters are
-				// letters.
+				// letters, or any allowed characters when letters are not used.
 				int symbol_len = (!need_symbol) ? 0 : (int)(Math.Ceiling(((double)len) * 0.08));
 				remain_len -= symbol_len;
 				int digit_len = (!need_digit) ? 0 : (int)(Math.Ceiling(((double)len) * 0.13));
 				remain_len -= digit_len;
 
-				// The slot map marks each position: 0 for a letter, 1 for a digit, 2 for a symbol.
+				// The slot map marks each position: 0 for the rest, 1 for a digit, 2 for a symbol.
+				string rest = need_alphabet ? BizLogic.UsablePasswordAlphabets : usable;
 				List<int> symbol_or_digit_map = new List<int>();
 				for (int i = 0; i < len; i++)
 				{
@@ -401,9 +407,9 @@ namespace EvriLio.Logic.Attacher
 					}
 					else
 					{
-						//英字から選択する
-						int p = NextSecure(BizLogic.UsablePasswordAlphabets.Length);
-						ch = BizLogic.UsablePasswordAlphabets[p];
+						//英字（または使える文字）から選択する
+						int p = NextSecure(rest.Length);
+						ch = rest[p];
 					}
 					result += ch;
 				}
