@@ -268,6 +268,8 @@ namespace EvriLio.Forms
             {
                 this.Table.Controls.Add(control);
                 this.Table.SetColumnSpan(control, 2);
+                // Mono's auto-sized table leaves spanning controls out of its width.
+                this.Table.MinimumSize = new Size(Math.Max(this.Table.MinimumSize.Width, control.PreferredSize.Width + control.Margin.Horizontal), 0);
             }
             else
             {

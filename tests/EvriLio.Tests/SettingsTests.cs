@@ -154,7 +154,14 @@ namespace EvriLio.Tests
         {
             using (var fx = new AddinFixture())
             {
-                RunDialog<FormAttacherOptions>(() => fx.Logic.actionOptionAttacher(null), f => Set(f, "UseDropTargetWindow", false));
+                RunDialog<FormAttacherOptions>(() => fx.Logic.actionOptionAttacher(null), f =>
+                {
+                    // Issue 18: the whole label shows, and OK and Cancel stand side by side.
+                    Control row = Find(f, "UseDropTargetWindow");
+                    Assert.True(row.Width >= row.PreferredSize.Width, row.Width + " < " + row.PreferredSize.Width);
+                    Assert.Equal(Find(f, "buttonOK").Top, Find(f, "buttonCancel").Top);
+                    Set(f, "UseDropTargetWindow", false);
+                });
                 Assert.False(Local(fx).AttacherOption.UseDropTargetWindow);
             }
         }
