@@ -180,7 +180,7 @@ namespace EvriLio
             // Returns the accessor only when the inspector's current item is the same COM
             // reference as the item passed in. A different wrapper for the same item does not
             // match.
-            if (winspector != null && winspector.CurrentItemInterface.OutlookItem == item)
+            if (winspector != null && winspector.CurrentItemInterface?.OutlookItem == item)
             {
                 ItemInterfaceAccessor proper = winspector.CurrentItemInterface;
                 return proper;

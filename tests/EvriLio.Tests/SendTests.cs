@@ -45,7 +45,7 @@ namespace EvriLio.Tests
             }
         }
 
-        /// <summary>Issue 13: the password mail of an inline reply is sent once, unchecked.</summary>
+        /// <summary>Issue 13: the password mail of an inline reply is sent once, unchecked, whatever inspector is open.</summary>
         [Fact]
         public void InlineReplySendsOnePasswordMail()
         {
@@ -55,6 +55,7 @@ namespace EvriLio.Tests
                 MailItem reply = fx.Application.CreateItem(OlItemType.olMailItem);
                 reply.To = "alice.johnson@example.com";
                 reply.Subject = "RE: Quarterly figures";
+                ((ContactItem)fx.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts).Items[1]).Display(); // an inspector with no accessor
                 Explorer explorer = fx.Application.Explorers[1];
                 explorer.Display();
                 explorer.StartInlineResponse(reply);
