@@ -238,8 +238,7 @@ namespace EvriLio
 
         /// <summary>
         /// Returns the body from the first marker whose block parses to at least one field code, or
-        /// null. The scan assumes a bracket or line break follows the marker; text that ends first
-        /// raises an out-of-range exception.
+        /// null.
         /// </summary>
         string FindTemplateKeyword(string text, string expander)
         {
@@ -255,12 +254,12 @@ namespace EvriLio
                 }
                 var i = 0;
                 // まず、次の文字まで整数のみかコードをスキップする
-                while (Char.IsDigit(str[i]))
+                while (i < str.Length && Char.IsDigit(str[i]))
                 {
                     i++;
                 }
                 // 最初の括弧が出るまでスキップ
-                while (str[i] != EnterBlock)
+                while (i < str.Length && str[i] != EnterBlock)
                 {
                     // 出る前に制御コードが出たらエラーで抜ける
                     if (str[i] == '\0' || str[i] == '\n')
@@ -269,15 +268,14 @@ namespace EvriLio
                     }
                     i++;
                 }
-                if (str[i] == EnterBlock)
+                if (i < str.Length && str[i] == EnterBlock)
                 {
                     var end_pos = str.IndexOf(ExitBlock, i + 1);
                     if (end_pos != -1)
                     {
-                        // i - 1 is the last character before the bracket, which must be '$' for
-                        // any code to be counted, so a block written as "(…" directly after the
-                        // digits is rejected here.
-                        int count = FindTemplateParameter(str, i - 1, end_pos);
+                        // Parsing starts one past the bracket, so the block must start with '$' to
+                        // yield any codes.
+                        int count = FindTemplateParameter(str, i + 1, end_pos);
                         if (count > 0)
                         {
                             return text.Substring(pos);
@@ -376,14 +374,12 @@ namespace EvriLio
             {
                 var size_s = "";
                 int back_pos = pos + len;
-                // This check lets through the case where the marker ends the text exactly; the
-                // next indexing then throws and the caller's catch returns false.
-                if (text.Length < back_pos)
+                if (text.Length <= back_pos)
                 {
                     return -1;
                 }
                 // まず、次の文字まで整数のみかコードをスキップする
-                while (char.IsDigit(text[back_pos]))
+                while (back_pos < text.Length && char.IsDigit(text[back_pos]))
                 {
                     size_s += text[back_pos++];
                 }
@@ -392,7 +388,7 @@ namespace EvriLio
                 LineWidth = 0 < size ? size : -1;
                 Title = "";
                 // 最初の括弧が出るまでスキップ
-                while (text[back_pos] != EnterBlock)
+                while (back_pos < text.Length && text[back_pos] != EnterBlock)
                 {
                     // 出る前に制御コードが出たらエラーで抜ける
                     if (text[back_pos] == '\0' || text[back_pos] == '\n')
@@ -401,7 +397,7 @@ namespace EvriLio
                     }
                     Title += text[back_pos++];
                 }
-                if (text[back_pos] == EnterBlock)
+                if (back_pos < text.Length && text[back_pos] == EnterBlock)
                 {
                     int back_tail = text.IndexOf(ExitBlock, back_pos + 1);
                     if (back_tail != -1)
@@ -491,7 +487,7 @@ namespace EvriLio
                
                 if (text[pos] == CR || text[pos] == Spacer)
                 {
-                    pos++;
+                    par.Return = text[pos++] == CR;
                     if (pos != tail && text[pos] != '$')
                     {
                         return -1;
@@ -637,6 +633,8 @@ namespace EvriLio
             for (int j = 0; j < addrList.Count; j++)
             {
                 MailAddressDetail addr = addrList[j];
+                Status.ChangedCompany = false;
+                Status.ChangedPart = false;
                 // この人は基本的に初めての人
                 if (prevCompany != addr.Company)
                 {

@@ -57,6 +57,29 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>Issue 24: a company line breaks only where the company changes; a code's own 'r' breaks the line after it.</summary>
+        [Theory]
+        [InlineData("$t($O,r$n, )", "Example Corp,\nAlice Johnson, \nExample Corp,Carol White", AC)]
+        [InlineData("Dear $t($nr)thanks", "Dear Alice Johnson\nBob Smith\nthanks", "alice.johnson@example.com; bob.smith@example.org")]
+        public void LineBreaksFollowTheirCodes(string body, string expected, string to)
+        {
+            using (var fx = new AddinFixture())
+            {
+                Assert.Equal(expected.Replace("\n", System.Environment.NewLine), Expand(fx, body, out _, out _, to));
+            }
+        }
+
+        /// <summary>Issue 24: a marker at the end of the body, after placeholders, leaves the exchange going on to Cc.</summary>
+        [Fact]
+        public void MarkerAtTheEndOfTheBodyIsLeftAsText()
+        {
+            using (var fx = new AddinFixture())
+            {
+                Assert.Equal("Dear Alice Johnson, Carol White\ncc: David Brown\nsee $t", Expand(fx, "Dear $t($n, )\ncc: $c($n)\nsee $t", out bool changed, out _));
+                Assert.True(changed);
+            }
+        }
+
         [Fact]
         public void ExpansionAtTheEndOfTheBodyIsUndone()
         {
