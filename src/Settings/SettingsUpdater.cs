@@ -166,15 +166,15 @@ namespace EvriLio.Settings
             //必要なら、doUpdate側の処理へ移動、チェックせずに戻る場合は最後までやる
             Logger?.traceLog("license working :start checking need to update");
 
-            // The handler is attached before the request is sent so that a completion raised
-            // during the call is not missed; each handler detaches itself on first use.
+            // The handler, the timer and the wait step are set before the request is sent, so that a
+            // completion raised during the call is not missed nor its next step overwritten; each
+            // handler detaches itself on first use.
             GSettings.CheckNeedUpdateFinished += onCheckNeedUpdateFinished;
-            GSettings.CheckNeedUpdate(this.Logic);
-
             this.Timer = new Stopwatch();
             this.Timer.Start();
 
             base.setNextStep(doWait);
+            GSettings.CheckNeedUpdate(this.Logic);
         }
 
         /// <summary>
@@ -194,6 +194,8 @@ namespace EvriLio.Settings
                 {
                     Logger?.traceLog("license working :Update license timeouted.");
                     ErrorMessage = $"Update license timeouted.";
+                    GSettings.CheckNeedUpdateFinished -= onCheckNeedUpdateFinished;
+                    GSettings.UpdateFinished -= onUpdateFinished;
                     this.AbortExit();
                 }
             }
@@ -254,11 +256,11 @@ namespace EvriLio.Settings
             Logger?.traceLog($"license updating:start to update!");
 
             GSettings.UpdateFinished += onUpdateFinished;
-            GSettings.ReadFromServer(this.Logic);
 
             //Webのレスポンスが帰ってきたかを確認する処理
             Timer.Start();
             base.setNextStep(doWait);
+            GSettings.ReadFromServer(this.Logic);
         }
 
 
