@@ -84,6 +84,22 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>Issue 23: a mixed password of one character, which a symbol and a digit both want, is still made.</summary>
+        [Fact]
+        public void OneCharacterMixedPasswordIsMade()
+        {
+            using (var fx = new AddinFixture())
+            {
+                var making = fx.Logic.globalSettings.Data.MakingPassword;
+                making.UseSymbols.Value = making.UseDigits.Value = making.NeedMixed.Value = true;
+                making.MinCharacters.Value = making.MaxCharacters.Value = 1;
+                var acc = Att.NewMail(fx, out _);
+                var make = System.Threading.Tasks.Task.Run(() => fx.Logic.makePassword(acc.AttachmentProperty).RandomText);
+                Assert.True(make.Wait(5000));
+                Assert.Single(make.Result);
+            }
+        }
+
         [Fact]
         public void ArchiveTypeNoneAttachesTheFilesAsTheyAre()
         {

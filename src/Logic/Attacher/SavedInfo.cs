@@ -122,13 +122,13 @@ namespace EvriLio.Logic.Attacher
             if (System.IO.File.Exists(FileName))
             {
                 DateTime time0 = System.IO.File.GetLastWriteTime(FileName);
-                // Rounding the disk time through the same string format drops milliseconds, so a
-                // file saved at 10:00:00.700 still counts as unchanged against the stored
-                // 10:00:00.
+                // Both times are rounded through the same string format, which drops milliseconds,
+                // so a file saved at 10:00:00.700 counts as unchanged against a record read back as
+                // 10:00:00 as well as against one made in memory at 10:00:00.700.
                 time0 = DateTime.Parse(time0.ToString());
                 // Only a file whose time is still the recorded one passes: a file written again
                 // since, or an older one, fails.
-                if (LastWriteTime == time0)
+                if (DateTime.Parse(LastWriteTime.ToString()) == time0)
                 {
                     return true;
                 }

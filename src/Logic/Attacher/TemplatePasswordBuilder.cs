@@ -350,7 +350,7 @@ namespace EvriLio.Logic.Attacher
 				// letters, or any allowed characters when letters are not used.
 				int symbol_len = (!need_symbol) ? 0 : (int)(Math.Ceiling(((double)len) * 0.08));
 				remain_len -= symbol_len;
-				int digit_len = (!need_digit) ? 0 : (int)(Math.Ceiling(((double)len) * 0.13));
+				int digit_len = (!need_digit) ? 0 : Math.Min(remain_len, (int)(Math.Ceiling(((double)len) * 0.13)));
 				remain_len -= digit_len;
 
 				// The slot map marks each position: 0 for the rest, 1 for a digit, 2 for a symbol.
@@ -366,9 +366,8 @@ namespace EvriLio.Logic.Attacher
 				{
 					while (true)
 					{
-						// Positions are drawn again until a free slot turns up, so the symbol and
-						// digit counts together must not exceed len or this never ends. At the 8%
-						// and 13% rates they stay below len.
+						// Positions are drawn again until a free slot turns up; the digits take no
+						// more slots than the symbols leave, so one always does.
 						int p = NextSecure(len);
 						if (symbol_or_digit_map[p] == 0)
 						{
