@@ -226,10 +226,10 @@ namespace EvriLio
                 }
                 catch (Exception ee)
                 {
-                    // If the lookup throws, the code goes on with whatever was set. A null folder
-                    // or account then fails in the next lines and is only logged by the outer
-                    // catch.
+                    // If the lookup throws, the error is logged and no form opens, so no folder
+                    // definition is saved over.
                     ErrorLog(ee.Message);
+                    return;
                 }
 
                 string folder_path = getDisplayFolderPath(folder.FullFolderPath);

@@ -110,8 +110,9 @@ namespace EvriLio
                         if (pty.ConfirmEverytime || pty.ArchiveType != EArchiveType.None)
                         {
                             LicenseInfo info = CheckLicense();
-                            // Only one drop window is tracked. Opening a new one replaces the
-                            // reference without closing the previous form.
+                            // Only one drop window is tracked. Opening a new one closes the
+                            // previous form first, whose FormClosed clears the reference.
+                            FormDropFiles?.Close();
                             FormDropFiles = new FormDropFiles(this, info.RunType, globalSettings.Locked, localSettings.Data.AttacherOption, pacc);
                             FormDropFiles.FormClosed += new System.Windows.Forms.FormClosedEventHandler(FormDropFilesClosed);
                             FormDropFiles.Show();

@@ -544,15 +544,17 @@ namespace EvriLio
             Microsoft.Office.Interop.Outlook.Attachment selected_attach = null;
             Microsoft.Office.Interop.Outlook.Selection selected_items = null;
             object selected_item = null;
+            dynamic omail = null;
+            dynamic selection = null;
             try
             {
-                dynamic omail = OutlookApplication.ActiveWindow();
+                omail = OutlookApplication.ActiveWindow();
                 if (omail == null)
                 {
                     return -1;
                 }
 
-                dynamic selection = omail.AttachmentSelection();
+                selection = omail.AttachmentSelection();
                 if (selection == null)
                 {
                     return -1;
@@ -640,6 +642,16 @@ namespace EvriLio
                 {
                     ReleaseComObject(selected_item);
                 }
+
+                if (selection != null)
+                {
+                    ReleaseComObject((object)selection);
+                }
+
+                if (omail != null)
+                {
+                    ReleaseComObject((object)omail);
+                }
             }
 
             return selected_index;
@@ -651,19 +663,21 @@ namespace EvriLio
             {
                 LicenseInfo info = item_wrapper.CheckLicense();
 
-                FormAttachFiles form = new FormAttachFiles(this, info.RunType, globalSettings.Locked, localSettings.Data.AttacherOption, true, null);
-                if (form.ShowDialog() == DialogResult.OK)
+                using (FormAttachFiles form = new FormAttachFiles(this, info.RunType, globalSettings.Locked, localSettings.Data.AttacherOption, true, null))
                 {
-                    // The Ctrl key is read when the dialog closes, so holding Ctrl while
-                    // confirming selects the convert action.
-                    bool action_convert = ((Control.ModifierKeys & Keys.Control) == Keys.Control);
-
-                    string combine_name = form.FileName;
-
-                    // Nothing is attached when the dialog returns OK with no files.
-                    if (0 < form.FileNames.Count)
+                    if (form.ShowDialog() == DialogResult.OK)
                     {
-                        attachFileList(item_wrapper, action_convert, combine_name, form.FileNames);
+                        // The Ctrl key is read when the dialog closes, so holding Ctrl while
+                        // confirming selects the convert action.
+                        bool action_convert = ((Control.ModifierKeys & Keys.Control) == Keys.Control);
+
+                        string combine_name = form.FileName;
+
+                        // Nothing is attached when the dialog returns OK with no files.
+                        if (0 < form.FileNames.Count)
+                        {
+                            attachFileList(item_wrapper, action_convert, combine_name, form.FileNames);
+                        }
                     }
                 }
             }

@@ -62,14 +62,15 @@ namespace EvriLio
         /// </summary>
         private DialogResult showPicturePreview(Image img, ref string filename)
         {
-            Forms.Attacher.FormPreviewPicture preview_form = new Forms.Attacher.FormPreviewPicture(this, img);
-
-            DialogResult result = preview_form.ShowDialog();
-            if (result == DialogResult.OK)
+            using (Forms.Attacher.FormPreviewPicture preview_form = new Forms.Attacher.FormPreviewPicture(this, img))
             {
-                filename = preview_form.Filename;
+                DialogResult result = preview_form.ShowDialog();
+                if (result == DialogResult.OK)
+                {
+                    filename = preview_form.Filename;
+                }
+                return result;
             }
-            return result;
         }
         /// <summary>
         /// 指定イメージからファイルを作成して添付
@@ -128,17 +129,22 @@ namespace EvriLio
                     {
                         // When attachment event handlers are hooked, they are detached around Add
                         // so that adding this file does not fire the item's own attachment
-                        // handling. They are re-attached afterwards.
+                        // handling. They are re-attached afterwards, even when Add throws.
                         bool del = wrapper.OnAttachmentEventsHandled;
                         if (del)
                         {
                             wrapper.resetAttachmentDelegates();
                         }
-                        // If Add throws here, the delegates are not restored by this block.
-                        attachments.Add(tmp_fn, Type.Missing, Type.Missing, Type.Missing);
-                        if (del)
+                        try
                         {
-                            wrapper.setAttachmentDelegates();
+                            attachments.Add(tmp_fn, Type.Missing, Type.Missing, Type.Missing);
+                        }
+                        finally
+                        {
+                            if (del)
+                            {
+                                wrapper.setAttachmentDelegates();
+                            }
                         }
                     }
                     return true;
@@ -378,8 +384,10 @@ namespace EvriLio
                     return;
                 }
 
-                Forms.Attacher.FormSavedInfo info_form = new Forms.Attacher.FormSavedInfo(this, item_wrapper, att, attachment_index, saved_info);
-                info_form.ShowDialog();
+                using (Forms.Attacher.FormSavedInfo info_form = new Forms.Attacher.FormSavedInfo(this, item_wrapper, att, attachment_index, saved_info))
+                {
+                    info_form.ShowDialog();
+                }
             }
             finally
             {

@@ -309,7 +309,7 @@ namespace EvriLio.Logic
 								this.From = this.fromBase64(tmp_values[3]);
 								this.Extension = this.fromBase64(tmp_values[4]);
 								this.PictureFileName = this.fromBase64(tmp_values[5]);
-								this.Domain = this.fromBase64(tmp_values[6]);
+								this.Domain = 6 < tmp_values.Length ? this.fromBase64(tmp_values[6]) : "";
 								// Only the first character of Version is compared. A version
 								// starting with '3' or higher carries an eighth notify-password
 								// field; older headers reuse the full password as the notify
@@ -380,9 +380,9 @@ namespace EvriLio.Logic
 					if (0 <= index) {
 						int comma_index = value.IndexOf(',', index);
 						if (index < comma_index) {
-							value.Remove(index, comma_index - index);
+							value = value.Remove(index, comma_index - index);
 						} else {
-							value.Remove(index);
+							value = value.Remove(index);
 						}
 					}
 				}

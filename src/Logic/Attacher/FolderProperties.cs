@@ -206,6 +206,12 @@ namespace EvriLio.Logic.Attacher
 								folder_entry_id = upper_folder(ref target, nest);
 								nest++;
 							} while (folder_entry_id != null);
+							// A parent that holds the property is released here, the walk having
+							// stopped on it.
+							if (0 < nest && target != null)
+							{
+								Logic.ReleaseComObject(target);
+							}
 						}
 					}
 				}
@@ -250,8 +256,8 @@ namespace EvriLio.Logic.Attacher
 
 		/// <summary>
 		/// At nest 0 the folder is the caller's, so it is not released. From nest 1 on, the
-		/// previous parent is released before being replaced. Any COM error ends the walk with
-		/// null.
+		/// previous parent is released before being replaced, and a parent that is no folder is
+		/// released too. Any COM error ends the walk with null.
 		/// </summary>
 		private string upper_folder(ref Microsoft.Office.Interop.Outlook.MAPIFolder folder, int nest)
 		{
@@ -267,6 +273,7 @@ namespace EvriLio.Logic.Attacher
 				{
 					return folder.EntryID;
 				}
+				Logic.ReleaseComObject(parent);
 			}
 			catch { };
 			return null;

@@ -108,13 +108,14 @@ namespace EvriLio.Logic.Attacher
 
             try
             {
-                // This is not guarded by the null check above, so a null item throws here. The
-                // exception is caught, so the call still returns result.
+                // This is not guarded by the null check above, so a null item throws here. A
+                // failed save is caught and the call returns false.
                 item_interface.Save();
             }
             catch (Exception ex)
             {
                 _ = ex.Message;
+                result = false;
             }
 
             return result;
