@@ -218,6 +218,24 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>Issue 22: a box entry without a property adds nothing, and the entries after it still reach the mail.</summary>
+        [Fact]
+        public void AnEntryWithoutAPropertyLeavesTheNextRecipientsOnTheMail()
+        {
+            using (var fx = new AddinFixture())
+            {
+                var f = Open(fx);
+                Go(f, Contacts);
+                F<List<ItemRecipient>[]>(f, "Recipients")[0].Add(new ItemRecipient());
+                AddTo(f, 0, "Alice");
+                AddTo(f, 1, "Bob");
+                AddTo(f, 2, "Carol");
+                int inspectors = fx.Application.Inspectors.Count;
+                Do(f, "actionSendMail");
+                Assert.Equal(Expected, Recipients(fx.Application.Inspectors[inspectors + 1].CurrentItem));
+            }
+        }
+
         [Fact]
         public void AnAppointmentsAddressBookSetsItsAttendees()
         {

@@ -1574,8 +1574,8 @@ namespace EvriLio.Forms.Addrbook
 								// レゾルースに失敗した場合には、アカウント情報は取得できない。
 								resolved = null;
 							}
+							recipient.Type = recpType + 1;
 						}
-						recipient.Type = recpType + 1;
 					}
 					finally
 					{
