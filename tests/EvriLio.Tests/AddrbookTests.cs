@@ -255,6 +255,36 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>
+        /// Issue 22: a contacts folder that is no address list, with groups between its contacts,
+        /// lists each contact once and in order when the list is read past its first window.
+        /// </summary>
+        [Fact]
+        public void AFolderWithGroupsListsItsContactsInOrderPastTheFirstWindow()
+        {
+            using (var fx = new AddinFixture())
+            {
+                MAPIFolder folder = fx.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts).Folders.Add("Many");
+                var names = new List<string>();
+                for (int i = 0; i < BizLogic.VirtualListThreshold + 100; i++)
+                {
+                    if (i % 10 == 0)
+                    {
+                        DistListItem group = folder.Items.Add(OlItemType.olDistributionListItem);
+                        group.DLName = "Group " + i;
+                        group.Save();
+                    }
+                    ContactItem contact = folder.Items.Add(OlItemType.olContactItem);
+                    contact.FullName = "Contact " + i.ToString("D4");
+                    contact.Save();
+                    names.Add(contact.FullName);
+                }
+                var f = Open(fx);
+                Go(f, "user@example.com", "Contacts", "Many");
+                Assert.Equal(names, Members(f));
+            }
+        }
+
         [Fact]
         public void PasteAfterCopyAddsTheContactAndAfterCutMovesIt()
         {

@@ -306,18 +306,26 @@ namespace EvriLio.Logic.Addrbook
           int count = Math.Min(TotalMemberCount - top_index, BizLogic.VirtualListThreshold);
           Items = new List<AbTreeNodeProperty>(count);
           int total = FolderItems.Count;
-          int pos = top_index + 1;
-          // Positions are walked until count contacts are found, because non-contact items are
-          // skipped. This means top_index counts contacts in the member index but counts raw items
-          // in the position used as the start.
+          int pos = 1;
+          int skipped = 0;
+          // top_index counts contacts, not items, so positions are walked from the first item: the
+          // first top_index contacts are passed over, then count contacts are taken. Every item
+          // not kept in the window is released.
           for ( int ndx = 0; ndx < count && pos <= total; pos++ )
           {
-            ContactItem item = FolderItems[pos] as ContactItem;
-            if ( item != null)
+            object folder_item = FolderItems[pos];
+            ContactItem item = folder_item as ContactItem;
+            if ( item != null && top_index <= skipped )
             {
               AbTreeNodeProperty modal = new AbTreeNodeProperty(Logic, Logic.localSettings.Data.AddrbookOption, item);
               Items.Add(modal);
               ndx++;
+            }
+            else
+            {
+              if ( item != null )
+                skipped++;
+              Logic.ReleaseComObject(folder_item);
             }
           }
           AddressEntryTopIndex = top_index;
