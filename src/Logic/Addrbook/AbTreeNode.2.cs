@@ -252,7 +252,7 @@ namespace EvriLio.Logic.Addrbook
         {
           if (Items == null)
           {
-            readCacheOnMembers(0);
+            readCacheOnMembers(index < BizLogic.VirtualListThreshold ? 0 : index - BizLogic.VirtualListThreshold / 2);
           }
           else
             if (index < AddressEntryTopIndex || Items.Count + AddressEntryTopIndex <= index)
