@@ -77,6 +77,8 @@ namespace EvriLio.Logic.Addrbook
     {
       try
       {
+        if (this._Folders != null)
+          this.Logic.ReleaseComObject(this._Folders);
         this._Folders = null;
         // The accessor is fetched lazily so a node built without one can still be refreshed.
         if ( this.PropertyAccessor == null && this.Folder != null )
