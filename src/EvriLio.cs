@@ -112,16 +112,16 @@ namespace EvriLio
             if (startIndex < this.FirstItemIndex)
                 return false;
 
-            // Unlike IsInRetrieveCache this uses >, so an end index one past the last cached row
-            // still counts as cached; OnCacheVierualItems then keeps the old cache for that range.
-            if (endIndex > this.FirstItemIndex + this.Cache.Length)
+            // The end index is inclusive, so an end index one past the last cached row is not
+            // cached and OnCacheVierualItems rebuilds the cache for that range.
+            if (endIndex >= this.FirstItemIndex + this.Cache.Length)
                 return false;
 
             return true;
         }
 
         /// <summary>
-        /// Tighter bounds check used when a single row is read straight out of Cache.
+        /// Bounds check used when a single row is read straight out of Cache.
         /// </summary>
         internal bool IsInRetrieveCache(int startIndex, int endIndex)
         {
