@@ -1429,10 +1429,10 @@ namespace EvriLio.Forms.Addrbook
 				string sender_email = "";
 				string sender_plain_addr = cur_item.From;
 				SsOutlook.Globals.getNameAndAddr(sender_plain_addr, ref sender_name, ref sender_email);
-				// 送信者名称が取得できて、自分のメールアドレスと異なる場合だけリストに入れる
+				// 送信者名称が取得できて、送信者アドレスが自分のメールアドレスと異なる場合だけリストに入れる
 				// cn.xx:などがSMTP:扱いされるため、自分のSMTPアドレスも比較してみる
 				ContactDetail senderDetail = null;
-				if (sender_name != null && sender_name != account_addr)
+				if (sender_name != null && sender_email != account_addr)
 				{
 					senderDetail = new ContactDetail(Logic, sender_name, sender_email, sender_plain_addr);
 				}
