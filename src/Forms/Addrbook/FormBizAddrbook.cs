@@ -1132,6 +1132,7 @@ namespace EvriLio.Forms.Addrbook
 							MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 						}
 					}
+					dlg.Dispose();
 				}
 				catch (SysEx x)
 				{
@@ -1185,6 +1186,7 @@ namespace EvriLio.Forms.Addrbook
 							MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 						}
 					}
+					dlg.Dispose();
 				}
 				catch (SysEx x)
 				{
@@ -1392,6 +1394,7 @@ namespace EvriLio.Forms.Addrbook
 								MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 							}
 						}
+						dlg.Dispose();
 					}
 				}
 				finally
@@ -1589,12 +1592,14 @@ namespace EvriLio.Forms.Addrbook
 				return 0;
 			}
 
-			FormSelectMail dlg = new FormSelectMail(Logic, list);
-			if (dlg.ShowDialog() != DialogResult.OK)
+			using (FormSelectMail dlg = new FormSelectMail(Logic, list))
 			{
-				return -1;
+				if (dlg.ShowDialog() != DialogResult.OK)
+				{
+					return -1;
+				}
+				return dlg.SelectedIndex;
 			}
-			return dlg.SelectedIndex;
 		}
 
 		/// <summary>
