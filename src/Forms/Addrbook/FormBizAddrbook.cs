@@ -120,13 +120,6 @@ namespace EvriLio.Forms.Addrbook
 			setCurrntButton(0);
 			ContactClipboard.Instance();
 
-			string title_head = Text;
-			if (Modal)
-			{
-				title_head += " " + Logic.tr("- Recipient editor mode -");
-				Text = title_head;
-			}
-
 			// Only the labels change. Index 0 is still Recipient.Type 1, 1 is Type 2 and 2 is Type
 			// 3.
 			if (Mode == BizLogic.EAddrbookInspectorMode.ELM_MEETINGITEM)
@@ -178,6 +171,14 @@ namespace EvriLio.Forms.Addrbook
 				{
 					dispRecipients(i);
 				}
+			}
+
+			// Modal is known only once the form is shown, so the title is set here.
+			string title_head = Text;
+			if (Modal)
+			{
+				title_head += " " + Logic.tr("- Recipient editor mode -");
+				Text = title_head;
 			}
 
 			ModalOffMenusStatus();
