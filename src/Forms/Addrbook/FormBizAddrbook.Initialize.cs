@@ -290,7 +290,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editBcc.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editBcc.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editBcc.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editBcc.KeyDown += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editBcc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
 			this.editBcc.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editBcc.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editBcc.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
