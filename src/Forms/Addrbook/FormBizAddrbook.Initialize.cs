@@ -1613,30 +1613,37 @@ namespace EvriLio.Forms.Addrbook
 				{
 					foreach (Outlook.Recipient r in recipients)
 					{
-						Outlook.AddressEntry entry = r.AddressEntry;
-						if (entry != null)
+						try
 						{
-							AbTreeNodeProperty property = new AbTreeNodeProperty(
-								Logic,
-								Logic.localSettings.Data.AddrbookOption,
-								entry);
-
-							// Exchange対応
-							// 通知受信者、ミーティング送信時の資源
-							if (BizLogic.EnableRecipient(property))
+							Outlook.AddressEntry entry = r.AddressEntry;
+							if (entry != null)
 							{
+								AbTreeNodeProperty property = new AbTreeNodeProperty(
+									Logic,
+									Logic.localSettings.Data.AddrbookOption,
+									entry);
 
-								// Types outside 1..3 are not shown in the boxes.
-								int type = r.Type - 1;
-								if (0 <= type && type < 3)
+								// Exchange対応
+								// 通知受信者、ミーティング送信時の資源
+								if (BizLogic.EnableRecipient(property))
 								{
-									ItemRecipient newItem = new ItemRecipient(property);
-									Recipients[type].Add(newItem);
+
+									// Types outside 1..3 are not shown in the boxes.
+									int type = r.Type - 1;
+									if (0 <= type && type < 3)
+									{
+										ItemRecipient newItem = new ItemRecipient(property);
+										Recipients[type].Add(newItem);
+									}
 								}
 							}
 						}
-						// Any exception ends the loop silently; the lists keep the recipients read
-						// before it.
+						catch (SysEx x)
+						{
+							// A recipient that cannot be read is left out; the ones after it are
+							// still read.
+							Logic.ErrorLog(x.Message);
+						}
 						Logic.ReleaseComObject(r);
 					}
 				}
