@@ -33,19 +33,22 @@ namespace EvriLio.Logic.Addrbook
             try
             {
               // Lists that have no contacts folder throw here or return null. They are skipped so
-              // the rest still load.
+              // the rest still load, and released.
               folder = list.GetContactsFolder();
               if ( folder != null )
                 QuckList.Add(folder.EntryID, list);
+              else
+                logic.ReleaseComObject(list);
             }
             catch (System.Exception )
             {
+              logic.ReleaseComObject(list);
             }
             finally
             {
               if (folder != null)
               {
-                // Only the folder is released here. The list stays referenced by the dictionary
+                // The folder is released here. A stored list stays referenced by the dictionary
                 // and is released in the finalizer.
                 logic.ReleaseComObject(folder);
               }
