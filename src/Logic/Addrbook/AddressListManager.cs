@@ -140,6 +140,9 @@ namespace EvriLio.Logic.Addrbook
               {
                 logic.ReleaseComObject(addr_folder);
               }
+              // Only the list stored as the match stays referenced.
+              if ( !found )
+                logic.ReleaseComObject(list);
             }
           }
         }
