@@ -232,6 +232,7 @@ namespace EvriLio
             {
                 form = new Forms.Addrbook.FormBizAddrbook(this, info.RunType, localSettings, item, mode);
                 form.ShowDialog();
+                form.Dispose();
             }
         }
 
