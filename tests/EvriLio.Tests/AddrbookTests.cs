@@ -218,6 +218,24 @@ namespace EvriLio.Tests
             }
         }
 
+        /// <summary>Issue 22: a box entry without a property adds nothing, and the entries after it still reach the mail.</summary>
+        [Fact]
+        public void AnEntryWithoutAPropertyLeavesTheNextRecipientsOnTheMail()
+        {
+            using (var fx = new AddinFixture())
+            {
+                var f = Open(fx);
+                Go(f, Contacts);
+                F<List<ItemRecipient>[]>(f, "Recipients")[0].Add(new ItemRecipient());
+                AddTo(f, 0, "Alice");
+                AddTo(f, 1, "Bob");
+                AddTo(f, 2, "Carol");
+                int inspectors = fx.Application.Inspectors.Count;
+                Do(f, "actionSendMail");
+                Assert.Equal(Expected, Recipients(fx.Application.Inspectors[inspectors + 1].CurrentItem));
+            }
+        }
+
         [Fact]
         public void AnAppointmentsAddressBookSetsItsAttendees()
         {
@@ -234,6 +252,36 @@ namespace EvriLio.Tests
                     Call(f, "actionSendMail");
                 });
                 Assert.Equal(new[] { "1:erin.green@example.org", "2:bob.smith@example.org" }, Recipients(appointment));
+            }
+        }
+
+        /// <summary>
+        /// Issue 22: a contacts folder that is no address list, with groups between its contacts,
+        /// lists each contact once and in order when the list is read past its first window.
+        /// </summary>
+        [Fact]
+        public void AFolderWithGroupsListsItsContactsInOrderPastTheFirstWindow()
+        {
+            using (var fx = new AddinFixture())
+            {
+                MAPIFolder folder = fx.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts).Folders.Add("Many");
+                var names = new List<string>();
+                for (int i = 0; i < BizLogic.VirtualListThreshold + 100; i++)
+                {
+                    if (i % 10 == 0)
+                    {
+                        DistListItem group = folder.Items.Add(OlItemType.olDistributionListItem);
+                        group.DLName = "Group " + i;
+                        group.Save();
+                    }
+                    ContactItem contact = folder.Items.Add(OlItemType.olContactItem);
+                    contact.FullName = "Contact " + i.ToString("D4");
+                    contact.Save();
+                    names.Add(contact.FullName);
+                }
+                var f = Open(fx);
+                Go(f, "user@example.com", "Contacts", "Many");
+                Assert.Equal(names, Members(f));
             }
         }
 

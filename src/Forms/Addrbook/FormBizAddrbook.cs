@@ -120,13 +120,6 @@ namespace EvriLio.Forms.Addrbook
 			setCurrntButton(0);
 			ContactClipboard.Instance();
 
-			string title_head = Text;
-			if (Modal)
-			{
-				title_head += " " + Logic.tr("- Recipient editor mode -");
-				Text = title_head;
-			}
-
 			// Only the labels change. Index 0 is still Recipient.Type 1, 1 is Type 2 and 2 is Type
 			// 3.
 			if (Mode == BizLogic.EAddrbookInspectorMode.ELM_MEETINGITEM)
@@ -178,6 +171,14 @@ namespace EvriLio.Forms.Addrbook
 				{
 					dispRecipients(i);
 				}
+			}
+
+			// Modal is known only once the form is shown, so the title is set here.
+			string title_head = Text;
+			if (Modal)
+			{
+				title_head += " " + Logic.tr("- Recipient editor mode -");
+				Text = title_head;
 			}
 
 			ModalOffMenusStatus();
@@ -1132,6 +1133,7 @@ namespace EvriLio.Forms.Addrbook
 							MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 						}
 					}
+					dlg.Dispose();
 				}
 				catch (SysEx x)
 				{
@@ -1185,6 +1187,7 @@ namespace EvriLio.Forms.Addrbook
 							MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 						}
 					}
+					dlg.Dispose();
 				}
 				catch (SysEx x)
 				{
@@ -1392,6 +1395,7 @@ namespace EvriLio.Forms.Addrbook
 								MessageBox.Show(x.Message, Logic.tr("Error"), MessageBoxButtons.OK);
 							}
 						}
+						dlg.Dispose();
 					}
 				}
 				finally
@@ -1429,10 +1433,10 @@ namespace EvriLio.Forms.Addrbook
 				string sender_email = "";
 				string sender_plain_addr = cur_item.From;
 				SsOutlook.Globals.getNameAndAddr(sender_plain_addr, ref sender_name, ref sender_email);
-				// 送信者名称が取得できて、自分のメールアドレスと異なる場合だけリストに入れる
+				// 送信者名称が取得できて、送信者アドレスが自分のメールアドレスと異なる場合だけリストに入れる
 				// cn.xx:などがSMTP:扱いされるため、自分のSMTPアドレスも比較してみる
 				ContactDetail senderDetail = null;
-				if (sender_name != null && sender_name != account_addr)
+				if (sender_name != null && sender_email != account_addr)
 				{
 					senderDetail = new ContactDetail(Logic, sender_name, sender_email, sender_plain_addr);
 				}
@@ -1589,12 +1593,14 @@ namespace EvriLio.Forms.Addrbook
 				return 0;
 			}
 
-			FormSelectMail dlg = new FormSelectMail(Logic, list);
-			if (dlg.ShowDialog() != DialogResult.OK)
+			using (FormSelectMail dlg = new FormSelectMail(Logic, list))
 			{
-				return -1;
+				if (dlg.ShowDialog() != DialogResult.OK)
+				{
+					return -1;
+				}
+				return dlg.SelectedIndex;
 			}
-			return dlg.SelectedIndex;
 		}
 
 		/// <summary>
