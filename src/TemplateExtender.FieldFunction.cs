@@ -1,4 +1,3 @@
-using System;
 using SsOutlook;
 
 namespace EvriLio
