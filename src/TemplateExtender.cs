@@ -315,7 +315,7 @@ namespace EvriLio
                     return -1;
                 }
 
-                if (!ParamCharacters.Contains((char)enter[pos]))
+                if (!ParamCharacters.Contains(enter[pos]))
                 {
                     break;
                 }
@@ -1053,7 +1053,7 @@ namespace EvriLio
             {
                 return 0;
             }
-            string expand = System.Environment.NewLine;
+            string expand = Environment.NewLine;
             nextColumn = 0;
             buffer += expand;
             return expand.Length;
