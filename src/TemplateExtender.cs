@@ -291,12 +291,12 @@ namespace EvriLio
         /// Counts the field codes from start_pos, returning -1 for a malformed code. A literal
         /// separator of 31 or more characters is also rejected.
         /// </summary>
-        int FindTemplateParameter(string enter, int start_pos, int tail_pos)
+        int FindTemplateParameter(string text, int start_pos, int tail_pos)
         {
             int count = 0;
             int pos = start_pos;
 
-            while (enter[pos] == '$' && pos < tail_pos)
+            while (text[pos] == '$' && pos < tail_pos)
             {
                 pos++;
 
@@ -305,7 +305,7 @@ namespace EvriLio
                     return -1;
                 }
 
-                while (Char.IsDigit(enter[pos]))
+                while (Char.IsDigit(text[pos]))
                 {
                     pos++;
                 }
@@ -315,16 +315,16 @@ namespace EvriLio
                     return -1;
                 }
 
-                if (!ParamCharacters.Contains(enter[pos]))
+                if (!ParamCharacters.Contains(text[pos]))
                 {
                     break;
                 }
 
-                if (enter[pos] == CR || enter[pos] == Spacer)
+                if (text[pos] == CR || text[pos] == Spacer)
                 {
                     pos++;
 
-                    if (pos == tail_pos || enter[pos] == '$')
+                    if (pos == tail_pos || text[pos] == '$')
                     {
                         count++;
                     }
@@ -339,9 +339,9 @@ namespace EvriLio
                     var index = 0;
                     // A separator ends at the next '$', the block end, or just after an 'r', which
                     // then marks a line break after the field.
-                    while (enter[pos] != '$' && pos < tail_pos)
+                    while (text[pos] != '$' && pos < tail_pos)
                     {
-                        if (enter[pos++] == CR)
+                        if (text[pos++] == CR)
                         {
                             break;
                         }
@@ -538,7 +538,7 @@ namespace EvriLio
                 return false;
             }
 
-            int hasAnything = 0;
+            int column = 0;
             int posInLine = 0;
             // Counts back to the previous line break to find the column where the expansion
             // begins; position 0 is never examined.
@@ -548,22 +548,22 @@ namespace EvriLio
                 {
                     break;
                 }
-                hasAnything++;
+                column++;
             }
 
             // The title is kept at the head of the expansion, so the recipient text starts after
             // it.
-            int baseSpaceSize = Title.Length;
-            string baseSpace = String.Copy(Title);
+            int titleLength = Title.Length;
+            string expansion = String.Copy(Title);
             // そして置換頭文字部が終わる地点
-            hasAnything += baseSpaceSize;
+            column += titleLength;
 
             // Templates 中の置換テンプレートを抜き出して、ParamQueueVector にキューイング
             Status.ExpandLength = 0;
             Status.ChangedCompany = false;
             Status.ChangedPart = false;
             Status.LastMember = false;
-            if (ExpandParameterQueue(wrapper, header, addrList, ref baseSpace, ref hasAnything) == false)
+            if (ExpandParameterQueue(wrapper, header, addrList, ref expansion, ref column) == false)
             {
                 return false;
             }
@@ -571,7 +571,7 @@ namespace EvriLio
             // 差し替える内容がなければ空にする
             if (Status.ExpandLength == 0)
             {
-                baseSpace = "";
+                expansion = "";
             }
 
             // The exact placeholder text is captured before the body is rewritten so that undo can
@@ -580,11 +580,11 @@ namespace EvriLio
             int expandStart = textPos - posInLine;
 
             // $~~~...$ の内容を置換文字列に差し替える
-            if (ExchangeComposeString(wrapper, ref text, textPos, tempLength, baseSpace))
+            if (ExchangeComposeString(wrapper, ref text, textPos, tempLength, expansion))
             {
                 // The end offset assumes the expansion starts at textPos, because posInLine is
                 // always zero here.
-                int expandEnd = expandStart + baseSpace.Length;
+                int expandEnd = expandStart + expansion.Length;
 
                 if (header == 1)
                 {
