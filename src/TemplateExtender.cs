@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Interop.Outlook;
 using SsOutlook;
 
 
@@ -130,7 +131,7 @@ namespace EvriLio
                     // A failed replacement, such as an empty recipient list, ends the whole
                     // exchange with false even if earlier placeholders were already replaced and
                     // written to the body.
-                    if (ExchangeComposeTemplate(wrapper, 1, wrapper.ToList, ref body, pos, expandLength) == false)
+                    if (ExchangeComposeTemplate(wrapper, OlMailRecipientType.olTo, wrapper.ToList, ref body, pos, expandLength) == false)
                     {
                         return false;
                     }
@@ -140,7 +141,7 @@ namespace EvriLio
 
                 while ((pos = PushbackTemplateKeyword(wrapper, body, ExpandCc, ref expandLength, ref initialized)) != -1)
                 {
-                    if (ExchangeComposeTemplate(wrapper, 2, wrapper.CcList, ref body, pos, expandLength) == false)
+                    if (ExchangeComposeTemplate(wrapper, OlMailRecipientType.olCC, wrapper.CcList, ref body, pos, expandLength) == false)
                     {
                         return false;
                     }
@@ -527,10 +528,10 @@ namespace EvriLio
         }
 
         /// <summary>
-        /// Formats addrList at textPos and writes the result into the body. header 1 records To
-        /// undo data and header 2 records Cc data; any other value records none.
+        /// Formats addrList at textPos and writes the result into the body. header olTo records To
+        /// undo data and header olCC records Cc data; any other value records none.
         /// </summary>
-        bool ExchangeComposeTemplate(ItemPropertyAccessor wrapper, int header, List<MailAddressDetail> addrList, ref string text, int textPos, int tempLength)
+        bool ExchangeComposeTemplate(ItemPropertyAccessor wrapper, OlMailRecipientType header, List<MailAddressDetail> addrList, ref string text, int textPos, int tempLength)
         {
             // リストが空っぽだよ～
             if (addrList == null || addrList.Count == 0)
@@ -586,12 +587,12 @@ namespace EvriLio
                 // always zero here.
                 int expandEnd = expandStart + expansion.Length;
 
-                if (header == 1)
+                if (header == OlMailRecipientType.olTo)
                 {
                     // オリジナルに差し替えた後削除しないでデータを保存しておく
                     PostExpandTo(wrapper, curTemplate, expandStart, expandEnd);
                 }
-                else if(header == 2)
+                else if(header == OlMailRecipientType.olCC)
                 {
                     // オリジナルに差し替えた後削除しないでデータを保存しておく
                     PostExpandCc(wrapper, curTemplate, expandStart, expandEnd);
@@ -622,7 +623,7 @@ namespace EvriLio
         /// Runs every queued field function for each recipient in order and appends the output to
         /// sourceBuffer. columnPos tracks the current column across recipients for wrapping.
         /// </summary>
-        bool ExpandParameterQueue(ItemPropertyAccessor wrapper, int header, List<MailAddressDetail> addrList, ref string sourceBuffer, ref int columnPos)
+        bool ExpandParameterQueue(ItemPropertyAccessor wrapper, OlMailRecipientType header, List<MailAddressDetail> addrList, ref string sourceBuffer, ref int columnPos)
         {
             MailAddressDetail prev = null;
             string prevCompany = null;
