@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows.Forms;
-using Seal;
+using Microsoft.Office.Interop.Outlook;
 using SsOutlook;
 
 
@@ -132,7 +131,7 @@ namespace EvriLio
                     // A failed replacement, such as an empty recipient list, ends the whole
                     // exchange with false even if earlier placeholders were already replaced and
                     // written to the body.
-                    if (ExchangeComposeTemplate(wrapper, 1, wrapper.ToList, ref body, pos, expandLength) == false)
+                    if (ExchangeComposeTemplate(wrapper, OlMailRecipientType.olTo, wrapper.ToList, ref body, pos, expandLength) == false)
                     {
                         return false;
                     }
@@ -142,7 +141,7 @@ namespace EvriLio
 
                 while ((pos = PushbackTemplateKeyword(wrapper, body, ExpandCc, ref expandLength, ref initialized)) != -1)
                 {
-                    if (ExchangeComposeTemplate(wrapper, 2, wrapper.CcList, ref body, pos, expandLength) == false)
+                    if (ExchangeComposeTemplate(wrapper, OlMailRecipientType.olCC, wrapper.CcList, ref body, pos, expandLength) == false)
                     {
                         return false;
                     }
@@ -293,12 +292,12 @@ namespace EvriLio
         /// Counts the field codes from start_pos, returning -1 for a malformed code. A literal
         /// separator of 31 or more characters is also rejected.
         /// </summary>
-        int FindTemplateParameter(string enter, int start_pos, int tail_pos)
+        int FindTemplateParameter(string text, int start_pos, int tail_pos)
         {
             int count = 0;
             int pos = start_pos;
 
-            while (enter[pos] == '$' && pos < tail_pos)
+            while (text[pos] == '$' && pos < tail_pos)
             {
                 pos++;
 
@@ -307,7 +306,7 @@ namespace EvriLio
                     return -1;
                 }
 
-                while (Char.IsDigit(enter[pos]))
+                while (Char.IsDigit(text[pos]))
                 {
                     pos++;
                 }
@@ -317,16 +316,16 @@ namespace EvriLio
                     return -1;
                 }
 
-                if (!ParamCharacters.Contains((char)enter[pos]))
+                if (!ParamCharacters.Contains(text[pos]))
                 {
                     break;
                 }
 
-                if (enter[pos] == CR || enter[pos] == Spacer)
+                if (text[pos] == CR || text[pos] == Spacer)
                 {
                     pos++;
 
-                    if (pos == tail_pos || enter[pos] == '$')
+                    if (pos == tail_pos || text[pos] == '$')
                     {
                         count++;
                     }
@@ -341,9 +340,9 @@ namespace EvriLio
                     var index = 0;
                     // A separator ends at the next '$', the block end, or just after an 'r', which
                     // then marks a line break after the field.
-                    while (enter[pos] != '$' && pos < tail_pos)
+                    while (text[pos] != '$' && pos < tail_pos)
                     {
-                        if (enter[pos++] == CR)
+                        if (text[pos++] == CR)
                         {
                             break;
                         }
@@ -529,10 +528,10 @@ namespace EvriLio
         }
 
         /// <summary>
-        /// Formats addrList at textPos and writes the result into the body. header 1 records To
-        /// undo data and header 2 records Cc data; any other value records none.
+        /// Formats addrList at textPos and writes the result into the body. header olTo records To
+        /// undo data and header olCC records Cc data; any other value records none.
         /// </summary>
-        bool ExchangeComposeTemplate(ItemPropertyAccessor wrapper, int header, List<MailAddressDetail> addrList, ref string text, int textPos, int tempLength)
+        bool ExchangeComposeTemplate(ItemPropertyAccessor wrapper, OlMailRecipientType header, List<MailAddressDetail> addrList, ref string text, int textPos, int tempLength)
         {
             // リストが空っぽだよ～
             if (addrList == null || addrList.Count == 0)
@@ -540,7 +539,7 @@ namespace EvriLio
                 return false;
             }
 
-            int hasAnything = 0;
+            int column = 0;
             int posInLine = 0;
             // Counts back to the previous line break to find the column where the expansion
             // begins; position 0 is never examined.
@@ -550,22 +549,22 @@ namespace EvriLio
                 {
                     break;
                 }
-                hasAnything++;
+                column++;
             }
 
             // The title is kept at the head of the expansion, so the recipient text starts after
             // it.
-            int baseSpaceSize = Title.Length;
-            string baseSpace = String.Copy(Title);
+            int titleLength = Title.Length;
+            string expansion = String.Copy(Title);
             // そして置換頭文字部が終わる地点
-            hasAnything += baseSpaceSize;
+            column += titleLength;
 
             // Templates 中の置換テンプレートを抜き出して、ParamQueueVector にキューイング
             Status.ExpandLength = 0;
             Status.ChangedCompany = false;
             Status.ChangedPart = false;
             Status.LastMember = false;
-            if (ExpandParameterQueue(wrapper, header, addrList, ref baseSpace, ref hasAnything) == false)
+            if (ExpandParameterQueue(wrapper, header, addrList, ref expansion, ref column) == false)
             {
                 return false;
             }
@@ -573,7 +572,7 @@ namespace EvriLio
             // 差し替える内容がなければ空にする
             if (Status.ExpandLength == 0)
             {
-                baseSpace = "";
+                expansion = "";
             }
 
             // The exact placeholder text is captured before the body is rewritten so that undo can
@@ -582,18 +581,18 @@ namespace EvriLio
             int expandStart = textPos - posInLine;
 
             // $~~~...$ の内容を置換文字列に差し替える
-            if (ExchangeComposeString(wrapper, ref text, textPos, tempLength, baseSpace))
+            if (ExchangeComposeString(wrapper, ref text, textPos, tempLength, expansion))
             {
                 // The end offset assumes the expansion starts at textPos, because posInLine is
                 // always zero here.
-                int expandEnd = expandStart + baseSpace.Length;
+                int expandEnd = expandStart + expansion.Length;
 
-                if (header == 1)
+                if (header == OlMailRecipientType.olTo)
                 {
                     // オリジナルに差し替えた後削除しないでデータを保存しておく
                     PostExpandTo(wrapper, curTemplate, expandStart, expandEnd);
                 }
-                else if(header == 2)
+                else if(header == OlMailRecipientType.olCC)
                 {
                     // オリジナルに差し替えた後削除しないでデータを保存しておく
                     PostExpandCc(wrapper, curTemplate, expandStart, expandEnd);
@@ -624,7 +623,7 @@ namespace EvriLio
         /// Runs every queued field function for each recipient in order and appends the output to
         /// sourceBuffer. columnPos tracks the current column across recipients for wrapping.
         /// </summary>
-        bool ExpandParameterQueue(ItemPropertyAccessor wrapper, int header, List<MailAddressDetail> addrList, ref string sourceBuffer, ref int columnPos)
+        bool ExpandParameterQueue(ItemPropertyAccessor wrapper, OlMailRecipientType header, List<MailAddressDetail> addrList, ref string sourceBuffer, ref int columnPos)
         {
             MailAddressDetail prev = null;
             string prevCompany = null;
@@ -1055,7 +1054,7 @@ namespace EvriLio
             {
                 return 0;
             }
-            string expand = System.Environment.NewLine;
+            string expand = Environment.NewLine;
             nextColumn = 0;
             buffer += expand;
             return expand.Length;
