@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using EvriLio.Settings.Attacher.Global;
 using EvriLio.Settings.Checker.Global;
 using EvriLio.Settings.Plus.Global;
-using SsOutlook;
 using SsSettings;
 
 

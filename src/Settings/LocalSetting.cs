@@ -1,9 +1,6 @@
-using System;
-using System.Security.Cryptography;
 using EvriLio.Settings.Addrbook.Local;
 using EvriLio.Settings.Attacher.Local;
 using EvriLio.Settings.Checker.Local;
-using SsOutlook;
 using SsSettings;
 
 

@@ -1,5 +1,4 @@
 using System;
-using SsOutlook;
 
 namespace EvriLio.Settings
 {

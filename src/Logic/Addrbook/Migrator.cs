@@ -3,7 +3,6 @@ using System.IO;
 
 using EvriLio.Settings.Addrbook.Local;
 using SsOutlook;
-using EvriLio.Settings;
 
 namespace EvriLio.Logic.Addrbook
 {

@@ -1,7 +1,5 @@
 using SsOutlook;
 using System;
-using System.Linq;
-using System.Windows.Forms;
 
 namespace EvriLio.Logic.Secure
 {

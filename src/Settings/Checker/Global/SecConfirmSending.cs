@@ -1,4 +1,3 @@
-using System;
 
 
 namespace EvriLio.Settings.Checker.Global

@@ -1,6 +1,4 @@
-using System;
 using System.Drawing;
-using SsSettings;
 
 
 namespace EvriLio.Settings.Checker.Local

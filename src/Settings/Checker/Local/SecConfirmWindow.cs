@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using SsOutlook;
 
 
 namespace EvriLio.Settings.Checker.Local
