@@ -2,7 +2,6 @@
 // types): a plain control that shows the active tab's panels side by side, each panel's items as
 // ordinary buttons, labels, text boxes and combo boxes in columns. A row of tab buttons is shown
 // when there is more than one tab. No orb, caption bar or quick access toolbar is drawn.
-using System.ComponentModel;
 using System.Drawing;
 
 namespace System.Windows.Forms

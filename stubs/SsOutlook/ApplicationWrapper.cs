@@ -1,5 +1,4 @@
 // Stand-in for the add-in framework SsOutlook (ApplicationWrapper: the Outlook application's events): plain code.
-using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SsOutlook

@@ -1,5 +1,4 @@
 // Stand-in for the add-in framework SsOutlook (ContactDetail: the details of an address book entry or contact): plain code.
-using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SsOutlook

@@ -1,5 +1,4 @@
 // Stand-in for the add-in framework SsOutlook (Globals: address entry type tests, address parsing, MAPI names): plain code.
-using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SsOutlook

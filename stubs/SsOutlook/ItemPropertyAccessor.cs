@@ -1,5 +1,4 @@
 // Stand-in for the add-in framework SsOutlook (ItemPropertyAccessor: an Outlook item's body, sender, recipients, account): plain code.
-using System;
 using System.Collections.Generic;
 using System.Text;
 using Outlook = Microsoft.Office.Interop.Outlook;

@@ -1,5 +1,4 @@
 // Stand-in for the add-in framework SsOutlook (MailAddressDetail: the details of one recipient of an item): plain code.
-using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace SsOutlook
