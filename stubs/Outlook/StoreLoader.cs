@@ -182,7 +182,7 @@ namespace Microsoft.Office.Interop.Outlook
             {
                 string name = Str(r, "name"), address = Str(r, "address");
                 Recipient rc = m.Recipients.Add(address.Length > 0 ? address : name);
-                rc.Type = r.Name.LocalName == "to" ? 1 : r.Name.LocalName == "cc" ? 2 : 3;
+                rc.Type = (int)(r.Name.LocalName == "to" ? OlMailRecipientType.olTo : r.Name.LocalName == "cc" ? OlMailRecipientType.olCC : OlMailRecipientType.olBCC);
                 rc.Resolve();
                 if (name.Length > 0 && (!rc.Resolved || rc.AddressEntry.AddressEntryUserType == OlAddressEntryUserType.olSmtpAddressEntry))
                     rc.AddressEntry = new AddressEntry(app.Session, null, name, address, "SMTP", OlAddressEntryUserType.olSmtpAddressEntry);
