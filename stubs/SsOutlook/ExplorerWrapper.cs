@@ -159,8 +159,8 @@ namespace SsOutlook
             Logic.CurrentExplorer = this;
         }
 
-        /// <summary>The selection changed: the previous selected item's accessor is closed.</summary>
-        /// <summary>The selected item gets its managing accessor, so its item events reach the add-in.</summary>
+        /// <summary>The selection changed: the previous selected item's accessor is closed, and the selected item
+        /// gets its managing accessor, so its item events reach the add-in.</summary>
         protected virtual void ExplorerSelectionChange()
         {
             CloseCurrentAccessor();
