@@ -173,8 +173,8 @@ namespace System.Windows.Forms
             arranging = true;
             try
             {
-                if (dirty) rebuild();
-                arrange();
+                if (dirty) Rebuild();
+                Arrange();
             }
             finally
             {
@@ -182,12 +182,12 @@ namespace System.Windows.Forms
             }
         }
 
-        private bool showTabRow
+        private bool ShowTabRow
         {
             get { return Tabs.Count > 1 || minimized; }
         }
 
-        private void rebuild()
+        private void Rebuild()
         {
             dirty = false;
             if (activeTab == null || !Tabs.Contains(activeTab))
@@ -196,11 +196,11 @@ namespace System.Windows.Forms
             }
             SuspendLayout();
             Controls.Clear();
-            if (showTabRow)
+            if (ShowTabRow)
             {
                 foreach (RibbonTab tab in Tabs)
                 {
-                    Controls.Add(tabButton(tab));
+                    Controls.Add(TabButton(tab));
                 }
             }
             if (!minimized && activeTab != null)
@@ -217,7 +217,7 @@ namespace System.Windows.Forms
         private readonly System.Collections.Generic.Dictionary<RibbonTab, Button> tabButtons =
             new System.Collections.Generic.Dictionary<RibbonTab, Button>();
 
-        private Button tabButton(RibbonTab tab)
+        private Button TabButton(RibbonTab tab)
         {
             Button b;
             if (!tabButtons.TryGetValue(tab, out b))
@@ -235,19 +235,19 @@ namespace System.Windows.Forms
             return b;
         }
 
-        private void arrange()
+        private void Arrange()
         {
             RibbonProfesionalRendererColorTable colors = Theme.RendererColorTable;
             BackColor = colors.RibbonBackground;
             int top = 2;
-            if (showTabRow)
+            if (ShowTabRow)
             {
                 Font tf = RibbonTabFont;
                 int h = tf.Height + 8;
                 int x = 4;
                 foreach (RibbonTab tab in Tabs)
                 {
-                    Button b = tabButton(tab);
+                    Button b = TabButton(tab);
                     b.Font = tf;
                     b.Text = tab.Text ?? "";
                     b.ForeColor = colors.Text;

@@ -159,19 +159,19 @@ namespace System.Windows.Forms
         public Image Image
         {
             get { return image; }
-            set { image = value; imageChanged(); }
+            set { image = value; ImageChanged(); }
         }
 
         public Image LargeImage
         {
             get { return largeImage; }
-            set { largeImage = value; imageChanged(); }
+            set { largeImage = value; ImageChanged(); }
         }
 
         public Image SmallImage
         {
             get { return smallImage; }
-            set { smallImage = value; imageChanged(); }
+            set { smallImage = value; ImageChanged(); }
         }
 
         public Image ToolTipImage { get; set; }
@@ -195,7 +195,7 @@ namespace System.Windows.Forms
             }
         }
 
-        private void imageChanged()
+        private void ImageChanged()
         {
             shown = null;
             if (control != null) UpdateControl();
@@ -308,11 +308,11 @@ namespace System.Windows.Forms
         {
             TextBox t = new TextBox();
             t.TextChanged += (s, e) => textBoxText = t.Text;
-            return withLabel(t);
+            return WithLabel(t);
         }
 
         /// <summary>The item's control: a panel with the label in front of the edit control.</summary>
-        internal Panel withLabel(Control box)
+        internal Panel WithLabel(Control box)
         {
             Panel p = new Panel();
             label = new Label { AutoSize = false, TextAlign = ContentAlignment.MiddleLeft, BackColor = Color.Transparent };
@@ -420,10 +420,10 @@ namespace System.Windows.Forms
         {
             ComboBox cb = new ComboBox();
             cb.DrawMode = DrawMode.OwnerDrawFixed;
-            cb.DrawItem += drawItem;
+            cb.DrawItem += ComboDrawItem;
             cb.TextChanged += (s, e) => { if (!syncing) base.TextBoxText = cb.Text; };
-            cb.SelectedIndexChanged += comboSelectedIndexChanged;
-            return withLabel(cb);
+            cb.SelectedIndexChanged += ComboSelectedIndexChanged;
+            return WithLabel(cb);
         }
 
         internal override void UpdateControl()
@@ -431,17 +431,17 @@ namespace System.Windows.Forms
             label.Text = Text ?? "";
             ComboBox cb = (ComboBox)Box;
             cb.DropDownStyle = AllowTextEdit ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
-            fillList(cb);
+            FillList(cb);
         }
 
         internal void DropDownItemsChanged()
         {
             if (selectedIndex >= DropDownItems.Count) selectedIndex = -1;
             ComboBox cb = Box as ComboBox;
-            if (cb != null) fillList(cb);
+            if (cb != null) FillList(cb);
         }
 
-        private void fillList(ComboBox cb)
+        private void FillList(ComboBox cb)
         {
             string keep = TextBoxText;
             syncing = true;
@@ -464,7 +464,7 @@ namespace System.Windows.Forms
             base.TextBoxText = keep;
         }
 
-        private void comboSelectedIndexChanged(object sender, EventArgs e)
+        private void ComboSelectedIndexChanged(object sender, EventArgs e)
         {
             if (syncing) return;
             ComboBox cb = (ComboBox)Box;
@@ -477,7 +477,7 @@ namespace System.Windows.Forms
             }
         }
 
-        private void drawItem(object sender, DrawItemEventArgs e)
+        private void ComboDrawItem(object sender, DrawItemEventArgs e)
         {
             e.DrawBackground();
             if (e.Index >= 0 && e.Index < DropDownItems.Count)

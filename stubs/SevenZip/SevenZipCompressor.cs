@@ -56,7 +56,7 @@ namespace SevenZip
                         {
                             throw new FileNotFoundException("File to compress not found.", file);
                         }
-                        string name = uniqueName(names, fi.Name);
+                        string name = UniqueName(names, fi.Name);
                         ZipEntry entry = new ZipEntry(ZipEntry.CleanName(name));
                         entry.DateTime = fi.LastWriteTime;
                         entry.Size = fi.Length;
@@ -99,7 +99,7 @@ namespace SevenZip
         }
 
         // Two files of the same name get "name (2).ext" and so on.
-        private static string uniqueName(HashSet<string> names, string name)
+        private static string UniqueName(HashSet<string> names, string name)
         {
             string result = name;
             int i = 2;
