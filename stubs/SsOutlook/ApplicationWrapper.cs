@@ -7,13 +7,13 @@ namespace SsOutlook
     public class ApplicationWrapper
     {
         public AddinLogic Logic { get; private set; }
-        private Outlook.Application Application;
+        private Outlook.Application application;
 
         public ApplicationWrapper(AddinLogic logic, Outlook.Application application)
         {
             Logic = logic;
-            Application = application;
-            Application.ItemSend += Application_ItemSend;
+            this.application = application;
+            application.ItemSend += Application_ItemSend;
         }
 
         private void Application_ItemSend(object Item, ref bool Cancel)
@@ -29,10 +29,10 @@ namespace SsOutlook
         /// <summary>Unhooks the events.</summary>
         public void Release()
         {
-            if (Application != null)
+            if (application != null)
             {
-                Application.ItemSend -= Application_ItemSend;
-                Application = null;
+                application.ItemSend -= Application_ItemSend;
+                application = null;
             }
         }
     }

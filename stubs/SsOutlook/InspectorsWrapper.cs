@@ -8,13 +8,13 @@ namespace SsOutlook
     public class InspectorsWrapper
     {
         public AddinLogic Logic { get; private set; }
-        private Outlook.Inspectors Inspectors;
+        private Outlook.Inspectors inspectors;
 
         public InspectorsWrapper(AddinLogic logic, Outlook.Inspectors inspectors)
         {
             Logic = logic;
-            Inspectors = inspectors;
-            Inspectors.NewInspector += Inspectors_NewInspector;
+            this.inspectors = inspectors;
+            inspectors.NewInspector += Inspectors_NewInspector;
         }
 
         private void Inspectors_NewInspector(Outlook.Inspector Inspector)
@@ -42,10 +42,10 @@ namespace SsOutlook
         /// <summary>Unhooks the event.</summary>
         public void Release()
         {
-            if (Inspectors != null)
+            if (inspectors != null)
             {
-                Inspectors.NewInspector -= Inspectors_NewInspector;
-                Inspectors = null;
+                inspectors.NewInspector -= Inspectors_NewInspector;
+                inspectors = null;
             }
         }
     }
