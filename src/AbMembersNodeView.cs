@@ -1,11 +1,6 @@
 using EvriLio.Logic.Addrbook;
-using EvriLio.Properties;
-using EvriLio.Settings;
-using SsOutlook;
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Linq.Expressions;
 using System.Windows.Forms;
 
 namespace EvriLio

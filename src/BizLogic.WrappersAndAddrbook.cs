@@ -1,14 +1,11 @@
 using System;
-using System.Collections.Generic;
 using Microsoft.Office.Interop.Outlook;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using SsOutlook;
-using Seal;
 using Sealed;
 using System.Windows.Forms;
 using EvriLio.Accessor;
 using EvriLio.Forms.Attacher;
-using SevenZip;
 using Exception = System.Exception;
 
 namespace EvriLio

@@ -2,19 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 using Sealed;
-using Seal.Collection;
-using Seal.General;
-using Seal.Scoal;
-using EvriLio.Logic;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
-using SsOutlook;
 using Microsoft.Office.Interop.Outlook;
 using SysEx = System.Exception;
-using System.Linq;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace EvriLio.Forms.Addrbook

@@ -1,15 +1,6 @@
-using System;
-using System.IO;
 using System.Windows.Forms;
 using Sealed;
-using Seal.Collection;
-using Seal.General;
-using Seal.Scoal;
-using EvriLio.Logic;
 using EvriLio.Logic.Addrbook;
-using EvriLio.Settings;
-using SsOutlook;
-using Microsoft.Office.Interop.Outlook;
 using SysEx = System.Exception;
 
 

@@ -2,21 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Sealed;
 using Seal.Collection;
-using Seal.General;
-using Seal.Scoal;
-using EvriLio.Logic;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
 using SsOutlook;
 using Microsoft.Office.Interop.Outlook;
 using SysEx = System.Exception;
-using System.Linq;
 
 namespace EvriLio.Forms.Addrbook
 {

@@ -1,8 +1,6 @@
 using Microsoft.Office.Interop.Outlook;
-using EvriLio;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 using SsOutlook;
 using Exception = System.Exception;

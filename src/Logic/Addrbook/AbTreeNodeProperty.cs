@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -8,11 +7,8 @@ using Microsoft.Office.Interop.Outlook;
 
 using Sealed;
 
-using EvriLio.Accessor;
-using EvriLio.Forms;
 using EvriLio.Settings;
 using EvriLio.Settings.Addrbook.Local;
-using SsOutlook;
 
 namespace EvriLio.Logic.Addrbook
 {

@@ -1,9 +1,6 @@
 using Microsoft.Office.Interop.Outlook;
-using EvriLio;
-using System;
 using System.Collections.Generic;
 
-using SsOutlook;
 using Exception = System.Exception;
 
 namespace EvriLio.Logic.Addrbook

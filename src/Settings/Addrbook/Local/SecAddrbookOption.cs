@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using SsSettings;
 
 
 namespace EvriLio.Settings.Addrbook.Local
