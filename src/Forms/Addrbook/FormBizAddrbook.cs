@@ -1695,9 +1695,9 @@ namespace EvriLio.Forms.Addrbook
 			History.Insert(0, text);
 			// Position 19 is removed while there are 20 or more entries. 19 entries plus a new
 			// word gives 20, which trims back to 19.
-			while (20 <= History.Count)
+			while (BizLogic.MAX_HISTORY_COUNT <= History.Count)
 			{
-				History.RemoveAt(19);
+				History.RemoveAt(BizLogic.MAX_HISTORY_COUNT - 1);
 			}
 			setComboBoxHistory();
 		}

@@ -365,7 +365,7 @@ namespace EvriLio.Logic.Addrbook
     public override void setIconImage()
     {
       // Nodes nested deeper than two levels get the other icon.
-      int iconIndex = (Nest < 3) ? 2 : 3;
+      int iconIndex = (Nest < 3) ? 2 : (int)EAddrbookIcon.FOLDER;
       ImageIndex = iconIndex;
       SelectedImageIndex = iconIndex;
     }
@@ -415,7 +415,7 @@ namespace EvriLio.Logic.Addrbook
     {
       // The global list sits one level higher than contact folders, so its icon threshold is one
       // lower.
-      int iconIndex = ( Nest < 2 ) ? 2 : 3 ;
+      int iconIndex = ( Nest < 2 ) ? 2 : (int)EAddrbookIcon.FOLDER ;
       this.ImageIndex = iconIndex;
       this.SelectedImageIndex = iconIndex;
     }
