@@ -180,8 +180,7 @@ namespace EvriLio
             // match.
             if (winspector != null && winspector.CurrentItemInterface?.OutlookItem == item)
             {
-                ItemInterfaceAccessor proper = winspector.CurrentItemInterface;
-                return proper;
+                return winspector.CurrentItemInterface;
             }
 
             return null;
@@ -336,8 +335,6 @@ namespace EvriLio
                     // containing duplicates is copied or moved only once.
                     Seal.Collection.DuplicateChecker dup = new Seal.Collection.DuplicateChecker();
 
-                    // outFolder is not used below. Each property goes to abNode directly.
-                    var outFolder = abNode.Folder;
                     foreach (EvriLio.Logic.Addrbook.AbTreeNodeProperty prop in data.Properties)
                     {
                         if (dup.Add(prop.Id))

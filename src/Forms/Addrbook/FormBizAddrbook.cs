@@ -990,7 +990,7 @@ namespace EvriLio.Forms.Addrbook
 								// 重複排除
 								if (checker.Add(srcProperty.Id))
 								{
-									Logic.MoveAddrbookProperty(clipboard.IsCutting ? true : false, toFolder, srcProperty);
+									Logic.MoveAddrbookProperty(clipboard.IsCutting, toFolder, srcProperty);
 								}
 							}
 							// After a cut the clipboard is cleared, so a second paste does
