@@ -356,8 +356,8 @@ namespace EvriLio.Forms.Addrbook
 				ThresholdSelectedMenuState(memberNode.TotalMemberCount);
 				// A member node without an Outlook folder counts as fixed, so rename and delete
 				// stay off. A global address list also turns paste off.
-				bool isEx = (memberNode.Folder == null);
-				FolderSelectedMenuState(memberNode.Folder != null, isEx, memberNode is AbGlobalAddrListTreeNode);
+				bool isFixed = (memberNode.Folder == null);
+				FolderSelectedMenuState(memberNode.Folder != null, isFixed, memberNode is AbGlobalAddrListTreeNode);
 
 				// メンバーがある場合はリストに登録する
 				if (memberNode != null)
@@ -562,23 +562,23 @@ namespace EvriLio.Forms.Addrbook
 		private void treeDragOver(object sender, DragEventArgs e)
 		{
 			Point pos = treeAddrbook.PointToClient(new Point(e.X, e.Y));
-			TreeNode document = treeAddrbook.GetNodeAt(pos.X, pos.Y);
+			TreeNode targetNode = treeAddrbook.GetNodeAt(pos.X, pos.Y);
 			// Over empty space the effect is left as set by the previous event.
-			if (document == null)
+			if (targetNode == null)
 				return;
 
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
 				// コピー、移動、ALT=コピー、無し=移動
-				treeAddrbook.SelectedNode = document;
-				TreeNode pNode = document.PrevVisibleNode;
+				treeAddrbook.SelectedNode = targetNode;
+				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
 					pNode.EnsureVisible();
 				// A collapsed node with children is expanded so the user can drop into a
 				// subfolder.
-				if (document.Nodes != null && 0 < document.Nodes.Count &&
-					!document.IsExpanded)
-					document.Expand();
+				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
+					!targetNode.IsExpanded)
+					targetNode.Expand();
 				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
@@ -586,13 +586,13 @@ namespace EvriLio.Forms.Addrbook
 			}
 			else if (e.Data.GetDataPresent(typeof(BizLogic.MembersDragDrop)))
 			{
-				treeAddrbook.SelectedNode = document;
-				TreeNode pNode = document.PrevVisibleNode;
+				treeAddrbook.SelectedNode = targetNode;
+				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
 					pNode.EnsureVisible();
-				if (document.Nodes != null && 0 < document.Nodes.Count &&
-					!document.IsExpanded)
-					document.Expand();
+				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
+					!targetNode.IsExpanded)
+					targetNode.Expand();
 				BizLogic.MembersDragDrop data = e.Data.GetData(typeof(BizLogic.MembersDragDrop)) as BizLogic.MembersDragDrop;
 				// Exchange対応
 				// 交換連絡先を含む場合にはメール、Altキーはコピー
