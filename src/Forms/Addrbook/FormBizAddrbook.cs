@@ -2,21 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Sealed;
 using Seal.Collection;
-using Seal.General;
-using Seal.Scoal;
-using EvriLio.Logic;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
 using SsOutlook;
 using Microsoft.Office.Interop.Outlook;
 using SysEx = System.Exception;
-using System.Linq;
 
 namespace EvriLio.Forms.Addrbook
 {
@@ -361,8 +356,8 @@ namespace EvriLio.Forms.Addrbook
 				ThresholdSelectedMenuState(memberNode.TotalMemberCount);
 				// A member node without an Outlook folder counts as fixed, so rename and delete
 				// stay off. A global address list also turns paste off.
-				bool isEx = (memberNode.Folder == null);
-				FolderSelectedMenuState(memberNode.Folder != null, isEx, memberNode is AbGlobalAddrListTreeNode);
+				bool isFixed = (memberNode.Folder == null);
+				FolderSelectedMenuState(memberNode.Folder != null, isFixed, memberNode is AbGlobalAddrListTreeNode);
 
 				// メンバーがある場合はリストに登録する
 				if (memberNode != null)
@@ -567,23 +562,23 @@ namespace EvriLio.Forms.Addrbook
 		private void treeDragOver(object sender, DragEventArgs e)
 		{
 			Point pos = treeAddrbook.PointToClient(new Point(e.X, e.Y));
-			TreeNode document = treeAddrbook.GetNodeAt(pos.X, pos.Y);
+			TreeNode targetNode = treeAddrbook.GetNodeAt(pos.X, pos.Y);
 			// Over empty space the effect is left as set by the previous event.
-			if (document == null)
+			if (targetNode == null)
 				return;
 
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
 				// コピー、移動、ALT=コピー、無し=移動
-				treeAddrbook.SelectedNode = document;
-				TreeNode pNode = document.PrevVisibleNode;
+				treeAddrbook.SelectedNode = targetNode;
+				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
 					pNode.EnsureVisible();
 				// A collapsed node with children is expanded so the user can drop into a
 				// subfolder.
-				if (document.Nodes != null && 0 < document.Nodes.Count &&
-					!document.IsExpanded)
-					document.Expand();
+				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
+					!targetNode.IsExpanded)
+					targetNode.Expand();
 				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
@@ -591,13 +586,13 @@ namespace EvriLio.Forms.Addrbook
 			}
 			else if (e.Data.GetDataPresent(typeof(BizLogic.MembersDragDrop)))
 			{
-				treeAddrbook.SelectedNode = document;
-				TreeNode pNode = document.PrevVisibleNode;
+				treeAddrbook.SelectedNode = targetNode;
+				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
 					pNode.EnsureVisible();
-				if (document.Nodes != null && 0 < document.Nodes.Count &&
-					!document.IsExpanded)
-					document.Expand();
+				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
+					!targetNode.IsExpanded)
+					targetNode.Expand();
 				BizLogic.MembersDragDrop data = e.Data.GetData(typeof(BizLogic.MembersDragDrop)) as BizLogic.MembersDragDrop;
 				// Exchange対応
 				// 交換連絡先を含む場合にはメール、Altキーはコピー
@@ -995,7 +990,7 @@ namespace EvriLio.Forms.Addrbook
 								// 重複排除
 								if (checker.Add(srcProperty.Id))
 								{
-									Logic.MoveAddrbookProperty(clipboard.IsCutting ? true : false, toFolder, srcProperty);
+									Logic.MoveAddrbookProperty(clipboard.IsCutting, toFolder, srcProperty);
 								}
 							}
 							// After a cut the clipboard is cleared, so a second paste does
@@ -1700,9 +1695,9 @@ namespace EvriLio.Forms.Addrbook
 			History.Insert(0, text);
 			// Position 19 is removed while there are 20 or more entries. 19 entries plus a new
 			// word gives 20, which trims back to 19.
-			while (20 <= History.Count)
+			while (BizLogic.MAX_HISTORY_COUNT <= History.Count)
 			{
-				History.RemoveAt(19);
+				History.RemoveAt(BizLogic.MAX_HISTORY_COUNT - 1);
 			}
 			setComboBoxHistory();
 		}
