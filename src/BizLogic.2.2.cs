@@ -1,17 +1,12 @@
 using System;
-using System.ComponentModel;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 
 using MSOutlook = Microsoft.Office.Interop.Outlook;
 using MSOffice = Microsoft.Office.Core;
 
 using Sealed;
 
-using Seal.Win32;
 
-using SsSettings;
 
 namespace EvriLio
 {

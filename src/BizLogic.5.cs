@@ -1,15 +1,10 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Drawing;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 using MSOutlook = Microsoft.Office.Interop.Outlook;
-using MSOffice = Microsoft.Office.Core;
 
 using Sealed;
 

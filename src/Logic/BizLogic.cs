@@ -1,19 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
-using System.Security.Cryptography;
-using System.Windows.Forms;
-using System.Text;
-using Office = Microsoft.Office.Core;
-using Outlook = Microsoft.Office.Interop.Outlook;
-using System.Net.Http;
-using Microsoft.VisualBasic.FileIO;
-
-using System.Security.Policy;
-using System.Runtime.Remoting.Contexts;
-using System.CodeDom.Compiler;
-using static System.Collections.Specialized.BitVector32;
 
 namespace EvriLio.Logic
 {

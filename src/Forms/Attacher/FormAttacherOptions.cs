@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using GlobalOption = EvriLio.Settings.Attacher.Global.SecAttacherOption;
 using LocalOption = EvriLio.Settings.Attacher.Local.SecAttacherOption;

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using GlobalAttachment = EvriLio.Settings.Attacher.Global.SecAttachment;
 using LocalAttachment = EvriLio.Settings.Attacher.Local.SecAttachment;

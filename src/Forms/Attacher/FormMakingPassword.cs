@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using GlobalMaking = EvriLio.Settings.Attacher.Global.SecMakingPassword;
 using LocalMaking = EvriLio.Settings.Attacher.Local.SecMakingPassword;

@@ -1,5 +1,3 @@
-using System;
-using System.Drawing;
 using System.Windows.Forms;
 using EvriLio.Accessor;
 using EvriLio.Logic.Attacher;

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 using GlobalToSend = EvriLio.Settings.Attacher.Global.SecToSendPassword;
 using LocalToSend = EvriLio.Settings.Attacher.Local.SecToSendPassword;

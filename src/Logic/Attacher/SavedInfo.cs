@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
-using SsOutlook;
-using Seal.General;
 
 namespace EvriLio.Logic.Attacher
 {

@@ -1,5 +1,4 @@
 using SsSettings;
-using System;
 using EvriLio.Logic.Attacher;
 
 

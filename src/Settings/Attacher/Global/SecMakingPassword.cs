@@ -1,5 +1,4 @@
 using SsSettings;
-using System;
 
 
 namespace EvriLio.Settings.Attacher.Global

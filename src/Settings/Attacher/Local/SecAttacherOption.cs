@@ -1,6 +1,3 @@
-using System;
-
-
 namespace EvriLio.Settings.Attacher.Local
 {
     /// <summary>
