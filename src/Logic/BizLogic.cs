@@ -4,9 +4,6 @@ using System.IO;
 
 namespace EvriLio.Logic
 {
-    class DummyPlaceHolder {
-		public DummyPlaceHolder() {}
-	}
 	public partial class SettingsVersionChecker
 	{
         /// <summary>
