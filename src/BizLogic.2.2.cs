@@ -216,7 +216,7 @@ namespace EvriLio
                     // is_inherited reports whether the property comes from a parent folder. The
                     // form shows it as given.
                     bool registered = false;
-                    folder_property = folder_properties.getFolderProperty(folder, ref registered, recurcive: true);
+                    folder_property = folder_properties.getFolderProperty(folder, ref registered, recursive: true);
                     is_inherited = !registered;
                 }
                 catch (Exception ee)

@@ -78,7 +78,7 @@ namespace EvriLio.Logic.Attacher
 		/// <param name="folder_entry_id"></param>
 		/// <param name="registered"></param>
 		/// <returns></returns>
-		public FolderProperty getFolderProperty(string store_entry_id, string folder_entry_id, ref bool registered, bool recurcive)
+		public FolderProperty getFolderProperty(string store_entry_id, string folder_entry_id, ref bool registered, bool recursive)
 		{
 			object item = null;
 			FolderProperty result = null;
@@ -92,7 +92,7 @@ namespace EvriLio.Logic.Attacher
 					Microsoft.Office.Interop.Outlook.MAPIFolder folder = item as Microsoft.Office.Interop.Outlook.MAPIFolder;
 					if (folder != null)
 					{
-						result = getFolderProperty(folder, ref registered, recurcive);
+						result = getFolderProperty(folder, ref registered, recursive);
 					}
 				}
 			}
@@ -114,10 +114,10 @@ namespace EvriLio.Logic.Attacher
 		/// <param name="target_folder"></param>
 		/// <param name="registered"></param>
 		/// <returns></returns>
-		public FolderProperty getFolderProperty(Microsoft.Office.Interop.Outlook.MAPIFolder target_folder, ref bool registered, bool recurcive)
+		public FolderProperty getFolderProperty(Microsoft.Office.Interop.Outlook.MAPIFolder target_folder, ref bool registered, bool recursive)
 		{
 			//設定取得
-			FolderProperty folder_property = get_folder_property(target_folder, ref registered, recurcive);
+			FolderProperty folder_property = get_folder_property(target_folder, ref registered, recursive);
 			if (folder_property != null)
 			{
 				//旧バージョンの設定の更新
@@ -138,7 +138,7 @@ namespace EvriLio.Logic.Attacher
 		/// Returns null when the file is missing or unreadable. registered becomes true only when
 		/// the entry belongs to target_folder itself, not to a parent.
 		/// </summary>
-		private FolderProperty get_folder_property(Microsoft.Office.Interop.Outlook.MAPIFolder target_folder, ref bool registered, bool recurcive)
+		private FolderProperty get_folder_property(Microsoft.Office.Interop.Outlook.MAPIFolder target_folder, ref bool registered, bool recursive)
 		{
 			if (!File.Exists(FileName))
 			{
@@ -189,7 +189,7 @@ namespace EvriLio.Logic.Attacher
 								}
 								// Without recursion, only the folder's own entry is looked at,
 								// even when none is found.
-								if (!recurcive)
+								if (!recursive)
 								{
 									//再帰無しの場合は終了
 									break;
@@ -488,7 +488,7 @@ namespace EvriLio.Logic.Attacher
 			bool registered = false;
 			// Reading uses recursion, so a folder without its own entry inherits the nearest
 			// ancestor's previous folder.
-			FolderProperty folder_property = getFolderProperty(target_folder, ref registered, recurcive: true);
+			FolderProperty folder_property = getFolderProperty(target_folder, ref registered, recursive: true);
 			if (folder_property != null)
 			{
 				return folder_property.PreviousFolder;
@@ -507,7 +507,7 @@ namespace EvriLio.Logic.Attacher
 			bool registered = false;
 			// Writing uses no recursion: the setting is stored on the folder itself, never on the
 			// ancestor it was inherited from.
-			FolderProperty folder_property = getFolderProperty(target_folder, ref registered, recurcive: false);
+			FolderProperty folder_property = getFolderProperty(target_folder, ref registered, recursive: false);
 			if (folder_property != null)
 			{
 				//フォルダ記録有り
