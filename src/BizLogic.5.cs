@@ -343,7 +343,7 @@ namespace EvriLio
                 saved_info.LastWriteTime = File.GetLastWriteTime(saveFileName);
                 saved_info.Password = password;
             }
-            return item._savedInfoHeader.Marge(item, saved_info);
+            return item._savedInfoHeader.Merge(item, saved_info);
         }
         /// <summary>
         /// 保存情報を表示します。

@@ -127,7 +127,7 @@ namespace EvriLio.Logic.Attacher
         /// <param name="item_interface"></param>
         /// <param name="info"></param>
         /// <returns></returns>
-        public bool Marge(SsOutlook.ItemInterface item_interface, SavedInfo info)
+        public bool Merge(SsOutlook.ItemInterface item_interface, SavedInfo info)
         {
             // Records are keyed by attachment Index: a record with the same index replaces the old
             // one, otherwise the new record is appended. The header is saved either way.
