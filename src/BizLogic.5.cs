@@ -113,8 +113,8 @@ namespace EvriLio
                 {
                     // Any archive type other than None routes the single PNG through
                     // attachFileList, which attaches an archive instead of the raw file.
-                    int attach_type = (int)wrapper.ArchiveTypeSetting(IsContainsControl);
-                    if (attach_type != (int)EArchiveType.None)
+                    EArchiveType attach_type = wrapper.ArchiveTypeSetting(IsContainsControl);
+                    if (attach_type != EArchiveType.None)
                     {
                         List<string> file_list = new List<string>();
                         file_list.Add(tmp_fn);
