@@ -86,7 +86,7 @@ namespace EvriLio
 
             // The Ctrl state is read once, when the command runs. It picks the alternate archive
             // setting for this attach.
-            bool IsContainsControl = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+            bool ctrl_pressed = (Control.ModifierKeys & Keys.Control) == Keys.Control;
 
             try
             {
@@ -113,12 +113,12 @@ namespace EvriLio
                 {
                     // Any archive type other than None routes the single PNG through
                     // attachFileList, which attaches an archive instead of the raw file.
-                    EArchiveType attach_type = wrapper.ArchiveTypeSetting(IsContainsControl);
+                    EArchiveType attach_type = wrapper.ArchiveTypeSetting(ctrl_pressed);
                     if (attach_type != EArchiveType.None)
                     {
                         List<string> file_list = new List<string>();
                         file_list.Add(tmp_fn);
-                        attachFileList(wrapper, IsContainsControl, filename, file_list);
+                        attachFileList(wrapper, ctrl_pressed, filename, file_list);
                     }
                     else
                     {
@@ -185,7 +185,7 @@ namespace EvriLio
         {
             try
             {
-                bool IsContainsControl = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+                bool ctrl_pressed = (Control.ModifierKeys & Keys.Control) == Keys.Control;
 
                 // A negative index means no specific attachment was given, so the user is asked to
                 // choose one.
@@ -198,7 +198,7 @@ namespace EvriLio
                 Logic.Attacher.SavedInfo saved_info = null;
 
                 // Holding Ctrl bypasses quick open and forces the folder prompt and a fresh save.
-                if (localSettings.Data.AttacherOption.QuickOpen && !IsContainsControl)
+                if (localSettings.Data.AttacherOption.QuickOpen && !ctrl_pressed)
                 {
                     if (item_wrapper._savedInfoHeader == null)
                     {
