@@ -87,9 +87,8 @@ namespace EvriLio.Logic.Attacher
                         string esc_info = SavedInfo.StringEncoder.Encode(ins);
                         infos.Add(esc_info);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        _ = ex.Message;
                         result = false;
                         break;
                     }
@@ -112,9 +111,8 @@ namespace EvriLio.Logic.Attacher
                 // failed save is caught and the call returns false.
                 item_interface.Save();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                _ = ex.Message;
                 result = false;
             }
 
