@@ -1,0 +1,7 @@
+namespace EvriLio.Logic
+{
+	public partial class MailItemInfoHeader
+	{
+		private BizLogic Logic;
+	}
+}

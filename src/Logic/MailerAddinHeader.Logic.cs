@@ -1,0 +1,7 @@
+namespace EvriLio.Logic
+{
+	public partial class MailerAddinHeader
+	{
+		private BizLogic Logic;
+	}
+}

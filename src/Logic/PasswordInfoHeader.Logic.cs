@@ -1,0 +1,7 @@
+namespace EvriLio.Logic
+{
+	public partial class PasswordInfoHeader
+	{
+		private BizLogic Logic;
+	}
+}
