@@ -69,8 +69,7 @@ namespace EvriLio.Logic
 		/// A null item yields a null string, which FromString turns into defaults.
 		/// </summary>
 		public void Load(SsOutlook.ItemInterface item) {
-			string str = null;
-			str = item?.LoadExtraHeader(Header);
+			string str = item?.LoadExtraHeader(Header);
 			this.FromString(str);
 		}
 

@@ -181,8 +181,7 @@ namespace EvriLio.Logic
 		}
 
 		public void Load(SsOutlook.ItemInterface item_interface) {
-			string str = null;
-			str = item_interface?.LoadExtraHeader(Header);
+			string str = item_interface?.LoadExtraHeader(Header);
 			this.FromString(str);
 		}
 

@@ -299,9 +299,7 @@ namespace EvriLio.Logic.Attacher
 		{
 			// A uniform draw from 0 to 65535, always written as four lowercase hex digits, for
 			// example 0x00af becomes "00af".
-			int int_rx = NextSecure(0x10000);
-			string str_rx = string.Format("{0:x4}", int_rx);
-			return str_rx;
+			return string.Format("{0:x4}", NextSecure(0x10000));
 		}
 
 		/// <summary>
