@@ -87,9 +87,8 @@ namespace EvriLio.Logic.Attacher
                         string esc_info = SavedInfo.StringEncoder.Encode(ins);
                         infos.Add(esc_info);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        _ = ex.Message;
                         result = false;
                         break;
                     }
@@ -112,9 +111,8 @@ namespace EvriLio.Logic.Attacher
                 // failed save is caught and the call returns false.
                 item_interface.Save();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                _ = ex.Message;
                 result = false;
             }
 
@@ -127,7 +125,7 @@ namespace EvriLio.Logic.Attacher
         /// <param name="item_interface"></param>
         /// <param name="info"></param>
         /// <returns></returns>
-        public bool Marge(SsOutlook.ItemInterface item_interface, SavedInfo info)
+        public bool Merge(SsOutlook.ItemInterface item_interface, SavedInfo info)
         {
             // Records are keyed by attachment Index: a record with the same index replaces the old
             // one, otherwise the new record is appended. The header is saved either way.

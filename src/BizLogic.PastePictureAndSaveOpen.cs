@@ -1,15 +1,10 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Drawing;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 using MSOutlook = Microsoft.Office.Interop.Outlook;
-using MSOffice = Microsoft.Office.Core;
 
 using Sealed;
 
@@ -91,7 +86,7 @@ namespace EvriLio
 
             // The Ctrl state is read once, when the command runs. It picks the alternate archive
             // setting for this attach.
-            bool IsContainsControl = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+            bool ctrl_pressed = (Control.ModifierKeys & Keys.Control) == Keys.Control;
 
             try
             {
@@ -118,12 +113,12 @@ namespace EvriLio
                 {
                     // Any archive type other than None routes the single PNG through
                     // attachFileList, which attaches an archive instead of the raw file.
-                    int attach_type = (int)wrapper.ArchiveTypeSetting(IsContainsControl);
-                    if (attach_type != (int)EArchiveType.None)
+                    EArchiveType attach_type = wrapper.ArchiveTypeSetting(ctrl_pressed);
+                    if (attach_type != EArchiveType.None)
                     {
                         List<string> file_list = new List<string>();
                         file_list.Add(tmp_fn);
-                        attachFileList(wrapper, IsContainsControl, filename, file_list);
+                        attachFileList(wrapper, ctrl_pressed, filename, file_list);
                     }
                     else
                     {
@@ -190,7 +185,7 @@ namespace EvriLio
         {
             try
             {
-                bool IsContainsControl = (Control.ModifierKeys & Keys.Control) == Keys.Control;
+                bool ctrl_pressed = (Control.ModifierKeys & Keys.Control) == Keys.Control;
 
                 // A negative index means no specific attachment was given, so the user is asked to
                 // choose one.
@@ -203,7 +198,7 @@ namespace EvriLio
                 Logic.Attacher.SavedInfo saved_info = null;
 
                 // Holding Ctrl bypasses quick open and forces the folder prompt and a fresh save.
-                if (localSettings.Data.AttacherOption.QuickOpen && !IsContainsControl)
+                if (localSettings.Data.AttacherOption.QuickOpen && !ctrl_pressed)
                 {
                     if (item_wrapper._savedInfoHeader == null)
                     {
@@ -348,7 +343,7 @@ namespace EvriLio
                 saved_info.LastWriteTime = File.GetLastWriteTime(saveFileName);
                 saved_info.Password = password;
             }
-            return item._savedInfoHeader.Marge(item, saved_info);
+            return item._savedInfoHeader.Merge(item, saved_info);
         }
         /// <summary>
         /// 保存情報を表示します。
