@@ -1,9 +1,4 @@
-using System;
 using EvriLio.Accessor;
-using SsOutlook;
-
-using Microsoft.Office.Interop.Outlook;
-using System.Runtime.InteropServices;
 
 namespace EvriLio
 {

@@ -1,23 +1,16 @@
 using System;
-using System.Xml.Serialization;
-using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Core;
 using Sealed;
-using SsSettings;
 using SsOutlook;
 using EvriLio.Accessor;
 using EvriLio.Forms.Addrbook;
 using EvriLio.Forms.Attacher;
-using EvriLio.Settings;
 using EvriLio.Settings.Addrbook.Local;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Logic.Attacher;
-using static EvriLio.Logic.Addrbook.AbMembersNode;
 using Exception = System.Exception;
 
 namespace EvriLio

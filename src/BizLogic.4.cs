@@ -1,22 +1,11 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Windows.Forms;
-
 
 using Seal.General;
 
-using EvriLio.Accessor;
-using EvriLio.Forms;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
-using EvriLio.Settings.Attacher;
-using EvriLio.Settings.Checker;
-
-using SsOutlook;
 
 namespace EvriLio
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Seal;
 using SsOutlook;
 
 namespace EvriLio

@@ -1,21 +1,6 @@
-using Microsoft.VisualBasic;
-using Seal.Scoal;
-using SevenZip;
 using EvriLio.Extensions;
-using EvriLio.Forms;
 using EvriLio.Forms.Addrbook;
-using EvriLio.Forms.Common;
-using EvriLio.Logic;
 using EvriLio.Logic.Addrbook;
-using EvriLio.Logic.Attacher;
-using EvriLio.Settings;
-using EvriLio.Settings.Attacher.Global;
-using EvriLio.Settings.Attacher.Local;
-using SsSettings;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Transactions;
 using System.Windows.Forms;
 
 namespace EvriLio

@@ -4,11 +4,7 @@ using System.Windows.Forms;
 using Sealed;
 
 using EvriLio.Accessor;
-using EvriLio.Forms;
 using EvriLio.Forms.Attacher;
-using EvriLio.Settings;
-
-using SsOutlook;
 
 namespace EvriLio
 {

@@ -1,6 +1,3 @@
-using EvriLio.Accessor;
-using Microsoft.Office.Interop.Outlook;
-
 namespace EvriLio
 {
     public class InspectorsWrapper : SsOutlook.InspectorsWrapper

@@ -1,11 +1,9 @@
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
-using SsOutlook;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System;
-using Seal.Scoal;
 
 namespace EvriLio
 {

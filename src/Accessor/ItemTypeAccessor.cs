@@ -1,4 +1,3 @@
-using System;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace EvriLio.Accessor
