@@ -139,7 +139,7 @@ namespace EvriLio
         {
         }
 
-        internal void OnCulumnWidthChanged(object sender, ColumnWidthChangedEventArgs e)
+        internal void OnColumnWidthChanged(object sender, ColumnWidthChangedEventArgs e)
         {
         }
         internal int listViewTopIndex()
@@ -190,8 +190,8 @@ namespace EvriLio
             Node = null;
         }
 
-        internal virtual void OnCacheVierualItems(object sender, CacheVirtualItemsEventArgs e) { }
-        internal void SetSelectedIndicies(int index)
+        internal virtual void OnCacheVirtualItems(object sender, CacheVirtualItemsEventArgs e) { }
+        internal void SetSelectedIndices(int index)
         {
             // Clearing first leaves exactly one selected index.
             ListView.SelectedIndices.Clear();

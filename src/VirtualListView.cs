@@ -98,7 +98,7 @@ namespace EvriLio
                 return false;
 
             // The end index is inclusive, so an end index one past the last cached row is not
-            // cached and OnCacheVierualItems rebuilds the cache for that range.
+            // cached and OnCacheVirtualItems rebuilds the cache for that range.
             if (endIndex >= this.FirstItemIndex + this.Cache.Length)
                 return false;
 
@@ -311,7 +311,7 @@ namespace EvriLio
         }
 
         // 一度にキャッシュされる
-        internal override void OnCacheVierualItems(object sender, CacheVirtualItemsEventArgs e)
+        internal override void OnCacheVirtualItems(object sender, CacheVirtualItemsEventArgs e)
         {
             if (this.IsInCache(e.StartIndex, e.EndIndex))
             {

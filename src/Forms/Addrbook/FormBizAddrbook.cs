@@ -623,7 +623,7 @@ namespace EvriLio.Forms.Addrbook
 		/// <param name="e"></param>
 		private void cacheVirtualItems(object sender, CacheVirtualItemsEventArgs e)
 		{
-			VirtualView.OnCacheVierualItems(sender, e);
+			VirtualView.OnCacheVirtualItems(sender, e);
 		}
 
 		/// <summary>
@@ -1777,7 +1777,7 @@ namespace EvriLio.Forms.Addrbook
 				{
 					treeAddrbook.SelectedNode = node;
 				}
-				VirtualView.SetSelectedIndicies(index);
+				VirtualView.SetSelectedIndices(index);
 				VirtualView.EnsureVisible(index);
 				VirtualView.Select();
 				VirtualView.Focus();
