@@ -156,7 +156,7 @@ namespace EvriLio
                 }
                 finally
                 {
-                    // ChangedAttachmentsProperies runs on every path after the attachments
+                    // ChangedAttachmentsProperties runs on every path after the attachments
                     // collection is obtained, including failures, so the item's attachment state
                     // is refreshed even when the attach failed.
                     if (attachments != null)
@@ -164,7 +164,7 @@ namespace EvriLio
                         ReleaseComObject(attachments);
                     }
 
-                    wrapper.ChangedAttachmentsProperies();
+                    wrapper.ChangedAttachmentsProperties();
                 }
             }
             finally
@@ -259,7 +259,7 @@ namespace EvriLio
 
             // The folder from the last save is preferred. An empty result falls back to the
             // default folder.
-            string pre_path = item.getPreviosFolder(saved_info, false);
+            string pre_path = item.getPreviousFolder(saved_info, false);
             if (String.IsNullOrEmpty(pre_path))
             {
                 pre_path = getDefaultPreviousFolder();
@@ -276,7 +276,7 @@ namespace EvriLio
             pre_path = dialog.SelectedPath;
             // The chosen folder is remembered before saving, so it persists even if the save then
             // fails.
-            item.setPreviosFolder(pre_path);
+            item.setPreviousFolder(pre_path);
 
             bool result = false;
             bool error = false;

@@ -139,7 +139,7 @@ namespace EvriLio
                     item_wrapper.setAttachmentDelegates();
                 }
                 ReleaseComObject(attachments);
-                item_wrapper.ChangedAttachmentsProperies();
+                item_wrapper.ChangedAttachmentsProperties();
                 if (archive_dir != null)
                 {
                     try

@@ -69,7 +69,7 @@ namespace EvriLio.Accessor
             PasswordInfo.Load(this);
             _savedInfoHeader = new SavedInfoHeader();
             _savedInfoHeader.Load(this);
-            ChangedAttachmentsProperies();
+            ChangedAttachmentsProperties();
             if (manage_attachments)
             {
                 setAttachmentDelegates();
@@ -241,7 +241,7 @@ namespace EvriLio.Accessor
         /// Reads the mail's attachments again (AttachFiles), and forgets kept archives that were
         /// removed from the mail.
         /// </summary>
-        public void ChangedAttachmentsProperies()
+        public void ChangedAttachmentsProperties()
         {
             List<string> names = new List<string>();
             Outlook.Attachments attachments = getAttachments();
@@ -288,12 +288,12 @@ namespace EvriLio.Accessor
 
         private void onAttachmentAdd(Outlook.Attachment attachment)
         {
-            ChangedAttachmentsProperies();
+            ChangedAttachmentsProperties();
         }
 
         private void onAttachmentRemove(Outlook.Attachment attachment)
         {
-            ChangedAttachmentsProperies();
+            ChangedAttachmentsProperties();
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace EvriLio.Accessor
         /// previous folder of the mail's folder definition; with use_default, the default previous
         /// folder when there is none.
         /// </summary>
-        public string getPreviosFolder(SavedInfo saved_info, bool use_default)
+        public string getPreviousFolder(SavedInfo saved_info, bool use_default)
         {
             string path = null;
             if (saved_info != null && !string.IsNullOrEmpty(saved_info.FileName))
@@ -348,7 +348,7 @@ namespace EvriLio.Accessor
         /// Remembers the folder attachments were saved in: in the definition of the mail's folder
         /// when it has one of its own (unless it keeps its folder), else as the default folder.
         /// </summary>
-        public void setPreviosFolder(string path)
+        public void setPreviousFolder(string path)
         {
             Outlook.MAPIFolder folder = getFolder();
             FolderProperties properties = getFolderProperties(folder);
@@ -388,7 +388,7 @@ namespace EvriLio.Accessor
             {
                 return;
             }
-            ChangedAttachmentsProperies();
+            ChangedAttachmentsProperties();
             if (ArchivedFiles.Count == 0)
             {
                 return;

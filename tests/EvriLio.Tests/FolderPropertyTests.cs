@@ -100,7 +100,7 @@ namespace EvriLio.Tests
                 Assert.True(registered);
                 Assert.True(p.KeepFolder);
                 var acc = Att.Open(fx, (MailItem)inbox.Items[1]);
-                Assert.Equal(dir, acc.getPreviosFolder(null, true));
+                Assert.Equal(dir, acc.getPreviousFolder(null, true));
             }
         }
 
