@@ -115,7 +115,7 @@ namespace EvriLio
             // Extensions are written in lower case with a leading dot; they must be compared in
             // that form.
             SupportExtractArchiveExtensions = new string[] { ".zip", ".gz", ".7z", ".lzh", ".arj", ".bz2", ".tar", ".xz", ".cab", ".rar" };
-            MAIL_DELIMITTER = " ()<>";
+            MAIL_DELIMITER = " ()<>";
             MailChecker = new IsEMail();
             MAX_RULES = 1;
             ENABLE_REGEXP = false;

@@ -98,7 +98,7 @@ namespace EvriLio
         public static string UsablePasswordAlphabets;
         public static string UsablePasswordSymbols;
         public static string UsablePasswordCharacters;
-        public static string MAIL_DELIMITTER;
+        public static string MAIL_DELIMITER;
         public static string ApplicationName;
         public static bool ASYNC_SEVENZIP_SHARP;
         public static bool ENABLE_REGEXP;
