@@ -86,24 +86,24 @@ namespace EvriLio
             {
                 if (CheckLicenseGuard(ELicenseType.etAddrbook) != null)
                 {
-                    IRibbonControl commandBar = sender as IRibbonControl;
-                    if (commandBar != null)
+                    IRibbonControl control = sender as IRibbonControl;
+                    if (control != null)
                     {
                         // Any tag other than "Explorer" is handled as an inspector window.
-                        bool is_inspect = commandBar.Tag != "Explorer";
+                        bool is_inspect = control.Tag != "Explorer";
                         EAddrbookInspectorMode mode = BizLogic.EAddrbookInspectorMode.ELM_NORMAL;
                         // Meeting and appointment windows, as well as the calendar and task
                         // buttons, use meeting mode; everything else uses mail mode.
-                        if (commandBar.Tag == "Meeting" || commandBar.Tag == "Appointment")
+                        if (control.Tag == "Meeting" || control.Tag == "Appointment")
                         {
                             mode = BizLogic.EAddrbookInspectorMode.ELM_MEETINGITEM;
                         }
-                        else if (commandBar.Id == "btnCalenderAddrbook" || commandBar.Id == "btnTaskAddrbook")
+                        else if (control.Id == "btnCalenderAddrbook" || control.Id == "btnTaskAddrbook")
                         {
                             mode = BizLogic.EAddrbookInspectorMode.ELM_MEETINGITEM;
                         }
 
-                        ItemPropertyAccessor item_wrapper = getCurrentItem(commandBar);
+                        ItemPropertyAccessor item_wrapper = getCurrentItem(control);
 
                         ShowAddressbook(is_inspect, item_wrapper, mode);
                     }
@@ -207,12 +207,12 @@ namespace EvriLio
                 //テンプレート展開
                 if (CheckLicenseGuard(ELicenseType.etExtendTemplate) != null)
                 {
-                    IRibbonControl commandBar = sender as IRibbonControl;
-                    if (commandBar != null)
+                    IRibbonControl control = sender as IRibbonControl;
+                    if (control != null)
                     {
                         // The cast yields null when the current item is not an
                         // ItemInterfaceAccessor; the command then does nothing.
-                        ItemInterfaceAccessor item_wrapper = getCurrentItem(commandBar) as ItemInterfaceAccessor;
+                        ItemInterfaceAccessor item_wrapper = getCurrentItem(control) as ItemInterfaceAccessor;
 
                         if (item_wrapper != null)
                         {
@@ -237,12 +237,12 @@ namespace EvriLio
                 //テンプレートを元に戻す
                 if (CheckLicenseGuard(ELicenseType.etExtendTemplate) != null)
                 {
-                    IRibbonControl commandBar = sender as IRibbonControl;
-                    if (commandBar != null)
+                    IRibbonControl control = sender as IRibbonControl;
+                    if (control != null)
                     {
                         // Same lookup as in template expansion; the undo acts on the same current
                         // item.
-                        ItemInterfaceAccessor item_wrapper = getCurrentItem(commandBar) as ItemInterfaceAccessor;
+                        ItemInterfaceAccessor item_wrapper = getCurrentItem(control) as ItemInterfaceAccessor;
 
                         if (item_wrapper != null)
                         {
@@ -537,17 +537,17 @@ namespace EvriLio
             Microsoft.Office.Interop.Outlook.Attachment selected_attach = null;
             Microsoft.Office.Interop.Outlook.Selection selected_items = null;
             object selected_item = null;
-            dynamic omail = null;
+            dynamic active_window = null;
             dynamic selection = null;
             try
             {
-                omail = OutlookApplication.ActiveWindow();
-                if (omail == null)
+                active_window = OutlookApplication.ActiveWindow();
+                if (active_window == null)
                 {
                     return -1;
                 }
 
-                selection = omail.AttachmentSelection();
+                selection = active_window.AttachmentSelection();
                 if (selection == null)
                 {
                     return -1;
@@ -641,9 +641,9 @@ namespace EvriLio
                     ReleaseComObject((object)selection);
                 }
 
-                if (omail != null)
+                if (active_window != null)
                 {
-                    ReleaseComObject((object)omail);
+                    ReleaseComObject((object)active_window);
                 }
             }
 

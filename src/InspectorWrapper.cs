@@ -25,10 +25,10 @@ namespace EvriLio
                 CurrentItem = Inspector.CurrentItem;
                 if (CurrentItem != null)
                 {
-                    ItemTypeAccessor isTargetItem = new ItemTypeAccessor(logic, CurrentItem, false);
+                    ItemTypeAccessor itemType = new ItemTypeAccessor(logic, CurrentItem, false);
                     // Only item types that the add-in handles get an accessor; for all other types
                     // CurrentItemInterface stays null and nothing else happens.
-                    if (logic.IsTargetItemType(isTargetItem.ItemType))
+                    if (logic.IsTargetItemType(itemType.ItemType))
                     {
                         CurrentItemInterface = logic.CreateManagingAccessor(CurrentItem, false, true, true, true, true) as ItemInterfaceAccessor;
                     }
