@@ -1,396 +1,658 @@
+using EvriLio.Extensions;
+using EvriLio.Forms.Addrbook;
 using EvriLio.Logic.Addrbook;
-using EvriLio.Settings;
-using SsOutlook;
-using System.Collections;
-using System.Collections.Generic;
 using System.Windows.Forms;
-using System;
-using Seal.Scoal;
 
 namespace EvriLio
 {
-    public abstract partial class ListViewWrapper
+    public class VirtualListView : ListViewWrapper
     {
-        public TreeNode Node { get; protected set; }
+        internal ListViewItem[] Cache { get; private set; }
 
-        internal abstract void OnItemDrag(AbMembersNode node, object item);
+        internal int FirstItemIndex { get; private set; }
 
-        internal abstract void ClearItems();
-        protected abstract ListViewItem GetItem(int index);
-        internal abstract void ClearSelectedItems();
-        internal abstract void SelectAll();
+        // Column sorter
+        public VirtualColumnSorter ColumnSorter { get; private set; }
 
-        internal abstract void OnColumnClick(object sender, ColumnClickEventArgs e);
+        SortOrder[] SortOrders;
 
-        internal abstract void RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e);
-        internal abstract void EnsureVisible(int index);
-        internal abstract void ReSort();
+        internal bool AllSelectable { get; set; }
 
-        protected System.Windows.Forms.ListView ListView;
-        private int UpdatingCount;
-
-        protected int MaxCacheCount;
-        public ListViewWrapper(BizLogic logic, ListView view, int max_cache)
+        public VirtualListView(BizLogic logic, ListView view, int max_cache)
+            : base(logic, view, max_cache)
         {
-            this.Logic = logic;
-            MaxCacheCount = max_cache;
-            ListView = view;
-            Node = null;
-        }
-        internal bool IsVirtualMode()
-        {
-            return ListView.VirtualMode;
-        }
-        internal void SetVisible(bool visible)
-        {
-            ListView.Visible = visible;
-        }
+            this.Cache = null;
+            this.FirstItemIndex = 0;
 
-        internal void Invalidate()
-        {
-            ListView.Invalidate();
-        }
-        /// <summary>
-        /// Calls may nest. UpdatingCount tracks the depth so IsUpdating stays true until the
-        /// outermost EndUpdate.
-        /// </summary>
-        public void BeginUpdate()
-        {
-            UpdatingCount++;
+            this.ColumnSorter = new VirtualColumnSorter(this, max_cache);
 
-            ListView.BeginUpdate();
-        }
-        public void EndUpdate()
-        {
-            ListView.EndUpdate();
-            UpdatingCount--;
-            // Clamped at zero so an extra EndUpdate cannot leave the counter negative and break
-            // later pairing.
-            if (0 > UpdatingCount)
+            // One sort order per configured address book column; OnColumnClick indexes this array
+            // by column number, so the column count must not grow past the settings count while
+            // this instance lives.
+            int count = this.Logic.localSettings.Data.AddrbookOption.AddrbookColumns.Count;
+            this.SortOrders = new SortOrder[count];
+
+            for (int i = 0; i < count; i++)
             {
-                UpdatingCount = 0;
+                this.SortOrders[i] = SortOrder.None;
             }
+
+            this.AllSelectable = true;
         }
-        public bool IsUpdating()
+
+        override internal void SetListViewColumns()
         {
-            return 0 < UpdatingCount;
+            base.SetListViewColumns();
+
+            this.ResetSortIcon();
         }
-        /// <summary>
-        /// The virtual list size follows the member count of the shown node. It is 0 when no node
-        /// is set or the node is not an AbMembersNode.
-        /// </summary>
-        internal virtual void UpdateSize()
+
+        override internal void ResetSortIcon()
         {
-            int size = 0;
-            if (Node != null)
+            if (this.SortOrders != null)
             {
-                AbMembersNode members = Node as AbMembersNode;
-                if (members != null)
+                for (int i = 0; i < this.SortOrders.Length; i++)
                 {
-                    size = members.TotalMemberCount;
-                }
-            }
-            ListView.VirtualListSize = size;
-        }
-
-        internal virtual ListViewItem Item(int index)
-        {
-            // Index range is checked against VirtualListSize, because reading Items outside it
-            // throws in virtual mode.
-            if (ListView != null && 0 <= index && index < ListView.VirtualListSize)
-            {
-                return ListView.Items[index];
-            }
-            return null;
-        }
-        internal virtual void SetListViewColumns()
-        {
-            ListView.View = System.Windows.Forms.View.Details;
-            ListView.Columns.Clear();
-
-            List<ColumnLayout> columns = null;
-            // Saved column layouts are used only when at least one is stored. Otherwise the
-            // built-in default layout applies. Disabled columns are skipped, so column positions
-            // differ from layout positions.
-            if (Logic.localSettings.Data.AddrbookOption != null
-                && 0 < Logic.localSettings.Data.AddrbookOption.AddrbookColumns.Count)
-            {
-                columns = Logic.localSettings.Data.AddrbookOption.AddrbookColumns;
-            }
-            else
-            {
-                columns = BizLogic.AddrbookColumnsOriginal;
-            }
-            foreach (ColumnLayout col in columns)
-            {
-                if (col.Enabled)
-                {
-                    ListView.Columns.Add(Logic.tr(col.BaseTitle));
+                    this.SortOrders[i] = SortOrder.None;
+                    this.ListView.SetSortIcon(i, this.SortOrders[i]);
                 }
             }
         }
-        internal virtual void RegistListViewColumns()
-        {
-            Logic.ListViewKeeper.Regist(ListView);
-        }
-        internal virtual void ResetSortIcon()
-        {
-        }
 
-        internal void OnResize(object sender, EventArgs e)
+        /// <summary>
+        /// In virtual mode rows are not removed one by one; setting VirtualListSize to 0 and
+        /// dropping the cache and sort state clears the list.
+        /// </summary>
+        override internal void ClearItems()     // function for deleting items in virtual mode
         {
-        }
-
-        internal void OnCulumnWidthChanged(object sender, ColumnWidthChangedEventArgs e)
-        {
-        }
-        internal int listViewTopIndex()
-        {
-            // Gives the first selected index, or -1 when nothing is selected.
-            int topIndex = -1;
-            ListView.SelectedIndexCollection collection = ListView.SelectedIndices;
-            if (collection != null && 0 < collection.Count)
+            try
             {
-                topIndex = collection[0];
+                this.Cache = null;
+                this.ListView.VirtualListSize = 0;
+                this.ColumnSorter.Reset();
+
+                this.Invalidate();
             }
-            return topIndex;
-        }
-        internal int listViewLastIndex()
-        {
-            // Gives the last selected index, or -1 when nothing is selected.
-            int lastIndex = -1;
-            ListView.SelectedIndexCollection collection = ListView.SelectedIndices;
-            if (collection != null && 0 < collection.Count)
+            catch
             {
-                lastIndex = collection[collection.Count - 1];
             }
-            return lastIndex;
         }
 
-        internal System.Windows.Forms.ListView.SelectedIndexCollection SelectedIndices()
+        override internal void UpdateSize()
         {
-            return ListView.SelectedIndices;
-        }
-
-        internal void Select()
-        {
-            ListView.Select();
-        }
-
-        internal void Focus()
-        {
-            ListView.Focus();
-        }
-
-        internal virtual void SetMembers(TreeNode node)
-        {
-            Node = node;
-        }
-
-        internal virtual void FreeMembers()
-        {
-            Node = null;
-        }
-
-        internal virtual void OnCacheVierualItems(object sender, CacheVirtualItemsEventArgs e) { }
-        internal void SetSelectedIndicies(int index)
-        {
-            // Clearing first leaves exactly one selected index.
-            ListView.SelectedIndices.Clear();
-            ListView.SelectedIndices.Add(index);
-        }
-    } // class ListViewWrapper
-
-    /// <summary>
-    /// 仮想リストビューコントロールのリストビュー項目を並び替えるクラスです。
-    /// このクラスは<see cref="ListViewColumnSorter"/>クラスを継承し、
-    /// Sortメソッドを追加しています。@n
-    /// 全件数がMaxCountを超えた場合はSortメソッドは何もせず、false(このクラス実装で追加しました)を返します。@n
-    /// MaxCountは仮想リストビューコントロールの建値としている為、
-    /// 項目の並び替えに時間が掛かる場合にインターフェイスが固まることを防止しています。@n
-    /// This class sorts items of VirtualListView. Gives VirtualListView.Sort() method.
-    /// </summary>
-    /// <seealso cref="VirtualListView"/> 
-    /// <seealso cref="ListView"/>
-    public class VirtualColumnSorter : ListViewColumnSorter
-    {
-        /// <summary>
-        /// 並び替えの対象になる仮想リストビューコントロールです。
-        /// The VirtualListView that is to be sorted.
-        /// </summary>
-        private VirtualListView Parent;
-
-        /// <summary>
-        /// ソート表示する最大件数です。
-        /// Max count is sorted to display.
-        /// </summary>
-        private int MaxCount;
-
-        /// <summary>
-        /// ソートされた順に表示インデックスが格納されます。
-        /// DisplayOrder[0] には一番上に表示するインデックスが入っている。
-        /// </summary>
-        internal int[] DisplayOrder { get; private set; }
-
-        /// <summary>
-        /// 仮想リストビューコントロールのリストビュー項目を並び替えるクラスのコンストラクタです。
-        /// The constructor of the VirtualColumnSorteter class.
-        /// </summary>
-        /// <param name="parent">並び替えをする仮想リストビューコントロールを指定してください。
-        /// Enter the instance of the VirtualListView class
-        /// to sort items.</param>
-        /// <param name="max_count">最大の件数を指定してください。
-        /// Enter max count to display.</param>
-        public VirtualColumnSorter(VirtualListView parent, int max_count)
-          : base()
-        {
-            this.Parent = parent;
-            this.DisplayOrder = null;
-            this.MaxCount = max_count;
+            base.UpdateSize();
+            // A size change invalidates the cached range.
+            this.Cache = null;
         }
 
         /// <summary>
-        /// Maps a display row to its member index. Without a sort order, or when the row is out of
-        /// range, the row itself is returned.
+        /// Reports whether the whole range startIndex..endIndex is covered by the cache; a null
+        /// cache is never covered.
         /// </summary>
-        public int Index(int index)
+        internal bool IsInCache(int startIndex, int endIndex)
         {
-            if (DisplayOrder != null && 0 <= index && index < DisplayOrder.Length)
-            {
-                return DisplayOrder[index];
-            }
-            return index;
-        }
-        /// <summary>
-        /// Returns to the unsorted order, so Index() maps each row to itself again.
-        /// </summary>
-        public void Reset()
-        {
-            this.Order = SortOrder.None;
-            this.DisplayOrder = null;
-        }
-        /// <summary>
-        /// 引数で指定された、コントロールの特定の列でリストビューの項目を並び替えます。
-        /// The function to sort the items in the column specified by the argument.
-        /// </summary>
-        /// <returns>ソートに成功した場合はtrue、
-        /// 失敗した場合はfalseを返します。
-        /// 失敗した原因としてMaxCountを超えた仕様/
-        /// true is returned when sorting is successful,
-        /// and false is return when failred.
-        /// The cause of failure is the specification which exceeded MaxCount.
-        /// </returns>
-        public bool Sort()
-        {
-            // DisplayOrder is cleared first, so on every false return Index() falls back to the
-            // identity mapping.
-            this.DisplayOrder = null;
-            if (Parent == null)
-            {
+            if (this.Cache == null)
                 return false;
-            }
-            AbMembersNode members = Parent.Node as AbMembersNode;
-            if (members == null)
-            {
-                return false;
-            }
-            int totalCount = members.TotalMemberCount;
-            // Lists larger than MaxCount are not sorted, which keeps the UI from stalling. For
-            // example, with MaxCount 1000 a node with 1001 members shows in natural order.
-            if (MaxCount < totalCount)
-            {
-                return false;
-            }
 
-            // An identity permutation is built first. With SortOrder.None it stays that way, so
-            // the result is unsorted but valid.
-            this.DisplayOrder = new int[totalCount];
-            for (int i = 0; i < totalCount; i++)
-            {
-                this.DisplayOrder[i] = i;
-            }
-            if (this.Order == SortOrder.None)
-            {
-                return true;
-            }
-            // The sort compares each column's text through NodeCompare. Descending order is made
-            // by reversing the ascending result.
-            Array.Sort(this.DisplayOrder, new NodeCompare(Parent, this.SortColumn));
+            if (startIndex < this.FirstItemIndex)
+                return false;
 
-            if (this.Order == SortOrder.Ascending)
-            {
-                // 小さいものから大きなもの
-            }
-            else
-            {
-                // 大きいものから小さい
-                Array.Reverse(this.DisplayOrder);
-            }
+            // The end index is inclusive, so an end index one past the last cached row is not
+            // cached and OnCacheVirtualItems rebuilds the cache for that range.
+            if (endIndex >= this.FirstItemIndex + this.Cache.Length)
+                return false;
+
             return true;
         }
+
         /// <summary>
-        /// VirtualListViewの項目を比較して、
-        /// 順序を返します。@n
-        /// This class compares VirtualListView's items to
-        /// sort with Array.Sort function.
+        /// Bounds check used when a single row is read straight out of Cache.
         /// </summary>
-        /// <seealso cref="System.Array"/>
-        public class NodeCompare : IComparer
+        internal bool IsInRetrieveCache(int startIndex, int endIndex)
         {
-            private VirtualListView Parent;
-            private int SortColumn;
 
-            /// <summary>
-            /// 項目を比較して、順序を返すクラスのコンストラクタです。
-            /// This construcotor of this class.
-            /// </summary>
-            /// <param name="parent">
-            /// 比較する仮想リストビューコントロールを指定してください
-            /// Specify the instance of the VirtualListView class
-            /// to compare items.
-            /// </param>
-            /// <param name="sortColumn">
-            /// ソートの対象とする列のインデックスを指定してください
-            /// Specify the column index to sort
-            /// </param>
-            public NodeCompare(VirtualListView parent, int sortColumn)
+            if (this.Cache == null)
+                return false;
+
+            if (startIndex < this.FirstItemIndex)
+                return false;
+
+            // Uses >= because the single index is read from the array: with FirstItemIndex 40 and
+            // 10 cached rows, index 50 is already past the last slot (49) and must fall back to
+            // GetSortedItem.
+            if (endIndex >= this.FirstItemIndex + this.Cache.Length)
+                return false;
+
+            return true;
+        }
+
+        override internal void SetMembers(TreeNode node)
+        {
+            base.SetMembers(node);
+
+            // The previous node's cached rows must not be shown for the new node.
+            this.Cache = null;
+
+            AbMembersNode memberNode = node as AbMembersNode;
+            // A node that is not a member node shows an empty list.
+            this.ListView.VirtualListSize = memberNode == null ? 0 : memberNode.TotalMemberCount;
+
+            if (memberNode == null)
             {
-                this.Parent = parent;
-                this.SortColumn = sortColumn;
+                // Do nothing.
             }
-            /// <summary>
-            /// x and y are member indexes, not items. A missing item compares as empty text. Any
-            /// failure, such as a column index beyond the item's subitems, counts as equal rather
-            /// than stopping Array.Sort.
-            /// </summary>
-            public int Compare(object x, object y)
+            else if (memberNode.Items == null)
             {
-                try
-                {
-                    string xtext = "";
-                    string ytext = "";
-                    int x_index = (int)x;
-                    int y_index = (int)y;
+                // Readonly...
+                this.ListView.HeaderStyle = ColumnHeaderStyle.Clickable;
+                this.AllSelectable = true;
+            }
+            else if (this.MaxCacheCount < memberNode.TotalMemberCount)
+            {
+                // Past MaxCacheCount, sorting and select-all are switched off, because both would
+                // have to walk every member.
+                this.ListView.HeaderStyle = ColumnHeaderStyle.Nonclickable;
+                this.AllSelectable = false;
+            }
+            else
+            {
+                this.ListView.HeaderStyle = ColumnHeaderStyle.Clickable;
+                this.AllSelectable = true;
+            }
 
-                    ListViewItem xItem = Parent.GetListViewItem(x_index);
-                    if (xItem != null)
-                    {
-                        xtext = xItem.SubItems[this.SortColumn].Text;
-                    }
-                    ListViewItem yItem = Parent.GetListViewItem(y_index);
-                    if (yItem != null)
-                    {
-                        ytext = yItem.SubItems[this.SortColumn].Text;
-                    }
+            this.Invalidate();
+        }
 
-                    // The comparison is culture-sensitive and case-sensitive string order.
-                    return string.Compare(xtext, ytext);
-                }
-                catch
+        override internal ListViewItem Item(int index)
+        {
+            return base.Item(index);
+        }
+
+        override internal void OnItemDrag(AbMembersNode node, object item)
+        {
+            var data = new BizLogic.MembersDragDrop(node, this, this.ListView.SelectedIndices);
+            this.ListView.DoDragDrop(data, DragDropEffects.Move | DragDropEffects.Copy);
+        }
+
+        // Return one of sorted items.
+        public ListViewItem GetSortedItem(int index)
+        {
+            int id = this.ColumnSorter.Index(index);
+
+            ListViewItem item = this.GetListViewItem(id);
+
+            return item;
+        }
+
+        internal AbTreeNodeProperty GetAddrbookItem(int index)
+        {
+            AbTreeNodeProperty item = null;
+
+            AbMembersNode memberNode = this.Node as AbMembersNode;
+
+            if (memberNode != null)
+            {
+                item = memberNode.GetMember(index);
+            }
+
+            return item;
+        }
+
+        public ListViewItem GetListViewItem(int absIndex)
+        {
+            var item = this.GetAddrbookItem(absIndex);
+
+            // Gives null when no member node is set or the member lookup returns nothing.
+            return item == null ? null : item.getListViewItem();
+        }
+
+        protected override ListViewItem GetItem(int index)
+        {
+            return this.GetSortedItem(index);
+        }
+
+        override internal void ClearSelectedItems()
+        {
+            this.ListView.SelectedItems.Clear();
+        }
+
+        /// <summary>
+        /// A selected range replaces the current selection; a deselected range only removes the
+        /// indices in it that are selected now.
+        /// </summary>
+        internal void VirtualItemSelectionRangeChanged(object sender, ListViewVirtualItemsSelectionRangeChangedEventArgs e)
+        {
+
+            if (e.IsSelected)
+            {
+                this.ListView.SelectedIndices.Clear();
+
+                // The bounds are inclusive, so StartIndex 3 and EndIndex 5 select three rows.
+                for (int i = e.StartIndex; i <= e.EndIndex; i++)
                 {
-                    return 0;
+                    this.ListView.SelectedIndices.Add(i);
                 }
             }
-        } // class NodeCompare
-    } // class VirtualColumnSorter
-} // namespace EvriLio
+            else
+            {
+                for (int i = e.StartIndex; i <= e.EndIndex; i++)
+                {
+                    if (this.ListView.SelectedIndices.Contains(i))
+                    {
+                        try
+                        {
+                            this.ListView.SelectedIndices.Remove(i);
+                        }
+                        catch
+                        {
+                            // Ignore.
+                        }
+                    }
+                }
+            }
+        }
+
+        override internal void EnsureVisible(int index)
+        {
+            AbMembersNode memberNode = this.Node as AbMembersNode;
+
+            if (memberNode != null)
+            {
+                // For AB mode
+                if (memberNode.Items == null)
+                {
+                    // don't select items.
+                }
+                else if ((0 <= index) && (index < memberNode.Items.Count))
+                {
+                    try
+                    {
+                        this.ListView.EnsureVisible(index);
+                    }
+                    catch
+                    {
+                        // Ignore.
+                    }
+                }
+            }
+        }
+
+        override internal void SelectAll()
+        {
+            // Cleared only when select-all is allowed, so the selection stays as it is for large,
+            // unsorted member sets.
+            if (this.AllSelectable)
+            {
+                this.ListView.SelectedIndices.Clear();
+
+                // For AB mode
+                AbMembersNode memberNode = this.Node as AbMembersNode;
+
+                if (memberNode != null)
+                {
+                    if (memberNode.Items == null)
+                    {
+                        // don't select items.
+                    }
+                    else
+                    {
+                        // Selects 0..Items.Count-1; for a writable member node, AllSelectable is
+                        // true only when TotalMemberCount is no more than MaxCacheCount.
+                        for (int i = 0; i < memberNode.Items.Count; i++)
+                        {
+                            this.ListView.SelectedIndices.Add(i);
+                        }
+                    }
+                }
+
+                this.Invalidate();
+                this.ListView.Focus();
+            }
+        }
+
+        // 一度にキャッシュされる
+        internal override void OnCacheVirtualItems(object sender, CacheVirtualItemsEventArgs e)
+        {
+            if (this.IsInCache(e.StartIndex, e.EndIndex))
+            {
+                return;
+            }
+
+            // Only member nodes supply rows; for other nodes the cache stays as it was.
+            if (!(this.Node is AbMembersNode))
+            {
+                return;
+            }
+
+            // The cache is rebuilt from scratch for the requested range; rows outside it are
+            // dropped.
+            this.FirstItemIndex = e.StartIndex;
+
+            // Both event indices are inclusive, so StartIndex 40 and EndIndex 49 give 10 rows.
+            int count = e.EndIndex - e.StartIndex + 1;
+
+            this.Cache = new ListViewItem[count];
+
+            for (int i = 0; i < count; i++)
+            {
+                int index = this.FirstItemIndex + i;
+
+                // GetItem maps the display position through the column sorter, so the cache stores
+                // rows in sorted order and must be dropped whenever the sort changes.
+                ListViewItem item = this.GetItem(index);
+                this.Cache[i] = item;
+            }
+        }
+
+        // 仮想モードでのデータ取得
+        internal override void RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
+        {
+            if (this.IsInRetrieveCache(e.ItemIndex, e.ItemIndex))
+            {
+                // The cache holds rows FirstItemIndex through FirstItemIndex + Cache.Length - 1,
+                // so row e.ItemIndex sits at offset e.ItemIndex - FirstItemIndex; with
+                // FirstItemIndex 40, row 43 is Cache[3].
+                e.Item = this.Cache[e.ItemIndex - this.FirstItemIndex];
+            }
+            else
+            {
+                e.Item = this.GetSortedItem(e.ItemIndex);
+            }
+        }
+
+        /// <summary>
+        /// Anything other than Descending, including None, becomes Descending.
+        /// </summary>
+        private SortOrder nextSortOrder(SortOrder sortOrder)
+        {
+
+            if (sortOrder == SortOrder.Descending)
+            {
+                sortOrder = SortOrder.Ascending;
+            }
+            else
+            {
+                sortOrder = SortOrder.Descending;
+            }
+
+            return sortOrder;
+        }
+        internal override void OnColumnClick(object sender, ColumnClickEventArgs e)
+        {
+            int columnNumber = e.Column;
+
+            // Each column keeps its own order; the first click on a column that has never been
+            // sorted (None) gives Descending, and later clicks alternate between Descending and
+            // Ascending.
+            SortOrder sortOrder = nextSortOrder(this.SortOrders[columnNumber]);
+            this.SortOrders[columnNumber] = sortOrder;
+            this.ListView.SetSortIcon(columnNumber, sortOrder);
+
+            // Perform the sorting
+            if (columnNumber == this.ColumnSorter.SortColumn)
+            {
+                // Toggle the Sort Order
+                this.ColumnSorter.Order = sortOrder;
+            }
+            else
+            {
+                // Set the column number that is to be sorted with its own sort order.
+                this.ColumnSorter.SortColumn = columnNumber;
+
+                // The order just stored for this column, so switching columns resumes that
+                // column's own direction instead of carrying over the previous one.
+                this.ColumnSorter.Order = this.SortOrders[columnNumber];
+            }
+
+            this.ReSort();
+
+            // The cached rows were filled in the old order, so they are discarded after re-sorting
+            // and the list is redrawn.
+            this.Cache = null;
+            this.Invalidate();
+        }
+
+        override internal void ReSort()
+        {
+            // We have to disable search indicator when sorting a list.
+            FormBizAddrbook form = this.ListView.FindForm() as FormBizAddrbook;
+            // The owning form may be some other form or none at all, and then there is no search
+            // indicator to reset.
+            if (form != null)
+            {
+                form.SearchFinder.Reset();
+            }
+
+            var cursor = this.ListView.Parent.Cursor;
+            this.ListView.Parent.Cursor = Cursors.WaitCursor;
+
+            try
+            {
+                // With no sort order the sorter is left alone, and GetDisplayOrder reports null.
+                if (this.ColumnSorter.Order != SortOrder.None)
+                {
+                    this.BeginUpdate();
+                    this.ColumnSorter.Sort();
+                    this.EndUpdate();
+                }
+            }
+            finally
+            {
+                // The cursor is always restored to Default, not to the value saved above.
+                this.ListView.Parent.Cursor = Cursors.Default;
+            }
+        }
+
+        /// <summary>
+        /// Gives the sorter's display order while a sort is active, and null when rows are in their
+        /// natural order.
+        /// </summary>
+        internal int[] GetDisplayOrder()
+        {
+            if (this.ColumnSorter.Order != SortOrder.None)
+            {
+                return this.ColumnSorter.DisplayOrder;
+            }
+
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Pairs the complete password with its random part as two separate strings.
+    /// </summary>
+    public class GeneratedPassword
+    {
+        public string FullPassword { get; private set; }
+
+        public string RandomText { get; private set; }
+
+        public GeneratedPassword(string full, string rv)
+        {
+            this.FullPassword = full;
+            this.RandomText = rv;
+        }
+    }
+
+    /// <summary>
+    /// Snapshot of the settings for zipping attachments with a password: values come from global
+    /// and local settings, then a folder's own settings may replace some of them.
+    /// </summary>
+    public class CryptAttachProperty
+    {
+        public Logic.Attacher.ECtrlBehavior CtrlBehavior { get; protected set; }
+
+        public bool ConfirmEverytime { get; protected set; }
+
+        public EArchiveType ArchiveType { get; protected set; }
+
+        public bool ChangeFileExtension { get; protected set; }
+
+        public string FileExtension { get; protected set; }
+
+        // MakingPassword
+        public bool AutoGenerate { get; protected set; }
+
+        public bool ConfirmPassword { get; protected set; }
+
+        public int MinCharacters { get; protected set; }
+
+        public int MaxCharacters { get; protected set; }
+
+        public bool UseAlphabets { get; protected set; }
+
+        public bool UseDigits { get; protected set; }
+
+        public bool UseSymbols { get; protected set; }
+
+        public bool NeedMixed { get; protected set; }
+
+        public string Template { get; protected set; }
+
+        public bool CopyToClipboard { get; protected set; }
+
+        public bool MaskPassword { get; protected set; }
+
+        // ToSendPassword
+        public EvriLio.Settings.Attacher.Global.SecToSendPassword.EInsertPasswordType InsertPasswordType { get; protected set; }
+
+        public bool NextMail { get; protected set; }
+
+        public bool NotifyFullPassword { get; protected set; }
+
+        public bool AutoExtract { get; protected set; }
+
+        public byte[] Subject { get; protected set; }
+
+        public byte[] Signature { get; protected set; }
+
+        public byte[] InsertFormat { get; protected set; }
+
+        public EvriLio.Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition InsertPasswordPosition { get; protected set; }
+
+        public EvriLio.Settings.Attacher.Local.SecToSendPassword.EInsertPasswordPosition InsertPasswordNoSigunature { get; protected set; }
+
+        public string PictureFileName { get; protected set; }
+
+        public string Font { get; protected set; }
+
+        public double Point { get; protected set; }
+
+        public bool Italic { get; protected set; }
+
+        public bool Bold { get; protected set; }
+
+        public bool AutoSend { get; protected set; }
+
+        public int DelayPasswordMailPerMB { get; protected set; }
+
+        /// <summary>
+        /// A null folder_property leaves the global and local values in place.
+        /// </summary>
+        public CryptAttachProperty(BizLogic logic, EvriLio.Logic.Attacher.FolderProperty folder_property)
+        {
+            EvriLio.Settings.Attacher.Global.SecAttachment     globalAttach         = logic.globalSettings.Data.Attachment;
+            EvriLio.Settings.Attacher.Global.SecMakingPassword globalMakingPassword = logic.globalSettings.Data.MakingPassword;
+            EvriLio.Settings.Attacher.Global.SecToSendPassword globalToSendPassword = logic.globalSettings.Data.ToSendPassword;
+
+            EvriLio.Settings.Attacher.Local.SecMakingPassword localMakingPassword = logic.localSettings.Data.MakingPassword;
+            EvriLio.Settings.Attacher.Local.SecToSendPassword localToSendPassword = logic.localSettings.Data.ToSendPassword;
+            var attacherOption = logic.localSettings.Data.AttacherOption;
+
+            this.CtrlBehavior = globalAttach.CtrlBehavior.Value;
+            this.ConfirmEverytime = globalAttach.ConfirmEverytime.Value;
+            this.ArchiveType = globalAttach.ArchiveType.Value;
+            this.ChangeFileExtension = globalAttach.ChangeFileExtension.Value;
+            this.FileExtension = globalAttach.FileExtension.Value;
+            this.AutoGenerate = globalMakingPassword.AutoGenerate.Value;
+            this.ConfirmPassword = globalMakingPassword.ConfirmPassword.Value;
+            this.MinCharacters = globalMakingPassword.MinCharacters.Value;
+            this.MaxCharacters = globalMakingPassword.MaxCharacters.Value;
+            this.UseAlphabets = globalMakingPassword.UseAlphabets.Value;
+            this.UseDigits = globalMakingPassword.UseDigits.Value;
+            this.UseSymbols = globalMakingPassword.UseSymbols.Value;
+            this.NeedMixed = globalMakingPassword.NeedMixed.Value;
+            this.Template = globalMakingPassword.Template.Value;
+            // Clipboard and masking come only from local settings, with no global value and no
+            // folder override.
+            this.CopyToClipboard = localMakingPassword.CopyToClipboard;
+            this.MaskPassword = localMakingPassword.MaskPassword;
+            this.InsertPasswordType = globalToSendPassword.InsertPasswordType.Value;
+            this.NextMail = globalToSendPassword.NextMail.Value;
+            this.NotifyFullPassword = globalToSendPassword.NotifyFullPassword.Value;
+            this.AutoExtract = globalToSendPassword.AutoExtract.Value;
+            // These byte arrays are shared by reference with the local settings object, not
+            // copied.
+            this.Subject = localToSendPassword.Subject;
+            this.Signature = localToSendPassword.Signature;
+            this.InsertFormat = localToSendPassword.InsertFormat;
+            this.InsertPasswordPosition = localToSendPassword.InsertPasswordPosition;
+            this.InsertPasswordNoSigunature = localToSendPassword.InsertPasswordNoSigunature;
+            this.PictureFileName = localToSendPassword.PictureFileName;
+            this.Font = localToSendPassword.Font;
+            this.Point = localToSendPassword.Point;
+            this.Italic = localToSendPassword.Italic;
+            this.Bold = localToSendPassword.Bold;
+            this.AutoSend = localToSendPassword.AutoSend;
+            this.DelayPasswordMailPerMB = localToSendPassword.DelayPasswordMailPerMB;
+
+            // Possible to overwrite each folder's saved settings.
+            if (folder_property != null)
+            {
+                this.Template = folder_property.MakingTemplate;
+                this.ArchiveType = folder_property.ArchiveType;
+                this.NotifyFullPassword = folder_property.NotifyFullPassword;
+                this.ConfirmEverytime = folder_property.ConfirmEverytime;
+                this.NextMail = folder_property.NextMail;
+                this.AutoSend = folder_property.AutoSend;
+                this.DelayPasswordMailPerMB = folder_property.DelayPasswordMailPerMB;
+                this.AutoExtract = folder_property.AutoExtract;
+                this.AutoGenerate = folder_property.AutoGenerate;
+                this.ConfirmPassword = folder_property.ConfirmPassword;
+                this.InsertPasswordType = folder_property.InsertPasswordType;
+                this.ChangeFileExtension = folder_property.ChangeFileExtension;
+                this.FileExtension = folder_property.FileExtension;
+            }
+        }
+
+        /// <summary>
+        /// Copies every field one by one; the Subject, Signature and InsertFormat arrays are shared
+        /// with src, not duplicated.
+        /// </summary>
+        public CryptAttachProperty(CryptAttachProperty src)
+        {
+            this.CtrlBehavior = src.CtrlBehavior;
+            this.ConfirmEverytime = src.ConfirmEverytime;
+            this.ArchiveType = src.ArchiveType;
+            this.ChangeFileExtension = src.ChangeFileExtension;
+            this.FileExtension = src.FileExtension;
+            this.AutoGenerate = src.AutoGenerate;
+            this.ConfirmPassword = src.ConfirmPassword;
+            this.MinCharacters = src.MinCharacters;
+            this.MaxCharacters = src.MaxCharacters;
+            this.UseAlphabets = src.UseAlphabets;
+            this.UseDigits = src.UseDigits;
+            this.UseSymbols = src.UseSymbols;
+            this.NeedMixed = src.NeedMixed;
+            this.Template = src.Template;
+            this.CopyToClipboard = src.CopyToClipboard;
+            this.MaskPassword = src.MaskPassword;
+            this.InsertPasswordType = src.InsertPasswordType;
+            this.NextMail = src.NextMail;
+            this.NotifyFullPassword = src.NotifyFullPassword;
+            this.AutoExtract = src.AutoExtract;
+            this.Subject = src.Subject;
+            this.Signature = src.Signature;
+            this.InsertFormat = src.InsertFormat;
+            this.InsertPasswordPosition = src.InsertPasswordPosition;
+            this.InsertPasswordNoSigunature = src.InsertPasswordNoSigunature;
+            this.PictureFileName = src.PictureFileName;
+            this.Font = src.Font;
+            this.Point = src.Point;
+            this.Italic = src.Italic;
+            this.Bold = src.Bold;
+            this.AutoSend = src.AutoSend;
+            this.DelayPasswordMailPerMB = src.DelayPasswordMailPerMB;
+        }
+    }
+}

@@ -1,22 +1,11 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Security.Cryptography;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Windows.Forms;
-
 
 using Seal.General;
 
-using EvriLio.Accessor;
-using EvriLio.Forms;
 using EvriLio.Logic.Addrbook;
 using EvriLio.Settings;
-using EvriLio.Settings.Attacher;
-using EvriLio.Settings.Checker;
-
-using SsOutlook;
 
 namespace EvriLio
 {
@@ -126,7 +115,7 @@ namespace EvriLio
             // Extensions are written in lower case with a leading dot; they must be compared in
             // that form.
             SupportExtractArchiveExtensions = new string[] { ".zip", ".gz", ".7z", ".lzh", ".arj", ".bz2", ".tar", ".xz", ".cab", ".rar" };
-            MAIL_DELIMITTER = " ()<>";
+            MAIL_DELIMITER = " ()<>";
             MailChecker = new IsEMail();
             MAX_RULES = 1;
             ENABLE_REGEXP = false;
