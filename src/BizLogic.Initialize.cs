@@ -87,17 +87,17 @@ namespace EvriLio
             // the list.
             AddrbookColumnsOriginal = new List<ColumnLayout>()
             {
-                new ColumnLayout(true, HEADER_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(true, HEADER_MAIL_ADDRESS, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_FIRST_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_LAST_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_COMPANY, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_DEPARTMENT, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_COMPANY_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_HOME_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_MOBILE_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_NICK_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_NOTE, null, MAX_HISTORY_COUNT),
+                new ColumnLayout(true, HEADER_NAME, null),
+                new ColumnLayout(true, HEADER_MAIL_ADDRESS, null),
+                new ColumnLayout(false, HEADER_FIRST_NAME, null),
+                new ColumnLayout(false, HEADER_LAST_NAME, null),
+                new ColumnLayout(false, HEADER_COMPANY, null),
+                new ColumnLayout(false, HEADER_DEPARTMENT, null),
+                new ColumnLayout(false, HEADER_COMPANY_PHONE, null),
+                new ColumnLayout(false, HEADER_HOME_PHONE, null),
+                new ColumnLayout(false, HEADER_MOBILE_PHONE, null),
+                new ColumnLayout(false, HEADER_NICK_NAME, null),
+                new ColumnLayout(false, HEADER_NOTE, null),
             };
             ProcessorCount = Environment.ProcessorCount;
             // Lists with more entries than this count are handled as virtual lists.
@@ -140,23 +140,23 @@ namespace EvriLio
             // defaults but are kept as a separate list so that each one can be changed on its own.
             CheckerColumnsOriginal = new List<ColumnLayout>()
             {
-                new ColumnLayout(true, HEADER_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(true, HEADER_MAIL_ADDRESS, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_FIRST_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_LAST_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_COMPANY, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_DEPARTMENT, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_COMPANY_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_HOME_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_MOBILE_PHONE, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_NICK_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(false, HEADER_NOTE, null, MAX_HISTORY_COUNT),
+                new ColumnLayout(true, HEADER_NAME, null),
+                new ColumnLayout(true, HEADER_MAIL_ADDRESS, null),
+                new ColumnLayout(false, HEADER_FIRST_NAME, null),
+                new ColumnLayout(false, HEADER_LAST_NAME, null),
+                new ColumnLayout(false, HEADER_COMPANY, null),
+                new ColumnLayout(false, HEADER_DEPARTMENT, null),
+                new ColumnLayout(false, HEADER_COMPANY_PHONE, null),
+                new ColumnLayout(false, HEADER_HOME_PHONE, null),
+                new ColumnLayout(false, HEADER_MOBILE_PHONE, null),
+                new ColumnLayout(false, HEADER_NICK_NAME, null),
+                new ColumnLayout(false, HEADER_NOTE, null),
             };
             // Attachment list defaults: the file name and size columns, both enabled.
             AttachColumnsOriginal = new List<ColumnLayout>()
             {
-                new ColumnLayout(true, HEADER_FILE_NAME, null, MAX_HISTORY_COUNT),
-                new ColumnLayout(true, HEADER_FILE_SIZE, null, MAX_HISTORY_COUNT),
+                new ColumnLayout(true, HEADER_FILE_NAME, null),
+                new ColumnLayout(true, HEADER_FILE_SIZE, null),
             };
         }
 
