@@ -288,7 +288,7 @@ namespace EvriLio.Forms.Addrbook
 				case ENodeType.ROOT_NODE:
 					node.expandRootNode(false);
 					break;
-				case ENodeType.ACOOUNT:
+				case ENodeType.ACCOUNT:
 					((AbAccountTreeNode)node).expandAccountNode(false);
 					break;
 				case ENodeType.CONTACT_FOLDER:
@@ -1731,7 +1731,7 @@ namespace EvriLio.Forms.Addrbook
 		/// <returns></returns>
 		private FormFinder.SEARCH_TYPE getSearchType()
 		{
-			FormFinder.SEARCH_TYPE type = FormFinder.SEARCH_TYPE.SRARCH_BY_ALL;
+			FormFinder.SEARCH_TYPE type = FormFinder.SEARCH_TYPE.SEARCH_BY_ALL;
 			RibbonItem item = cmbFindCondition.SelectedItem;
 			if (item != null)
 			{
@@ -1742,13 +1742,13 @@ namespace EvriLio.Forms.Addrbook
 				switch (no)
 				{
 				case 1:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_NAME;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_NAME;
 					break;
 				case 2:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_MAIL;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_MAIL;
 					break;
 				default:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_ALL;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_ALL;
 					break;
 				}
 			}

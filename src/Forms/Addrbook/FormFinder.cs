@@ -13,9 +13,9 @@ namespace EvriLio.Forms.Addrbook
     {
         public enum SEARCH_TYPE
         {
-            SRARCH_BY_ALL,
-            SRARCH_BY_NAME,
-            SRARCH_BY_MAIL,
+            SEARCH_BY_ALL,
+            SEARCH_BY_NAME,
+            SEARCH_BY_MAIL,
         }
 
         private BizLogic Logic;
@@ -164,9 +164,9 @@ namespace EvriLio.Forms.Addrbook
             }
             switch (type)
             {
-            case SEARCH_TYPE.SRARCH_BY_NAME:
+            case SEARCH_TYPE.SEARCH_BY_NAME:
                 return contains(member.Name);
-            case SEARCH_TYPE.SRARCH_BY_MAIL:
+            case SEARCH_TYPE.SEARCH_BY_MAIL:
                 return contains(member.Mail);
             default:
                 return contains(member.Name) || contains(member.Mail) || contains(member.DisplayName) ||

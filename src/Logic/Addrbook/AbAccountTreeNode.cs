@@ -17,7 +17,7 @@ namespace EvriLio.Logic.Addrbook
         public List<MAPIFolder> ContactFolderList { get; private set; }
 
         public AbAccountTreeNode(BizLogic logic, SsOutlook.AccountInformation acc_info) 
-            : base(logic, ENodeType.ACOOUNT, acc_info.SmtpAddress)
+            : base(logic, ENodeType.ACCOUNT, acc_info.SmtpAddress)
         {
             // ContactFolderList stays null if the store cannot be opened. The root node then adds
             // no placeholder for this account.

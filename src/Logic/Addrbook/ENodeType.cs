@@ -6,7 +6,7 @@ namespace EvriLio.Logic.Addrbook
     public enum ENodeType
     {
         ROOT_NODE,
-        ACOOUNT,
+        ACCOUNT,
         CONTACT_FOLDER,
         GLOBAL_ADDRLIST,
     }
