@@ -95,7 +95,7 @@ namespace EvriLio
         private List<TreeNode> ChildNodes;
         private int StartIndex;
         private int NextIndex;
-        private bool IsInFirstLebel;
+        private bool IsInFirstLevel;
 
         public FinderIndexManager(TreeNode startNode, int startMemberIndex)
         {
@@ -103,7 +103,7 @@ namespace EvriLio
             this.StartIndex = startMemberIndex;
             this.NextIndex = startMemberIndex;
             this.ChildNodes = null;
-            this.IsInFirstLebel = true;
+            this.IsInFirstLevel = true;
             this.IsRotated = false;
         }
 
@@ -148,7 +148,7 @@ namespace EvriLio
         /// <summary>
         /// 回転して次に表示すべき連絡先のインデックスを取得します
         /// </summary>
-        internal bool GetNextIndex(ref TreeNode nextNode, ref int memberIndex, ref bool isInFirstLebel)
+        internal bool GetNextIndex(ref TreeNode nextNode, ref int memberIndex, ref bool isInFirstLevel)
         {
             int childIndex = -1;
             // node.Index is read before the null check below, so a null node throws here rather
@@ -165,12 +165,12 @@ namespace EvriLio
             { // あり得ないが・・・
                 return false;
             }
-            isInFirstLebel = this.IsInFirstLebel;
+            isInFirstLevel = this.IsInFirstLevel;
 
             // After leaving the first level, a return to StartNode may only run up to the member
             // just before StartIndex. For example, with StartIndex 5 and NextIndex 4 the walk
             // stops.
-            if (this.IsInFirstLebel == false && node == StartNode && this.StartIndex <= (this.NextIndex + 1))
+            if (this.IsInFirstLevel == false && node == StartNode && this.StartIndex <= (this.NextIndex + 1))
             { // アドレス録が一件しかないのでこれ以上先に行くことはできない。
                 return false;
             }
@@ -211,8 +211,8 @@ namespace EvriLio
                 // call starts at that book's member 0.
                 this.ChildNodes.Add(firstNode);
                 NextIndex = -1;
-                isInFirstLebel = this.IsInFirstLebel = false;
-                return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLebel);
+                isInFirstLevel = this.IsInFirstLevel = false;
+                return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLevel);
             }
             ////////////////////////// + ///////////////////////////
             // ◇⇒ アドレス録
@@ -244,8 +244,8 @@ namespace EvriLio
                     node = parent.Nodes[nodeIndex];
                     this.ChildNodes.Add(node);
                     NextIndex = -1;
-                    isInFirstLebel = this.IsInFirstLebel = false;
-                    return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLebel);
+                    isInFirstLevel = this.IsInFirstLevel = false;
+                    return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLevel);
                 }
             }
             ////////////////////////// + ///////////////////////////
@@ -285,8 +285,8 @@ namespace EvriLio
                             node = parent.Nodes[nodeIndex];
                             this.ChildNodes[childIndex] = node;
                             NextIndex = -1;
-                            isInFirstLebel = this.IsInFirstLebel = false;
-                            return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLebel);
+                            isInFirstLevel = this.IsInFirstLevel = false;
+                            return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLevel);
                         }
                     }
                 }
@@ -319,8 +319,8 @@ namespace EvriLio
                         }
                         this.ChildNodes.Add(node);
                         NextIndex = -1;
-                        isInFirstLebel = this.IsInFirstLebel = false;
-                        return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLebel);
+                        isInFirstLevel = this.IsInFirstLevel = false;
+                        return GetNextIndex(ref nextNode, ref memberIndex, ref isInFirstLevel);
                     }
                     ////////////////////////// + ///////////////////////////
                     // ◇⇒ アドレス録

@@ -290,7 +290,7 @@ namespace EvriLio
                 {
                     result = ExchangeGroupCopyFunction(node, prop);
                 }
-                else if (prop.IsDistibuteList)
+                else if (prop.IsDistributionList)
                 {
                     if (is_move)
                     {

@@ -16,13 +16,13 @@ namespace EvriLio.Logic.Addrbook
     {
         public SecAddrbookOption AddrbookOption { get; set; }
         private bool _isFax;
-        private bool _isDistibuteList;
+        private bool _isDistributionList;
 
-        public bool IsDistibuteList
+        public bool IsDistributionList
         {
             get
             {
-                return _isDistibuteList;
+                return _isDistributionList;
             }
         }
 
@@ -47,7 +47,7 @@ namespace EvriLio.Logic.Addrbook
             }
             // Only Exchange and Outlook distribution lists are marked as lists, so they can be
             // coloured differently.
-            _isDistibuteList =
+            _isDistributionList =
                 AddressEntryUserType == OlAddressEntryUserType.olExchangeDistributionListAddressEntry
                 || AddressEntryUserType == OlAddressEntryUserType.olOutlookDistributionListAddressEntry;
         }
@@ -64,7 +64,7 @@ namespace EvriLio.Logic.Addrbook
             {
                 AddressEntryUserType = AddressEntry.AddressEntryUserType;
             }
-            _isDistibuteList =
+            _isDistributionList =
                 AddressEntryUserType == OlAddressEntryUserType.olExchangeDistributionListAddressEntry
                 || AddressEntryUserType == OlAddressEntryUserType.olOutlookDistributionListAddressEntry;
         }
@@ -74,7 +74,7 @@ namespace EvriLio.Logic.Addrbook
             AddrbookOption = addrbook_option;
             AddressEntry = null;
             _isFax = !String.IsNullOrEmpty(Name) && 0 <= Name.IndexOf("FAX)", StringComparison.OrdinalIgnoreCase);
-            _isDistibuteList =
+            _isDistributionList =
                 AddressEntryUserType == OlAddressEntryUserType.olExchangeDistributionListAddressEntry
                 || AddressEntryUserType == OlAddressEntryUserType.olOutlookDistributionListAddressEntry;
         }
@@ -96,7 +96,7 @@ namespace EvriLio.Logic.Addrbook
                 fax = AddrbookOption.AddrbookFax.Value;
             }
             // Distribution-list colouring takes priority over fax colouring.
-            if (IsDistibuteList)
+            if (IsDistributionList)
             {
                 item.ForeColor = distList;
             }

@@ -11,7 +11,7 @@ namespace EvriLio.Logic.Addrbook
     /// Maps a contacts folder EntryID to its address list so tree nodes can find their list without
     /// enumerating the session's lists again.
     /// </summary>
-    internal Dictionary<string, AddressList> QuckList;
+    internal Dictionary<string, AddressList> QuickList;
 
   #region Constructors and Destructor
     public AddressListManager(BizLogic logic)
@@ -20,7 +20,7 @@ namespace EvriLio.Logic.Addrbook
       AddressLists lists = null;
       try
       {
-        QuckList = new Dictionary<string, AddressList>();
+        QuickList = new Dictionary<string, AddressList>();
         lists = logic.OutlookSession.AddressLists;
         if (lists != null)
         {
@@ -33,7 +33,7 @@ namespace EvriLio.Logic.Addrbook
               // the rest still load, and released.
               folder = list.GetContactsFolder();
               if ( folder != null )
-                QuckList.Add(folder.EntryID, list);
+                QuickList.Add(folder.EntryID, list);
               else
                 logic.ReleaseComObject(list);
             }
@@ -67,9 +67,9 @@ namespace EvriLio.Logic.Addrbook
     }
     ~AddressListManager()
     {
-      if ( QuckList != null )
+      if ( QuickList != null )
       {
-        foreach ( KeyValuePair<string, AddressList> pair in QuckList )
+        foreach ( KeyValuePair<string, AddressList> pair in QuickList )
           Logic.ReleaseComObject(pair.Value);
       }
     }
@@ -86,8 +86,8 @@ namespace EvriLio.Logic.Addrbook
         if (folder != null)
         {
           string entry_id = folder.EntryID;
-          if ( QuckList.ContainsKey(entry_id))
-            list = QuckList[entry_id];
+          if ( QuickList.ContainsKey(entry_id))
+            list = QuickList[entry_id];
         }
       }
       catch (Exception excp)
@@ -123,7 +123,7 @@ namespace EvriLio.Logic.Addrbook
               {
                 if ( addr_folder.EntryID == entry_id )
                 {
-                  QuckList.Add(addr_folder.EntryID, list);
+                  QuickList.Add(addr_folder.EntryID, list);
                   found = true;
                   break;
                 }
