@@ -170,10 +170,10 @@ namespace EvriLio.Tests
 
                 var to = F<TextBox>(f, "editTo");
                 to.Select(to.Text.Length, 0);
-                Do(f, "recipientEditKeyKeyUp", to, new KeyEventArgs(Keys.Back));
+                Do(f, "recipientEditKeyUp", to, new KeyEventArgs(Keys.Back));
                 Assert.Equal("Alice Johnson", Box(f, 0));
                 to.Select(0, 0);
-                Do(f, "recipientEditKeyKeyUp", to, new KeyEventArgs(Keys.Delete));
+                Do(f, "recipientEditKeyUp", to, new KeyEventArgs(Keys.Delete));
                 Assert.Equal("", Box(f, 0));
             }
         }

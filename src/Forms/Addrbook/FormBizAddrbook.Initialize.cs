@@ -239,7 +239,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editTo.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editTo.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editTo.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editTo.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editTo.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editTo.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editTo.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editTo.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -261,7 +261,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editCc.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editCc.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editCc.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editCc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editCc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editCc.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editCc.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editCc.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -283,7 +283,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editBcc.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editBcc.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editBcc.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editBcc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editBcc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editBcc.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editBcc.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editBcc.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -579,7 +579,7 @@ namespace EvriLio.Forms.Addrbook
 			this.listMembers.SelectedIndexChanged += new System.EventHandler(this.listViewSelectedIndexChanged);
 			this.listMembers.VirtualItemsSelectionRangeChanged += new System.Windows.Forms.ListViewVirtualItemsSelectionRangeChangedEventHandler(this.listViewVirtualItemsSelectionRangeChanged);
 			this.listMembers.DoubleClick += new System.EventHandler(this.actionSetRecipient);
-			this.listMembers.KeyDown += new System.Windows.Forms.KeyEventHandler(this.cmbSearch_KeyDown);
+			this.listMembers.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listViewKeyDown);
 			// 
 			// ListContextMenu
 			// 
@@ -1908,7 +1908,7 @@ namespace EvriLio.Forms.Addrbook
 						Recipients[recpNo].Insert(insert_index, item);
 				}
 				dispRecipients(recpNo);
-				setCurrntButton(recpNo);
+				setCurrentButton(recpNo);
 			}
 		}
 		/// <summary>
@@ -1938,7 +1938,7 @@ namespace EvriLio.Forms.Addrbook
 
 				dispRecipients(data.RecipientFrom);
 				dispRecipients(recpNo);
-				setCurrntButton(recpNo);
+				setCurrentButton(recpNo);
 			}
 		}
 

@@ -107,12 +107,12 @@ namespace EvriLio.Forms.Addrbook
 			// 指定した単語を含む
 			cmbFindCondition.SelectedItem = cmbFindCondition.DropDownItems[0];
 
-			// Must run before setCurrntButton and Load, because every menu-state method walks the
+			// Must run before setCurrentButton and Load, because every menu-state method walks the
 			// lists built here.
 			buildMenuList();
 
 			// New recipients go to To until the user picks another box.
-			setCurrntButton(0);
+			setCurrentButton(0);
 			ContactClipboard.Instance();
 
 			// Only the labels change. Index 0 is still Recipient.Type 1, 1 is Type 2 and 2 is Type
@@ -666,11 +666,11 @@ namespace EvriLio.Forms.Addrbook
 		#endregion Events of virtualivew action
 
 		/// <summary>
-		/// 検索コンボイベントハンドラ
+		/// listview key down event handler
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void cmbSearch_KeyDown(object sender, KeyEventArgs e)
+		private void listViewKeyDown(object sender, KeyEventArgs e)
 		{
 		}
 
@@ -1810,7 +1810,7 @@ namespace EvriLio.Forms.Addrbook
 			return btn;
 		}
 
-		private void setCurrntButton(int nextButton)
+		private void setCurrentButton(int nextButton)
 		{
 			Button lastButton = null;
 			try
@@ -1853,7 +1853,7 @@ namespace EvriLio.Forms.Addrbook
 					int index = getRecipientTypeNo(button);
 					if (0 <= index)
 					{
-						setCurrntButton(index);
+						setCurrentButton(index);
 						// リストビューが選択されているか
 						ListView.SelectedIndexCollection selectedIndices = VirtualView.SelectedIndices();
 						// With rows selected, they are added to this box. Otherwise the user is
@@ -1881,7 +1881,7 @@ namespace EvriLio.Forms.Addrbook
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void recipientEditKeyKeyUp(object sender, KeyEventArgs e)
+		private void recipientEditKeyUp(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Back)
 				recipientEditBackSpace(sender, e);
@@ -1925,7 +1925,7 @@ namespace EvriLio.Forms.Addrbook
 							}
 						}
 						dispRecipients(recpNo);
-						setCurrntButton(recpNo);
+						setCurrentButton(recpNo);
 					}
 				}
 			}
@@ -2006,7 +2006,7 @@ namespace EvriLio.Forms.Addrbook
 			if (textBox != null)
 			{
 				int index = getRecipientTypeNo(textBox);
-				setCurrntButton(index);
+				setCurrentButton(index);
 			}
 		}
 
