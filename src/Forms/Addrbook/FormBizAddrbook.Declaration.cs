@@ -31,7 +31,7 @@ namespace EvriLio.Forms.Addrbook
 		private System.Windows.Forms.RibbonButton ribbonButtonPaste;
 		private System.Windows.Forms.RibbonSeparator ribbonSeparator1;
 		private System.Windows.Forms.RibbonButton ribbonButtonDelete;
-		private System.Windows.Forms.RibbonPanel ribbonPanelContract;
+		private System.Windows.Forms.RibbonPanel ribbonPanelContact;
 		private System.Windows.Forms.RibbonButton ribbonButtonFromMail;
 		private System.Windows.Forms.RibbonButton ribbonButtonNewGroup;
 		private System.Windows.Forms.RibbonButton ribbonButtonNewContact;
@@ -119,9 +119,9 @@ namespace EvriLio.Forms.Addrbook
 		private List<Component> MenuRenameFolders;
 		private List<Component> MenuRemoveFolders;
 		private List<Component> MenuNewContacts;
-		private List<Component> MenuRemoveContcats;
+		private List<Component> MenuRemoveContacts;
 		private List<Component> MenuProperties;
-		private List<Component> MenuCopys;
+		private List<Component> MenuCopies;
 		private List<Component> MenuCuts;
 		private List<Component> MenuPastes;
 		private List<Component> MenuSelectAll;

@@ -62,7 +62,7 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonButtonPaste = new System.Windows.Forms.RibbonButton();
 			this.ribbonSeparator1 = new System.Windows.Forms.RibbonSeparator();
 			this.ribbonButtonDelete = new System.Windows.Forms.RibbonButton();
-			this.ribbonPanelContract = new System.Windows.Forms.RibbonPanel();
+			this.ribbonPanelContact = new System.Windows.Forms.RibbonPanel();
 			this.ribbonButtonFromMail = new System.Windows.Forms.RibbonButton();
 			this.ribbonButtonNewGroup = new System.Windows.Forms.RibbonButton();
 			this.ribbonButtonNewContact = new System.Windows.Forms.RibbonButton();
@@ -318,7 +318,7 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonTabAddrbook.Name = "ribbonTabAddrbook";
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelMail);
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelEdit);
-			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelContract);
+			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelContact);
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelSearch);
 			this.ribbonTabAddrbook.Text = "Address book";
 			// 
@@ -402,14 +402,14 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonButtonDelete.ToolTipTitle = "Delete";
 			this.ribbonButtonDelete.Click += new System.EventHandler(this.actionDelete);
 			// 
-			// ribbonPanelContract
+			// ribbonPanelContact
 			// 
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonFromMail);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonNewGroup);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonNewContact);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonProperty);
-			this.ribbonPanelContract.Name = "ribbonPanelContract";
-			this.ribbonPanelContract.Text = "Contact";
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonFromMail);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonNewGroup);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonNewContact);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonProperty);
+			this.ribbonPanelContact.Name = "ribbonPanelContact";
+			this.ribbonPanelContact.Text = "Contact";
 			// 
 			// ribbonButtonFromMail
 			// 
@@ -1080,20 +1080,20 @@ namespace EvriLio.Forms.Addrbook
 			MenuNewContacts.Add(this.ribbonButtonNewContact);
 			MenuNewContacts.Add(this.treeMenuNewContact);
 			MenuNewContacts.Add(this.listNewContact);
-			MenuRemoveContcats = new List<Component>();
-			MenuRemoveContcats.Add(this.menuDeleteContact);
-			MenuRemoveContcats.Add(this.ribbonButtonDelete);
-			MenuRemoveContcats.Add(this.listDeleteContact);
+			MenuRemoveContacts = new List<Component>();
+			MenuRemoveContacts.Add(this.menuDeleteContact);
+			MenuRemoveContacts.Add(this.ribbonButtonDelete);
+			MenuRemoveContacts.Add(this.listDeleteContact);
 			MenuProperties = new List<Component>();
 			MenuProperties.Add(this.menuProperty);
 			MenuProperties.Add(this.ribbonButtonProperty);
 			MenuProperties.Add(this.listMenuProperty);
-			MenuCopys = new List<Component>();
-			MenuCopys.Add(this.menuCopy);
-			MenuCopys.Add(this.ribbonButtonCopy);
-			MenuCopys.Add(this.listMenuCopy);
+			MenuCopies = new List<Component>();
+			MenuCopies.Add(this.menuCopy);
+			MenuCopies.Add(this.ribbonButtonCopy);
+			MenuCopies.Add(this.listMenuCopy);
 			// Set recipient sits with the copy commands, so it is enabled exactly when copy is.
-			MenuCopys.Add(this.listMenuSetRecipient);
+			MenuCopies.Add(this.listMenuSetRecipient);
 			MenuCuts = new List<Component>();
 			MenuCuts.Add(this.menuCut);
 			MenuCuts.Add(this.ribbonButtonCut);
@@ -1122,9 +1122,9 @@ namespace EvriLio.Forms.Addrbook
 			FolderSelectedMenus.Add(MenuNewContacts);
 
 			ContactSelectedMenus = new List<List<Component>>();
-			ContactSelectedMenus.Add(MenuCopys);
+			ContactSelectedMenus.Add(MenuCopies);
 			ExchangeContactSelectedMenus = new List<List<Component>>();
-			ExchangeContactSelectedMenus.Add(MenuRemoveContcats);
+			ExchangeContactSelectedMenus.Add(MenuRemoveContacts);
 			ExchangeContactSelectedMenus.Add(MenuProperties);
 			ExchangeContactSelectedMenus.Add(MenuCuts);
 
