@@ -1715,9 +1715,9 @@ namespace EvriLio.Forms.Addrbook
 				int cnt = selectedIndices.Count;
 				if (0 < cnt)
 				{
-					int[] selindecies = new int[cnt];
-					selectedIndices.CopyTo(selindecies, 0);
-					foreach (int index in selindecies)
+					int[] selIndices = new int[cnt];
+					selectedIndices.CopyTo(selIndices, 0);
+					foreach (int index in selIndices)
 					{
 						AbTreeNodeProperty property = VirtualView.Item(index).Tag as AbTreeNodeProperty;
 						if (property != null && BizLogic.EnableRecipient(property))

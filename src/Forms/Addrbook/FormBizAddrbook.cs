@@ -238,9 +238,9 @@ namespace EvriLio.Forms.Addrbook
 				// Paste-type commands are enabled only while the clipboard holds at least one
 				// contact.
 				bool enableClipboardCommand = (0 < c.SelectedItems.Count);
-				foreach (List<Component> componetnts in ClipboardSelectedMenus)
+				foreach (List<Component> components in ClipboardSelectedMenus)
 				{
-					foreach (Component com in componetnts)
+					foreach (Component com in components)
 					{
 						ToolStripItem ts_item = com as ToolStripItem;
 						if (ts_item != null)
@@ -1057,8 +1057,8 @@ namespace EvriLio.Forms.Addrbook
 				int selIndex = selected[i];
 				// The row number on screen is mapped through the column sort to the member index
 				// in the folder.
-				int sortedInex = VirtualView.ColumnSorter.Index(selIndex);
-				AbTreeNodeProperty property = selectedFolder.GetMember(sortedInex);
+				int sortedIndex = VirtualView.ColumnSorter.Index(selIndex);
+				AbTreeNodeProperty property = selectedFolder.GetMember(sortedIndex);
 				if (property != null && checker.Add(property.Id))
 				{
 					deletelist.Add(property);
@@ -1267,15 +1267,15 @@ namespace EvriLio.Forms.Addrbook
 			int cnt = selectedIndices != null ? selectedIndices.Count : 0;
 			if (0 < cnt)
 			{
-				int[] selindecies = new int[cnt];
-				selectedIndices.CopyTo(selindecies, 0);
-				foreach (int index in selindecies)
+				int[] selIndices = new int[cnt];
+				selectedIndices.CopyTo(selIndices, 0);
+				foreach (int index in selIndices)
 				{
 					try
 					{
 						// Same display-to-member index mapping as actionDelete.
-						int sortedInex = VirtualView.ColumnSorter.Index(index);
-						AbTreeNodeProperty member = VirtualView.GetAddrbookItem(sortedInex);
+						int sortedIndex = VirtualView.ColumnSorter.Index(index);
+						AbTreeNodeProperty member = VirtualView.GetAddrbookItem(sortedIndex);
 						if (member != null)
 						{
 							// Checked in order: Exchange user, Exchange list, distribution list,

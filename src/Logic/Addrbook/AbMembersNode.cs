@@ -190,7 +190,7 @@ namespace EvriLio.Logic.Addrbook
       return val;
     }
 
-    public void expandContactFolder(bool expand = false, bool setect = false)
+    public void expandContactFolder(bool expand = false, bool select = false)
     {
       try
       {
@@ -295,8 +295,8 @@ namespace EvriLio.Logic.Addrbook
             AddressEntry entry = this.AddressEntries[ndx + top_index + 1];
             if ( entry != null)
             {
-              AbTreeNodeProperty modal = new AbTreeNodeProperty(Logic, Logic.localSettings.Data.AddrbookOption, entry);
-              Items.Add( modal );
+              AbTreeNodeProperty model = new AbTreeNodeProperty(Logic, Logic.localSettings.Data.AddrbookOption, entry);
+              Items.Add( model );
             }
           }
           AddressEntryTopIndex = top_index;
@@ -317,8 +317,8 @@ namespace EvriLio.Logic.Addrbook
             ContactItem item = folder_item as ContactItem;
             if ( item != null && top_index <= skipped )
             {
-              AbTreeNodeProperty modal = new AbTreeNodeProperty(Logic, Logic.localSettings.Data.AddrbookOption, item);
-              Items.Add(modal);
+              AbTreeNodeProperty model = new AbTreeNodeProperty(Logic, Logic.localSettings.Data.AddrbookOption, item);
+              Items.Add(model);
               ndx++;
             }
             else
