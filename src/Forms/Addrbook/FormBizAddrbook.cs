@@ -529,8 +529,8 @@ namespace EvriLio.Forms.Addrbook
 		{
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
-				// コピー、移動、ALT=コピー、無し=移動
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				// コピー、移動、CTRL=コピー、無し=移動
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -541,10 +541,10 @@ namespace EvriLio.Forms.Addrbook
 				if (data != null)
 				{
 					// Exchange対応
-					// 交換連絡先を含む場合にはメール、Altキーはコピー
-					// それ以外はコピー、移動、ALT=コピー、無し=移動
+					// 交換連絡先を含む場合にはメール、Ctrlキーはコピー
+					// それ以外はコピー、移動、CTRL=コピー、無し=移動
 					if (data.IsExchangeAddress ||
-						(e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+						(e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 						e.Effect = DragDropEffects.Copy;
 					else
 						e.Effect = DragDropEffects.Move;
@@ -552,7 +552,7 @@ namespace EvriLio.Forms.Addrbook
 			}
 			else if (e.Data.GetDataPresent(typeof(BizLogic.RecipientsDragDrop)))
 			{   // 受信者リストのドラック
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -569,7 +569,7 @@ namespace EvriLio.Forms.Addrbook
 
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
-				// コピー、移動、ALT=コピー、無し=移動
+				// コピー、移動、CTRL=コピー、無し=移動
 				treeAddrbook.SelectedNode = targetNode;
 				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
@@ -579,7 +579,7 @@ namespace EvriLio.Forms.Addrbook
 				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
 					!targetNode.IsExpanded)
 					targetNode.Expand();
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -595,10 +595,10 @@ namespace EvriLio.Forms.Addrbook
 					targetNode.Expand();
 				BizLogic.MembersDragDrop data = e.Data.GetData(typeof(BizLogic.MembersDragDrop)) as BizLogic.MembersDragDrop;
 				// Exchange対応
-				// 交換連絡先を含む場合にはメール、Altキーはコピー
-				// それ以外はコピー、移動、ALT=コピー、無し=移動
+				// 交換連絡先を含む場合にはメール、Ctrlキーはコピー
+				// それ以外はコピー、移動、CTRL=コピー、無し=移動
 				if (data.IsExchangeAddress ||
-					(e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+					(e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -1982,7 +1982,7 @@ namespace EvriLio.Forms.Addrbook
 					TextBox textbox = sender as TextBox;
 					if (textbox != null && getRecipientTypeNo(textbox) != data.RecipientFrom)
 					{
-						if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+						if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 							e.Effect = DragDropEffects.Copy;
 						else
 							e.Effect = DragDropEffects.Move;
