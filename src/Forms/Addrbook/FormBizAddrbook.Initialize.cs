@@ -62,7 +62,7 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonButtonPaste = new System.Windows.Forms.RibbonButton();
 			this.ribbonSeparator1 = new System.Windows.Forms.RibbonSeparator();
 			this.ribbonButtonDelete = new System.Windows.Forms.RibbonButton();
-			this.ribbonPanelContract = new System.Windows.Forms.RibbonPanel();
+			this.ribbonPanelContact = new System.Windows.Forms.RibbonPanel();
 			this.ribbonButtonFromMail = new System.Windows.Forms.RibbonButton();
 			this.ribbonButtonNewGroup = new System.Windows.Forms.RibbonButton();
 			this.ribbonButtonNewContact = new System.Windows.Forms.RibbonButton();
@@ -239,7 +239,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editTo.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editTo.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editTo.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editTo.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editTo.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editTo.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editTo.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editTo.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -261,7 +261,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editCc.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editCc.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editCc.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editCc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editCc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editCc.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editCc.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editCc.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -283,7 +283,7 @@ namespace EvriLio.Forms.Addrbook
 			this.editBcc.DragDrop += new System.Windows.Forms.DragEventHandler(this.recipientsDragDrop);
 			this.editBcc.DragOver += new System.Windows.Forms.DragEventHandler(this.recipientsDragOver);
 			this.editBcc.Enter += new System.EventHandler(this.recipientEnterFocus);
-			this.editBcc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyKeyUp);
+			this.editBcc.KeyUp += new System.Windows.Forms.KeyEventHandler(this.recipientEditKeyUp);
 			this.editBcc.MouseDown += new System.Windows.Forms.MouseEventHandler(this.recipientMouseDown);
 			this.editBcc.MouseMove += new System.Windows.Forms.MouseEventHandler(this.recipientMouseMove);
 			this.editBcc.MouseUp += new System.Windows.Forms.MouseEventHandler(this.recipientMouseUp);
@@ -318,7 +318,7 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonTabAddrbook.Name = "ribbonTabAddrbook";
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelMail);
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelEdit);
-			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelContract);
+			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelContact);
 			this.ribbonTabAddrbook.Panels.Add(this.ribbonPanelSearch);
 			this.ribbonTabAddrbook.Text = "Address book";
 			// 
@@ -402,14 +402,14 @@ namespace EvriLio.Forms.Addrbook
 			this.ribbonButtonDelete.ToolTipTitle = "Delete";
 			this.ribbonButtonDelete.Click += new System.EventHandler(this.actionDelete);
 			// 
-			// ribbonPanelContract
+			// ribbonPanelContact
 			// 
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonFromMail);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonNewGroup);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonNewContact);
-			this.ribbonPanelContract.Items.Add(this.ribbonButtonProperty);
-			this.ribbonPanelContract.Name = "ribbonPanelContract";
-			this.ribbonPanelContract.Text = "Contact";
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonFromMail);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonNewGroup);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonNewContact);
+			this.ribbonPanelContact.Items.Add(this.ribbonButtonProperty);
+			this.ribbonPanelContact.Name = "ribbonPanelContact";
+			this.ribbonPanelContact.Text = "Contact";
 			// 
 			// ribbonButtonFromMail
 			// 
@@ -579,7 +579,7 @@ namespace EvriLio.Forms.Addrbook
 			this.listMembers.SelectedIndexChanged += new System.EventHandler(this.listViewSelectedIndexChanged);
 			this.listMembers.VirtualItemsSelectionRangeChanged += new System.Windows.Forms.ListViewVirtualItemsSelectionRangeChangedEventHandler(this.listViewVirtualItemsSelectionRangeChanged);
 			this.listMembers.DoubleClick += new System.EventHandler(this.actionSetRecipient);
-			this.listMembers.KeyDown += new System.Windows.Forms.KeyEventHandler(this.cmbSearch_KeyDown);
+			this.listMembers.KeyDown += new System.Windows.Forms.KeyEventHandler(this.listViewKeyDown);
 			// 
 			// ListContextMenu
 			// 
@@ -1080,20 +1080,20 @@ namespace EvriLio.Forms.Addrbook
 			MenuNewContacts.Add(this.ribbonButtonNewContact);
 			MenuNewContacts.Add(this.treeMenuNewContact);
 			MenuNewContacts.Add(this.listNewContact);
-			MenuRemoveContcats = new List<Component>();
-			MenuRemoveContcats.Add(this.menuDeleteContact);
-			MenuRemoveContcats.Add(this.ribbonButtonDelete);
-			MenuRemoveContcats.Add(this.listDeleteContact);
+			MenuRemoveContacts = new List<Component>();
+			MenuRemoveContacts.Add(this.menuDeleteContact);
+			MenuRemoveContacts.Add(this.ribbonButtonDelete);
+			MenuRemoveContacts.Add(this.listDeleteContact);
 			MenuProperties = new List<Component>();
 			MenuProperties.Add(this.menuProperty);
 			MenuProperties.Add(this.ribbonButtonProperty);
 			MenuProperties.Add(this.listMenuProperty);
-			MenuCopys = new List<Component>();
-			MenuCopys.Add(this.menuCopy);
-			MenuCopys.Add(this.ribbonButtonCopy);
-			MenuCopys.Add(this.listMenuCopy);
+			MenuCopies = new List<Component>();
+			MenuCopies.Add(this.menuCopy);
+			MenuCopies.Add(this.ribbonButtonCopy);
+			MenuCopies.Add(this.listMenuCopy);
 			// Set recipient sits with the copy commands, so it is enabled exactly when copy is.
-			MenuCopys.Add(this.listMenuSetRecipient);
+			MenuCopies.Add(this.listMenuSetRecipient);
 			MenuCuts = new List<Component>();
 			MenuCuts.Add(this.menuCut);
 			MenuCuts.Add(this.ribbonButtonCut);
@@ -1122,9 +1122,9 @@ namespace EvriLio.Forms.Addrbook
 			FolderSelectedMenus.Add(MenuNewContacts);
 
 			ContactSelectedMenus = new List<List<Component>>();
-			ContactSelectedMenus.Add(MenuCopys);
+			ContactSelectedMenus.Add(MenuCopies);
 			ExchangeContactSelectedMenus = new List<List<Component>>();
-			ExchangeContactSelectedMenus.Add(MenuRemoveContcats);
+			ExchangeContactSelectedMenus.Add(MenuRemoveContacts);
 			ExchangeContactSelectedMenus.Add(MenuProperties);
 			ExchangeContactSelectedMenus.Add(MenuCuts);
 
@@ -1715,9 +1715,9 @@ namespace EvriLio.Forms.Addrbook
 				int cnt = selectedIndices.Count;
 				if (0 < cnt)
 				{
-					int[] selindecies = new int[cnt];
-					selectedIndices.CopyTo(selindecies, 0);
-					foreach (int index in selindecies)
+					int[] selIndices = new int[cnt];
+					selectedIndices.CopyTo(selIndices, 0);
+					foreach (int index in selIndices)
 					{
 						AbTreeNodeProperty property = VirtualView.Item(index).Tag as AbTreeNodeProperty;
 						if (property != null && BizLogic.EnableRecipient(property))
@@ -1908,7 +1908,7 @@ namespace EvriLio.Forms.Addrbook
 						Recipients[recpNo].Insert(insert_index, item);
 				}
 				dispRecipients(recpNo);
-				setCurrntButton(recpNo);
+				setCurrentButton(recpNo);
 			}
 		}
 		/// <summary>
@@ -1938,7 +1938,7 @@ namespace EvriLio.Forms.Addrbook
 
 				dispRecipients(data.RecipientFrom);
 				dispRecipients(recpNo);
-				setCurrntButton(recpNo);
+				setCurrentButton(recpNo);
 			}
 		}
 

@@ -107,12 +107,12 @@ namespace EvriLio.Forms.Addrbook
 			// 指定した単語を含む
 			cmbFindCondition.SelectedItem = cmbFindCondition.DropDownItems[0];
 
-			// Must run before setCurrntButton and Load, because every menu-state method walks the
+			// Must run before setCurrentButton and Load, because every menu-state method walks the
 			// lists built here.
 			buildMenuList();
 
 			// New recipients go to To until the user picks another box.
-			setCurrntButton(0);
+			setCurrentButton(0);
 			ContactClipboard.Instance();
 
 			// Only the labels change. Index 0 is still Recipient.Type 1, 1 is Type 2 and 2 is Type
@@ -238,9 +238,9 @@ namespace EvriLio.Forms.Addrbook
 				// Paste-type commands are enabled only while the clipboard holds at least one
 				// contact.
 				bool enableClipboardCommand = (0 < c.SelectedItems.Count);
-				foreach (List<Component> componetnts in ClipboardSelectedMenus)
+				foreach (List<Component> components in ClipboardSelectedMenus)
 				{
-					foreach (Component com in componetnts)
+					foreach (Component com in components)
 					{
 						ToolStripItem ts_item = com as ToolStripItem;
 						if (ts_item != null)
@@ -288,7 +288,7 @@ namespace EvriLio.Forms.Addrbook
 				case ENodeType.ROOT_NODE:
 					node.expandRootNode(false);
 					break;
-				case ENodeType.ACOOUNT:
+				case ENodeType.ACCOUNT:
 					((AbAccountTreeNode)node).expandAccountNode(false);
 					break;
 				case ENodeType.CONTACT_FOLDER:
@@ -529,8 +529,8 @@ namespace EvriLio.Forms.Addrbook
 		{
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
-				// コピー、移動、ALT=コピー、無し=移動
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				// コピー、移動、CTRL=コピー、無し=移動
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -541,10 +541,10 @@ namespace EvriLio.Forms.Addrbook
 				if (data != null)
 				{
 					// Exchange対応
-					// 交換連絡先を含む場合にはメール、Altキーはコピー
-					// それ以外はコピー、移動、ALT=コピー、無し=移動
+					// 交換連絡先を含む場合にはメール、Ctrlキーはコピー
+					// それ以外はコピー、移動、CTRL=コピー、無し=移動
 					if (data.IsExchangeAddress ||
-						(e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+						(e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 						e.Effect = DragDropEffects.Copy;
 					else
 						e.Effect = DragDropEffects.Move;
@@ -552,7 +552,7 @@ namespace EvriLio.Forms.Addrbook
 			}
 			else if (e.Data.GetDataPresent(typeof(BizLogic.RecipientsDragDrop)))
 			{   // 受信者リストのドラック
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -569,7 +569,7 @@ namespace EvriLio.Forms.Addrbook
 
 			if (e.Data.GetDataPresent(typeof(AbAccountFolderTreeNode)))
 			{
-				// コピー、移動、ALT=コピー、無し=移動
+				// コピー、移動、CTRL=コピー、無し=移動
 				treeAddrbook.SelectedNode = targetNode;
 				TreeNode pNode = targetNode.PrevVisibleNode;
 				if (pNode != null)
@@ -579,7 +579,7 @@ namespace EvriLio.Forms.Addrbook
 				if (targetNode.Nodes != null && 0 < targetNode.Nodes.Count &&
 					!targetNode.IsExpanded)
 					targetNode.Expand();
-				if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+				if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -595,10 +595,10 @@ namespace EvriLio.Forms.Addrbook
 					targetNode.Expand();
 				BizLogic.MembersDragDrop data = e.Data.GetData(typeof(BizLogic.MembersDragDrop)) as BizLogic.MembersDragDrop;
 				// Exchange対応
-				// 交換連絡先を含む場合にはメール、Altキーはコピー
-				// それ以外はコピー、移動、ALT=コピー、無し=移動
+				// 交換連絡先を含む場合にはメール、Ctrlキーはコピー
+				// それ以外はコピー、移動、CTRL=コピー、無し=移動
 				if (data.IsExchangeAddress ||
-					(e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+					(e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 					e.Effect = DragDropEffects.Copy;
 				else
 					e.Effect = DragDropEffects.Move;
@@ -666,11 +666,11 @@ namespace EvriLio.Forms.Addrbook
 		#endregion Events of virtualivew action
 
 		/// <summary>
-		/// 検索コンボイベントハンドラ
+		/// listview key down event handler
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void cmbSearch_KeyDown(object sender, KeyEventArgs e)
+		private void listViewKeyDown(object sender, KeyEventArgs e)
 		{
 		}
 
@@ -1057,8 +1057,8 @@ namespace EvriLio.Forms.Addrbook
 				int selIndex = selected[i];
 				// The row number on screen is mapped through the column sort to the member index
 				// in the folder.
-				int sortedInex = VirtualView.ColumnSorter.Index(selIndex);
-				AbTreeNodeProperty property = selectedFolder.GetMember(sortedInex);
+				int sortedIndex = VirtualView.ColumnSorter.Index(selIndex);
+				AbTreeNodeProperty property = selectedFolder.GetMember(sortedIndex);
 				if (property != null && checker.Add(property.Id))
 				{
 					deletelist.Add(property);
@@ -1267,15 +1267,15 @@ namespace EvriLio.Forms.Addrbook
 			int cnt = selectedIndices != null ? selectedIndices.Count : 0;
 			if (0 < cnt)
 			{
-				int[] selindecies = new int[cnt];
-				selectedIndices.CopyTo(selindecies, 0);
-				foreach (int index in selindecies)
+				int[] selIndices = new int[cnt];
+				selectedIndices.CopyTo(selIndices, 0);
+				foreach (int index in selIndices)
 				{
 					try
 					{
 						// Same display-to-member index mapping as actionDelete.
-						int sortedInex = VirtualView.ColumnSorter.Index(index);
-						AbTreeNodeProperty member = VirtualView.GetAddrbookItem(sortedInex);
+						int sortedIndex = VirtualView.ColumnSorter.Index(index);
+						AbTreeNodeProperty member = VirtualView.GetAddrbookItem(sortedIndex);
 						if (member != null)
 						{
 							// Checked in order: Exchange user, Exchange list, distribution list,
@@ -1731,7 +1731,7 @@ namespace EvriLio.Forms.Addrbook
 		/// <returns></returns>
 		private FormFinder.SEARCH_TYPE getSearchType()
 		{
-			FormFinder.SEARCH_TYPE type = FormFinder.SEARCH_TYPE.SRARCH_BY_ALL;
+			FormFinder.SEARCH_TYPE type = FormFinder.SEARCH_TYPE.SEARCH_BY_ALL;
 			RibbonItem item = cmbFindCondition.SelectedItem;
 			if (item != null)
 			{
@@ -1742,13 +1742,13 @@ namespace EvriLio.Forms.Addrbook
 				switch (no)
 				{
 				case 1:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_NAME;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_NAME;
 					break;
 				case 2:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_MAIL;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_MAIL;
 					break;
 				default:
-					type = FormFinder.SEARCH_TYPE.SRARCH_BY_ALL;
+					type = FormFinder.SEARCH_TYPE.SEARCH_BY_ALL;
 					break;
 				}
 			}
@@ -1810,7 +1810,7 @@ namespace EvriLio.Forms.Addrbook
 			return btn;
 		}
 
-		private void setCurrntButton(int nextButton)
+		private void setCurrentButton(int nextButton)
 		{
 			Button lastButton = null;
 			try
@@ -1853,7 +1853,7 @@ namespace EvriLio.Forms.Addrbook
 					int index = getRecipientTypeNo(button);
 					if (0 <= index)
 					{
-						setCurrntButton(index);
+						setCurrentButton(index);
 						// リストビューが選択されているか
 						ListView.SelectedIndexCollection selectedIndices = VirtualView.SelectedIndices();
 						// With rows selected, they are added to this box. Otherwise the user is
@@ -1881,7 +1881,7 @@ namespace EvriLio.Forms.Addrbook
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void recipientEditKeyKeyUp(object sender, KeyEventArgs e)
+		private void recipientEditKeyUp(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Back)
 				recipientEditBackSpace(sender, e);
@@ -1925,7 +1925,7 @@ namespace EvriLio.Forms.Addrbook
 							}
 						}
 						dispRecipients(recpNo);
-						setCurrntButton(recpNo);
+						setCurrentButton(recpNo);
 					}
 				}
 			}
@@ -1982,7 +1982,7 @@ namespace EvriLio.Forms.Addrbook
 					TextBox textbox = sender as TextBox;
 					if (textbox != null && getRecipientTypeNo(textbox) != data.RecipientFrom)
 					{
-						if ((e.KeyState & 8/*ALT KEY DOWN*/) != 0)
+						if ((e.KeyState & 8/*CTRL KEY DOWN*/) != 0)
 							e.Effect = DragDropEffects.Copy;
 						else
 							e.Effect = DragDropEffects.Move;
@@ -2006,7 +2006,7 @@ namespace EvriLio.Forms.Addrbook
 			if (textBox != null)
 			{
 				int index = getRecipientTypeNo(textBox);
-				setCurrntButton(index);
+				setCurrentButton(index);
 			}
 		}
 
