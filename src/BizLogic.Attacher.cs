@@ -85,7 +85,7 @@ namespace EvriLio
                 archive_dir = Path.Combine(AppWorkPath, Guid.NewGuid().ToString("N"));
                 archive_file = WinFunc.MakePath(null, archive_dir, name, ext);
 
-                SevenZip.SevenZipCompressor zipper = CreateComposer(AppWorkPath);
+                SevenZip.SevenZipCompressor zipper = CreateCompressor(AppWorkPath);
                 if (zipper == null)
                 {
                     throw new InvalidOperationException(tr("Cannot create the archive."));

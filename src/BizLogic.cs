@@ -11,7 +11,7 @@ namespace EvriLio
         /// Returns null rather than throwing when the compressor cannot be created, so every caller
         /// must check the result before using it.
         /// </summary>
-        private SevenZip.SevenZipCompressor CreateComposer(String work_path)
+        private SevenZip.SevenZipCompressor CreateCompressor(String work_path)
         {
             SevenZip.SevenZipCompressor zipper = null;
             try
@@ -20,7 +20,7 @@ namespace EvriLio
             }
             catch (Exception e)
             {
-                ErrorLog("Cannot create 7zip composer! : " + e.Message, "CreateComposer");
+                ErrorLog("Cannot create 7zip composer! : " + e.Message, "CreateCompressor");
             }
 
             return zipper;
